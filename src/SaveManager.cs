@@ -1,0 +1,109 @@
+using System.IO;
+using System.Xml.Serialization;
+using System.Security.Cryptography;
+using UnityEngine;
+using System.Text;
+using System;
+using System.Runtime.Serialization.Formatters.Binary;
+public class SaveManager {
+    public static void Save<T>(T obj, string path)
+    {
+        XmlSerializer _seializer = new XmlSerializer(obj.GetType());
+        FileStream stream = new FileStream(path, FileMode.Create);
+        _seializer.Serialize(stream, obj);
+        stream.Close();
+    }
+
+    public static void SaveWithBinaryFormatter<T>(T obj, string path) 
+    { 
+        MemoryStream ms= new MemoryStream(); 
+        BinaryFormatter bf = new BinaryFormatter(); 
+        bf.Serialize(ms, obj); 
+        string fmessage = Convert.ToBase64String(ms.GetBuffer()); 
+        File.WriteAllText(path, fmessage); 
+    }
+    public static void EncryptedSave<T>(T obj, string path)
+    {
+        string key = "CHANGEME";
+
+        XmlSerializer serializer = new XmlSerializer(obj.GetType());
+
+        FileStream stream = new FileStream(path, FileMode.Create);
+
+        DESCryptoServiceProvider cryptic = new DESCryptoServiceProvider();
+        cryptic.Key = ASCIIEncoding.ASCII.GetBytes(key);
+        cryptic.IV = ASCIIEncoding.ASCII.GetBytes(key);
+
+        ICryptoTransform desencrypt = cryptic.CreateEncryptor();
+
+
+        using (CryptoStream crypto = new CryptoStream(stream, desencrypt, CryptoStreamMode.Write))
+        {
+            serializer.Serialize(crypto, obj);
+        }
+
+        stream.Close();
+    }
+
+    public static void Load<T>(ref T obj, string path)
+    {
+        XmlSerializer deseializer = new XmlSerializer(obj.GetType());
+        FileStream stream = new FileStream(path, FileMode.Open);
+        obj = (T)deseializer.Deserialize(stream);
+        stream.Close();
+    }
+
+    public static void LoadBinFromAssets<T>(ref T obj, string path)
+    { 
+        string data = (Resources.Load("Binaries/" + path) as TextAsset).text; 
+        MemoryStream ms = new MemoryStream(Convert.FromBase64String(data)); 
+        BinaryFormatter bf = new BinaryFormatter(); 
+        obj = (T)bf.Deserialize(ms); 
+    }
+
+    public static void LoadBinFromWWW<T>(ref T obj, WWW www)
+    {
+        string data = www.text;
+        MemoryStream ms = new MemoryStream(Convert.FromBase64String(data));
+        BinaryFormatter bf = new BinaryFormatter();
+        obj = (T)bf.Deserialize(ms);
+    }
+
+    public static void LoadWithBinaryFormatter<T>(ref T obj, string path) 
+    { 
+        if (File.Exists(path)) 
+        { 
+            string fmessage = File.ReadAllText(path); 
+            MemoryStream ms = new MemoryStream(Convert.FromBase64String(fmessage)); 
+            BinaryFormatter bf = new BinaryFormatter(); 
+            obj = (T)bf.Deserialize(ms); 
+        } 
+    }
+
+    public static void EncryptedLoad<T>(ref T obj, string path)
+    {
+        string key = "CHANGEME";
+
+        XmlSerializer serializer = new XmlSerializer(obj.GetType());
+
+        FileStream stream = new FileStream(path, FileMode.Open);
+
+
+        DESCryptoServiceProvider cryptic = new DESCryptoServiceProvider();
+        cryptic.Key = ASCIIEncoding.ASCII.GetBytes(key);
+        cryptic.IV = ASCIIEncoding.ASCII.GetBytes(key);
+
+        ICryptoTransform desdecrypt = cryptic.CreateDecryptor();
+
+
+        using (CryptoStream crypto = new CryptoStream(stream, desdecrypt, CryptoStreamMode.Read))
+        {
+            obj = (T)serializer.Deserialize(crypto);
+        }
+
+        stream.Close();
+
+    }
+
+   
+}

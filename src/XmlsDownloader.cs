@@ -1,0 +1,103 @@
+using UnityEngine;
+using System.IO;
+using System.Collections;
+using System.Xml;
+using System.Xml.Serialization;
+using System.Text;
+
+using UnityEngine.UI;
+
+
+
+/// <summary>
+/// Test routine that uploads a minimal level XML and reads it back, printing each step.
+/// </summary>
+public class XmlsDownloader : MonoBehaviour
+{
+
+    // Use this for initialization
+    void Start()
+    {
+        StartCoroutine(UploadLevel());
+
+    }
+
+
+    IEnumerator UploadLevel()
+    {
+        XmlDocument map = new XmlDocument();
+        map.LoadXml("<level></level>");
+
+        byte[] levelData = System.Text.Encoding.UTF8.GetBytes(map.OuterXml);
+
+        // Name is the first 6 characters of a random file name, upper-cased, plus ".xml", e.g.
+        // "K3F9QA.xml".
+        string fileName = Path.GetRandomFileName();
+        fileName = fileName.Substring(0, 6);
+        fileName = fileName.ToUpper();
+        fileName = fileName + ".xml";
+
+
+        WWWForm form = new WWWForm();
+        print("form created ");
+        form.AddField("action", "xmls download");
+        form.AddField("file", "file");
+        form.AddBinaryData("file", levelData, fileName, "text/xml");
+        print("binary data added ");
+
+
+        WWW w = new WWW("http://levels.example/XmlsUpload.php", form);
+
+        print("www created");
+
+        yield return w;
+
+        print("after yield w");
+
+        if (w.error != null)
+        {
+            print("error");
+            print(w.error);
+        }
+        else
+        {
+            // When the upload does not report progress 1 and done, nothing further is printed.
+            if (w.uploadProgress == 1 && w.isDone)
+            {
+
+                // The fetch back waits a fixed 5 seconds after the upload.
+                yield return new WaitForSeconds(5.0f);
+
+                WWW w2_level_file = new WWW("http://levels.example/Xmls/" + fileName);
+                yield return w2_level_file;
+
+                if (w2_level_file.error != null)
+                {
+                    print("error 2");
+                    print(w2_level_file.error);
+                }
+                else
+                {
+                    if (w2_level_file.text != null && w2_level_file.text != string.Empty)
+                    {
+                        // A response only counts as valid if it contains both an opening and a
+                        // closing level tag.
+                        if (w2_level_file.text.Contains("<level>") && w2_level_file.text.Contains("</level>"))
+                        {
+                            print("Level File " + fileName + " Contents are: " + "\n\n" + w2_level_file.text);
+                            print("Finished Uploading Level " + fileName);
+                        }
+                        else
+                        {
+                            print("Level File " + fileName + " is Invalid");
+                        }
+                    }
+                    else
+                    {
+                        print("Level File " + fileName + " is Empty");
+                    }
+                }
+            }
+        }
+    }
+}
