@@ -220,7 +220,7 @@ public class Draft
 		// The used-player list is not saved; it is rebuilt from the cards in the restored squad.
 		if (this.team != null && this.team.Squad != null)
 		{
-			using (List<SquadSlot>.Enumerator enumerator2 = this.team.Squad.SquadSlots.GetEnumerator())
+			using (List<SquadSlot>.Enumerator enumerator2 = new List<SquadSlot>(this.team.Squad.SquadSlots).GetEnumerator())
 			{
 				while (enumerator2.MoveNext())
 				{

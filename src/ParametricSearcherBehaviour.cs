@@ -9,7 +9,7 @@ public class ParametricSearcherBehaviour : MonoBehaviour {
 
     public Sprite[] buttonsSprites;
 
-    public ParametricSearcher parametricSearcher = new ParametricSearcher();
+    public ParametricSearcher parametricSearcher = new ParametricSearcher(null);
 
     public Color darkBlue = new Color(0f, 0f, 0.1875f);
     public Color white = new Color(1f, 1f, 1f);

@@ -87,7 +87,7 @@ public class SquadBuilderToolsButtonBehaviour : MonoBehaviour
                 foreach(SquadSlot squadSlot in mySquad.SquadSlots)
                 {
                     // Empties each slot by giving it an interactable with no card.
-                    squadSlot.FUTCardInteractable = new FUTCardInteractable(null, null);
+                    squadSlot.FUTCardInteractable = new FUTCardInteractable(null, (FUTCard)null);
                 }
                 // An empty name and -1 values stand for "no manager" here.
                 mySquad.Manager = new Manager(mySquad, string.Empty, -1, -1);
