@@ -129,22 +129,25 @@ public class Downloader : MonoBehaviour
 		{
 			if(!isRatingsRefresh)
 			{
-				return "https://www.futhead.com/18/players/" + counter.ToString() + "/";
+				return pagesHost + "18/players/" + counter.ToString() + "/";
 			}
 			else
 			{
 				if (ratRefCards != null)
 				{
-					return "https://www.futhead.com/18/players/" + ratRefCards[indexer].id.ToString() + "/";
+					return pagesHost + "18/players/" + ratRefCards[indexer].id.ToString() + "/";
 				}
 				else
 				{
-					return "https://www.futhead.com/18/players/" + counter.ToString() + "/";
+					return pagesHost + "18/players/" + counter.ToString() + "/";
 				}
 			}
 		}
 	}
-	public const string path = "C:/Users/user/Desktop/Chemistry Master Project/Databases/CM18New/";
+	// The developer tools' settings: output folder, player-pages host and image host.
+	public static string path = "DevToolsOutput/";
+	public static string pagesHost = "http://127.0.0.1:8089/";
+	public static string imagesHost = "http://127.0.0.1:8089/";
 	public static PlayerBiosCollector playerBiosCollection;
 	public static NationsCollector nationsCollection;
 	public static ClubsCollector clubsCollection;
@@ -158,8 +161,8 @@ public class Downloader : MonoBehaviour
 	public static LeaguesCollector wcLeaguesCollection;
 	public static PlayerBiosCollector wcPlayerBiosCollection;
 	public static IntegersCollector wcCollectionsVersions;
-	private static int startCounter = 60833;
-	private static int finalCounter = 60854;
+	public static int startCounter = 60833;
+	public static int finalCounter = 60854;
 	private static string savedCounterString = "counter";
 	private static int counter;
 	private static bool isDownloadActive;
@@ -1082,16 +1085,16 @@ public class Downloader : MonoBehaviour
 			// Smaller ids live in the normal player folder.
 			if (futCard.ImageId < 1000000)
 			{
-				StartCoroutine(downloadImage(0, "https://futhead.cursecdn.com/static/img/18/players/" + futCard.ImageId + ".png", futCard.ImageId, isWorldCupFUTCard));
+				StartCoroutine(downloadImage(0, imagesHost + "static/img/18/players/" + futCard.ImageId + ".png", futCard.ImageId, isWorldCupFUTCard));
 			}
 			else
 			{
-				StartCoroutine(downloadImage(0, "https://futhead.cursecdn.com/static/img/18/players_alt/p" + futCard.ImageId + ".png", futCard.ImageId, isWorldCupFUTCard));
+				StartCoroutine(downloadImage(0, imagesHost + "static/img/18/players_alt/p" + futCard.ImageId + ".png", futCard.ImageId, isWorldCupFUTCard));
 			}
 		}
 		if (!clubExists)
 		{
-			StartCoroutine(downloadImage(1, "https://futhead.cursecdn.com/static/img/18/clubs/" + futCard.clubId + ".png", futCard.clubId, isWorldCupFUTCard));
+			StartCoroutine(downloadImage(1, imagesHost + "static/img/18/clubs/" + futCard.clubId + ".png", futCard.clubId, isWorldCupFUTCard));
 		}
 		// The nation URL uses the unshifted id. The file is still named with the shifted id stored
 		// in the bio.
@@ -1102,11 +1105,11 @@ public class Downloader : MonoBehaviour
 		}
 		if (!nationExists)
 		{
-			StartCoroutine(downloadImage(2, "https://futhead.cursecdn.com/static/img/18/nations/" + nationId + ".png", playerBio.nationId, isWorldCupFUTCard));
+			StartCoroutine(downloadImage(2, imagesHost + "static/img/18/nations/" + nationId + ".png", playerBio.nationId, isWorldCupFUTCard));
 		}
 		if (!leagueExists)
 		{
-			StartCoroutine(downloadImage(3, "https://futhead.cursecdn.com/static/img/18/leagues/" + futCard.leagueId + ".png", futCard.leagueId, isWorldCupFUTCard));
+			StartCoroutine(downloadImage(3, imagesHost + "static/img/18/leagues/" + futCard.leagueId + ".png", futCard.leagueId, isWorldCupFUTCard));
 		}
 	}
 

@@ -214,7 +214,7 @@ public class Draft
 		{
 			for (int i = 0; i < this.matches.Length; i++)
 			{
-				this.matches[i] = new SimpleMatch(tag.matchTags[i]);
+				this.matches[i] = new SimpleMatch(tag.matchTags[i], this.team);
 			}
 		}
 		// The used-player list is not saved; it is rebuilt from the cards in the restored squad.

@@ -48,15 +48,15 @@ public class GiveawayPack
         };
 
         // Creates the folder first so the saves have a directory to write into.
-        if (!Directory.Exists(Path.Combine("C:/Users/user/Desktop/Chemistry Master Project/Databases/CM18New/", "GiveawayPacks")))
+        if (!Directory.Exists(Path.Combine(Downloader.path, "GiveawayPacks")))
         {
-            Directory.CreateDirectory(Path.Combine("C:/Users/user/Desktop/Chemistry Master Project/Databases/CM18New/", "GiveawayPacks"));
+            Directory.CreateDirectory(Path.Combine(Downloader.path, "GiveawayPacks"));
         }
 
         foreach (GiveawayPack giveawayPack in list)
         {
-            SaveManager.SaveWithBinaryFormatter(giveawayPack, Path.Combine("C:/Users/user/Desktop/Chemistry Master Project/Databases/CM18New/", "GiveawayPacks/GiveawayPack" + giveawayPack.id + ".txt"));
-            SaveManager.Save(giveawayPack, Path.Combine("C:/Users/user/Desktop/Chemistry Master Project/Databases/CM18New/", "GiveawayPacks/GiveawayPack" + giveawayPack.id + ".xml"));
+            SaveManager.SaveWithBinaryFormatter(giveawayPack, Path.Combine(Downloader.path, "GiveawayPacks/GiveawayPack" + giveawayPack.id + ".txt"));
+            SaveManager.Save(giveawayPack, Path.Combine(Downloader.path, "GiveawayPacks/GiveawayPack" + giveawayPack.id + ".xml"));
         }
     }
 }

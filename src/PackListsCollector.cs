@@ -644,8 +644,8 @@ public class PackListsCollector
     {
         PackListsCollector packListsCollection = new PackListsCollector();
         packListsCollection.setAll(futCardsCollection, playerBiosIdTagsCollection);
-        SaveManager.SaveWithBinaryFormatter(packListsCollection, "C:/Users/devuser/Desktop/Chemistry Master Project/Databases/CM18New/PacksListsCollection.txt");
-        SaveManager.Save(packListsCollection, "C:/Users/devuser/Desktop/Chemistry Master Project/Databases/CM18New/PacksListsCollection.xml");
+        SaveManager.SaveWithBinaryFormatter(packListsCollection, Downloader.path + "PacksListsCollection.txt");
+        SaveManager.Save(packListsCollection, Downloader.path + "PacksListsCollection.xml");
     }
 
     public void addIndexToLists(int indexToAdd, PackListTypes packListType)

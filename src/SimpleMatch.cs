@@ -6,12 +6,13 @@ public class SimpleMatch : Match
 {
     public List<MatchHighlight> matchHighlights = new List<MatchHighlight>();
 
-    public SimpleMatch(Tag tag)
+    public SimpleMatch(Tag tag, Team team)
     {
-        // The saved tag must hold one team tag for each entry of matchTeams.
+        // The saved tag must hold one team tag for each entry of matchTeams. The user's team, the
+        // first, is the draft's own team rather than a copy, so its edits reach the match.
         for (int i = 0; i < matchTeams.Length; i++)
         {
-            matchTeams[i] = new MatchTeam(this, tag.matchTeamTags[i]);
+            matchTeams[i] = new MatchTeam(this, tag.matchTeamTags[i], i == 0 ? team : null);
         }
 
         isMatchEnded = tag.isMatchEnded;

@@ -46,7 +46,7 @@ public class XmlsDownloader : MonoBehaviour
         print("binary data added ");
 
 
-        WWW w = new WWW("http://levels.example/XmlsUpload.php", form);
+        WWW w = new WWW(ServerData.address + "XmlsUpload.php", form);
 
         print("www created");
 
@@ -68,7 +68,7 @@ public class XmlsDownloader : MonoBehaviour
                 // The fetch back waits a fixed 5 seconds after the upload.
                 yield return new WaitForSeconds(5.0f);
 
-                WWW w2_level_file = new WWW("http://levels.example/Xmls/" + fileName);
+                WWW w2_level_file = new WWW(ServerData.address + "Xmls/" + fileName);
                 yield return w2_level_file;
 
                 if (w2_level_file.error != null)

@@ -1,0 +1,92 @@
+// The developer tools as their user runs them, with the player-pages stand-in (stubs/PlayerPages) running and, for the
+// upload test, the game server stand-in. The id ranges are those of stubs/PlayerPages/players.txt.
+//   dotnet run --project host -- devtools base   crawls the base cards from empty collections and writes the base
+//   dotnet run --project host -- devtools        crawls the updates on that base, runs the other tools, writes the data
+// The base collections go to src/Resources/Binaries, the update files to stubs/GameServer/packs.
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class DevTools
+{
+    public static void Run(string[] args)
+    {
+        bool isBase = args.Length > 1 && args[1] == "base";
+        string repo = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(repo, "Assembly-CSharp.csproj")))
+            repo = Path.GetDirectoryName(repo);
+        Downloader.path = Path.Combine(Path.GetTempPath(), "devtools", isBase ? "base" : "updates") + "/";
+        if (Directory.Exists(Downloader.path))
+            Directory.Delete(Downloader.path, true);
+        foreach (string folder in new[] { "Xmls", "Players", "Clubs", "Nations", "Leagues", "WorldCup/Players", "WorldCup/Clubs", "WorldCup/Nations", "WorldCup/Leagues" })
+            Directory.CreateDirectory(Downloader.path + folder);
+        FrameDriver.ResourcesFolder = Path.Combine(repo, "src", "Resources");
+        if (isBase)
+        {
+            FrameDriver.ResourcesFolder = Downloader.path + "Resources";
+            Directory.CreateDirectory(FrameDriver.ResourcesFolder + "/Binaries");
+            object[] empty = { new PlayerBiosCollector(), new NationsCollector(), new ClubsCollector(), new LeaguesCollector(), new FUTCardsCollector(), new IdTagsCollector() };
+            string[] names = { "PlayerBiosCollection", "NationsCollection", "ClubsCollection", "LeaguesCollection", "FUTCardsCollection", "SortedPlayersByBaseFUTCardOverall" };
+            for (int i = 0; i < empty.Length; i++)
+                SaveManager.SaveWithBinaryFormatter(empty[i], FrameDriver.ResourcesFolder + "/Binaries/" + names[i] + ".txt");
+        }
+        Downloader.startCounter = isBase ? 58830 : 58935;
+        Downloader.finalCounter = isBase ? 58935 : 59011;
+        new GameObject("Downloader").AddComponent<Downloader>();
+        RunUntilPrinted(600, "Done");
+        if (isBase)
+        {
+            // The first base holds every crawled card and bio, the packs merged in by saveAll.
+            SaveManager.SaveWithBinaryFormatter(Downloader.futCardsCollection, Downloader.path + "Xmls/FUTCardsCollection.txt");
+            SaveManager.SaveWithBinaryFormatter(Downloader.playerBiosCollection, Downloader.path + "Xmls/PlayerBiosCollection.txt");
+        }
+        // Each bio with its base card's overall and card type, highest first; the pack lists are made again with them.
+        Initializer.futCardsCollection = Downloader.futCardsCollection;
+        IdTagsCollector sorted = new IdTagsCollector();
+        foreach (PlayerBio playerBio in Downloader.playerBiosCollection.list)
+        {
+            FUTCard baseCard = playerBio.BaseFUTCard ?? Downloader.futCardsCollection.list.Find(fc => fc.playerBioId == playerBio.id);
+            if (baseCard != null)
+                sorted.list.Add(new IdTagsCollector.IdTag(playerBio.id, baseCard.overall, baseCard.Card.Id));
+        }
+        sorted.list.Sort((x, y) => y.value.CompareTo(x.value));
+        SaveManager.SaveWithBinaryFormatter(sorted, Downloader.path + "Xmls/SortedPlayersByBaseFUTCardOverall.txt");
+        PackListsCollector.createAndSave(Downloader.futCardsCollection, sorted);
+        Console.WriteLine("cards " + Downloader.futCardsCollection.list.Count + " (" + Downloader.futCardsPacksCollection.list.Count + " packs), bios "
+            + Downloader.playerBiosCollection.list.Count + ", clubs " + Downloader.clubsCollection.list.Count + ", leagues " + Downloader.leaguesCollection.list.Count
+            + ", nations " + Downloader.nationsCollection.list.Count + ", World Cup nations " + Downloader.wcNationsCollection.list.Count);
+        if (!isBase)
+        {
+            GiveawayPack.setAndSavePacks();
+            new GameObject("SBCGroupsSaver").AddComponent<SBCGroupsSaverBehaviour>();
+            RunUntilPrinted(30, "Done!");
+            new GameObject("XmlsDownloader").AddComponent<XmlsDownloader>();
+            RunUntilPrinted(30, "Finished Uploading", "Invalid", "Empty", "error");
+        }
+        foreach (string file in Directory.GetFiles(Downloader.path + "Xmls", "*.txt"))
+            File.Copy(file, Path.Combine(repo, "src", "Resources", "Binaries", Path.GetFileName(file)), true);
+        // The update files the start reads; the whole pack collections are only the crawler's own state.
+        foreach (string file in isBase ? new string[0] : Directory.GetFiles(Downloader.path, "*.txt", SearchOption.AllDirectories))
+        {
+            string name = Path.GetRelativePath(Downloader.path, file);
+            if (name.StartsWith("Xmls") || name == "FUTCardsPacksCollection.txt" || name == "PlayerBiosPacksCollection.txt")
+                continue;
+            string target = Path.Combine(repo, "stubs", "GameServer", "packs", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target, true);
+        }
+    }
+
+    // The tools say they are done by printing: frames run until one of the words is printed.
+    static void RunUntilPrinted(double seconds, params string[] words)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        bool done = FrameDriver.RunUntil(() => Array.Exists(words, w => printed.ToString().Contains(w)), seconds);
+        Console.SetOut(console);
+        Console.Write(printed);
+        if (!done)
+            throw new TimeoutException("Nothing said " + string.Join(" or ", words) + " in " + seconds + " s.");
+    }
+}

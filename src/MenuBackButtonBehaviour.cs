@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MenuBackButtonBehaviour : MonoBehaviour
+{
+    public void open()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public void close()
+    {
+        gameObject.SetActive(false);
+    }
+}

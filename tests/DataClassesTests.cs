@@ -1,0 +1,79 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class DataClassesTests
+{
+    static FUTCard Card(int id, string cardType, int overall) => new FUTCard(id, id, 0, overall, "ST", 0, 0, cardType, new int[6], new int[34]);
+
+    [Fact]
+    public void FUTCardResolvesTypeClubLeagueAndBioAndTheirRules()
+    {
+        GameStart.Run();
+        FUTCard futCard = Initializer.futCardsCollection.list.First(fc => fc.Card.Id <= 5);
+        Assert.Same(global::Card.list[futCard.Card.Id], futCard.Card);
+        Assert.Equal(futCard.clubId, futCard.Club.Id);
+        Assert.Same(Initializer.leaguesCollection.getItemById(futCard.Club.leagueId), futCard.Club.League);
+        Assert.Equal(futCard.playerBioId, futCard.PlayerBio.Id);
+
+        // Type strings as the crawler parses them from a page (leading space kept).
+        Assert.Equal(new[] { 0, 96000 }, new[] { Card(1, " icon", 80).PackOpenType, Card(1, " icon", 80).DiscardPrice });
+        Assert.Equal(new[] { 1, 9760 }, new[] { Card(1, " totw", 80).PackOpenType, Card(1, " totw", 80).DiscardPrice });
+        Assert.Equal(new[] { 2, 640 }, new[] { Card(1, " rare-gold", 80).PackOpenType, Card(1, " rare-gold", 80).DiscardPrice });
+        Assert.Equal(new[] { 3, 320 }, new[] { Card(1, " non-rare-gold", 80).PackOpenType, Card(1, " non-rare-gold", 80).DiscardPrice });
+        Assert.True(Card(1, "world-cup-icon", 90).Card.IsWorldCupCard && Card(1, "world-cup-icon", 90).Card.IsIconCard);
+    }
+
+    [Fact]
+    public void PacksReplaceCardsAndBiosWithTheirIdAndAddTheRest()
+    {
+        var cards = new FUTCardsCollector();
+        cards.list.AddRange(new[] { Card(1, "rare-gold", 70), Card(2, "rare-gold", 70) });
+        var packs = new FUTCardsPacksCollector();
+        packs.list.Add(new FUTCardsPacksCollector.FUTCardsPack(new FUTCardsCollector()));
+        packs.list[0].futCardsCollection.list.AddRange(new[] { Card(1, "rare-gold", 75), Card(3, "rare-gold", 70) });
+        cards.addFutCardsPacks(packs);
+        Assert.Equal(new[] { 1, 2, 3 }, cards.list.Select(fc => fc.id));
+        Assert.Equal(75, cards.getItemById(1).overall);
+
+        var bios = new PlayerBiosCollector();
+        bios.list.Add(new PlayerBio { id = 1, cardName = "Old" });
+        var bioPacks = new PlayerBiosPacksCollector();
+        bioPacks.list.Add(new PlayerBiosPacksCollector.PlayerBiosPack(new PlayerBiosCollector()));
+        bioPacks.list[0].playerBiosCollection.list.Add(new PlayerBio { id = 1, cardName = "New" });
+        var wcBios = new PlayerBiosCollector();
+        wcBios.list.Add(new PlayerBio { id = 2 });
+        bios.addPlayerBiosPacks(bioPacks, wcBios);
+        Assert.Equal(new[] { 1, 2 }, bios.list.Select(pb => pb.id));
+        Assert.Equal("New", bios.getItemById(1).cardName);
+    }
+
+    [Fact]
+    public void SavedSBCGroupRebuildsAndAChangedGroupGetsTheNextVersion()
+    {
+        using (var server = GameServer.Server.Start(0))
+            GameStart.Run(server.Address);
+        SquadBuildingChallengesGroup group = SquadBuildingChallengesGroup.list[0];
+        string toolsFolder = Downloader.path;
+        Downloader.path = Directory.CreateTempSubdirectory("sbcgroups").FullName;
+        string file = Path.Combine(Downloader.path, "SBCGroupPacksCollection.txt");
+        var previous = new SBCGroupPacksCollector();
+        previous.sbcGroupPacks.Add(new SBCGroupPacksCollector.SBCGroupPack(group) { creditsReward = group.CreditsReward + 1, version = 4 });
+        SaveManager.SaveWithBinaryFormatter(previous, file);
+
+        SquadBuildingChallengesGroup.saveSBCGroupPacks();
+        var saved = new SBCGroupPacksCollector();
+        SaveManager.LoadWithBinaryFormatter(ref saved, file);
+        Assert.Equal(5, saved.sbcGroupPacks[0].version);
+        Assert.Equal(5, saved.versions.list[0]);
+        Assert.True(File.Exists(Path.ChangeExtension(file, ".xml")));
+
+        Initializer.savedData.mySbcGroupsCollection.list.Add(new SBCGroupTagsCollector.SBCGroupTag(group) { isRewardDelivered = true });
+        var rebuilt = new SquadBuildingChallengesGroup(saved.sbcGroupPacks[0]);
+        Assert.True(new SBCGroupPacksCollector.SBCGroupPack(rebuilt).isEqualTo(saved.sbcGroupPacks[0]));
+        Assert.Equal(group.Id, rebuilt.Id);
+        Assert.Same(group.SBCGroupsClass, rebuilt.SBCGroupsClass);
+        Assert.True(rebuilt.IsRewardDelivered);
+        Downloader.path = toolsFolder;
+    }
+}
