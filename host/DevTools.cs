@@ -4,6 +4,7 @@
 //   dotnet run --project host -- devtools        crawls the updates on that base, runs the other tools, writes the data
 // The base collections go to src/Resources/Binaries, the update files to stubs/GameServer/packs.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -58,11 +59,23 @@ public static class DevTools
         if (!isBase)
         {
             GiveawayPack.setAndSavePacks();
+            // The tool saves the groups of SquadBuildingChallengesGroup.list: the one group offered, built from its record.
+            Initializer.savedData = new SavesData();
+            SBCGroupPacksCollector.SBCGroupPack.SBCPack sbc = new SBCGroupPacksCollector.SBCGroupPack.SBCPack { name = "Crown Call", spriteName = "CrownCall",
+                description = "Three Crown League players in a full squad rated 80 or more", squadName = "Crown Call", formationId = 0, creditsReward = 2000,
+                futCardRewardId = -1, packsRewardIds = new List<int> { 1 }, requirementTags = new List<SBCGroupPacksCollector.SBCGroupPack.SBCPack.RequirementTag>() };
+            // Requirements (parameter type, comparison, parameter id, quantity): exactly 11 players, at least 3 of league 13, rating 80 or more.
+            foreach (int[] r in new[] { new[] { 13, 1, 0, 11 }, new[] { 6, 0, 13, 3 }, new[] { 11, 0, 0, 80 } })
+                sbc.requirementTags.Add(new SBCGroupPacksCollector.SBCGroupPack.SBCPack.RequirementTag { parameterTypeId = r[0], comparisonTypeId = r[1], parameterId = r[2], comparisonQuantity = r[3] });
+            SquadBuildingChallengesGroup.list.Add(new SquadBuildingChallengesGroup(new SBCGroupPacksCollector.SBCGroupPack { name = "Crown Call", sbcGroupsClassIndex = 3,
+                spriteName = "CrownCall", description = "Crown League challenges", sbcPacks = new List<SBCGroupPacksCollector.SBCGroupPack.SBCPack> { sbc },
+                creditsReward = 5000, futCardRewardId = -1, packsRewardIds = new List<int> { 2 } }));
             new GameObject("SBCGroupsSaver").AddComponent<SBCGroupsSaverBehaviour>();
             RunUntilPrinted(30, "Done!");
             new GameObject("XmlsDownloader").AddComponent<XmlsDownloader>();
             RunUntilPrinted(30, "Finished Uploading", "Invalid", "Empty", "error");
         }
+        Directory.CreateDirectory(Path.Combine(repo, "src", "Resources", "Binaries"));
         foreach (string file in Directory.GetFiles(Downloader.path + "Xmls", "*.txt"))
             File.Copy(file, Path.Combine(repo, "src", "Resources", "Binaries", Path.GetFileName(file)), true);
         // The update files the start reads; the whole pack collections are only the crawler's own state.

@@ -152,6 +152,8 @@ public class CardPreviewBehaviour : MonoBehaviour
                     } else {
                         Initializer.savedData.transferList.insert(futCard);
                         idTagsCollection.list.Remove(idTag);
+                        if (idTagsCollection != MyCardsBehaviour.current.ReferenceIdTagsCollection)
+                            MyCardsBehaviour.current.ReferenceIdTagsCollection.list.Remove(idTag);
                         SaveManager.EncryptedSave<SavesData>(Initializer.savedData, SavesData.EncryptedDataPath);
                         close();
                         MyCardsBehaviour.current.Page = MyCardsBehaviour.current.Page;

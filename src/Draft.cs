@@ -7,6 +7,7 @@ using UnityEngine.UI;
 public class Draft
 {
 	[System.Serializable]
+	[XmlType("DraftTag")]
 	public class Tag
 	{
 		[XmlArray("FormationToChooseIds")]
@@ -797,6 +798,7 @@ public class Draft
 			Silver
 		}
 		[System.Serializable]
+		[XmlType("SelectionSlotTag")]
 		public class Tag
 		{
 			public int squadSlotIndex;

@@ -17,8 +17,8 @@ public class FormationDropdownBehaviour : MonoBehaviour
             Dropdown.AddOptions(new List<Dropdown.OptionData>(new Dropdown.OptionData[1] { new Dropdown.OptionData(Formation.list[i].Name) }));
         }
 
-        // FindIndex gives -1 when no option text matches the squad name.
-        Dropdown.value = Dropdown.options.FindIndex(option => option.text == SquadBuilderBehaviour.Squad.Name);
+        // FindIndex gives -1 when no option text matches the squad's formation name.
+        Dropdown.value = Dropdown.options.FindIndex(option => option.text == SquadBuilderBehaviour.Squad.Formation.Name);
         Dropdown.onValueChanged.AddListener(action => {
             // Options were added in Formation.list order, so the dropdown value is used directly
             // as an index into that list.

@@ -1,3 +1,5 @@
+using System.Xml.Serialization;
+
 /// <summary>
 /// A squad's manager, given by a league and a nation; -1 stands for none.
 /// </summary>
@@ -24,6 +26,8 @@ public class Manager
         return leagueId == -1 && nationId == -1;
     }
 
+    // Nested Tag classes of the save need their own XML type name.
+    [XmlType("ManagerTag")]
     public class Tag
     {
         public string name;

@@ -373,7 +373,7 @@ public class MenuBehaviour : MonoBehaviour
     /// </summary>
     void allButtonsOnClickBehaviour()
     {
-        if (SceneManager.GetActiveScene().name == "SBCBuilder" && SBCMenuBehaviour.current != null)
+        if (SceneManager.GetActiveScene().name == "SBCBuilder" && SBCBuilderBehaviour.current != null)
         {
             SquadBuildingChallenge sbc = SBCBuilderBehaviour.sbc;
             List<SBCTagsCollector.SBCTag> sbcTagList = Initializer.savedData.mySbcsCollection.list;

@@ -248,6 +248,8 @@ public class MyCardsBehaviour : MainCameraBehaviour {
         newFCIs.Add(new FUTCardInteractable(null, FUTCardToShow));
       }
     }
+    // The skipped id leaves intsRange too, so the count badges below keep the index of newFCIs.
+    intsRange.RemoveAll(it => it.id == 58630);
     // setCards rebuilds the cards in the order of intsRange, since getItemsListByIdsList may
     // return them in another order. Each comparison is a linear search, so a page of 30 costs
     // about 30 lookups per comparison.
@@ -266,8 +268,6 @@ public class MyCardsBehaviour : MainCameraBehaviour {
         listItem.Find("CardMini").GetComponent<Button>().onClick.AddListener(() => {
           CardPreview.GetComponent<CardPreviewBehaviour>().build(newFCIs[index], idTagsCollectionToShow);
         });
-        // intsRange and newFCIs share an index only while no card was skipped above. Once id 58630
-        // is skipped, each later card reads the count of the card before it.
         if (intsRange[index].value > 1) {
           Transform newCardTag = Instantiate(Resources.Load<GameObject>("Prefabs/PackOpener/NewCardTag")).transform;
           newCardTag.name = "NewCardTag";

@@ -56,7 +56,7 @@ public class Nation
         // An id of 0 or less clears the image.
         if (id > 0)
         {
-            Sprite sprite = Resources.Load<Sprite>(SpritePath + id);
+            Sprite sprite = Sprite;
             imageComponent.sprite = sprite;
         }
         else
@@ -73,7 +73,7 @@ public class Nation
 
         if (id > 0)
         {
-            Sprite sprite = Resources.Load<Sprite>(SpritePath + id);
+            Sprite sprite = Sprite;
             imageComponent.sprite = sprite;
             // This overload also activates the image object, but only when a sprite is loaded.
             imageComponent.gameObject.SetActive(true);

@@ -244,9 +244,8 @@ public class ParametricSearcherAsRectBehaviour : ParametricSearcherBehaviour {
                     ParametricSearcher.League = Initializer.leaguesCollection.list[leagueDropdown.value - 1];
                     clubDropdown.interactable = true;
                 } else {
-                    // The offset only holds while the skip of id 2118 is not above this index,
-                    // because that skip shifts later dropdown positions.
-                    ParametricSearcher.League = Initializer.savedLists.wcLeaguesCollection.list[leagueDropdown.value - 1 - Initializer.leaguesCollection.list.Count];
+                    // Counted as the dropdown lists them, without id 2118.
+                    ParametricSearcher.League = Initializer.savedLists.wcLeaguesCollection.list.FindAll(l => l.id != 2118)[leagueDropdown.value - 1 - Initializer.leaguesCollection.list.Count];
                     clubDropdown.interactable = false;
                 }
                 if (clubDropdown.interactable) {

@@ -38,7 +38,7 @@ public class RoleLayoutBehaviour : MonoBehaviour
 
             toggle.GetComponent<Toggle>().onValueChanged.AddListener(delegate
             {
-                if ((Resources.Load("Prefabs/ToggleRole") as GameObject).GetComponent<Toggle>().isOn)
+                if (toggle.GetComponent<Toggle>().isOn)
                 {
                     squadSlotBehaviour.SquadSlot.FUTCardInteractable.Role = Array.Find(roles, role => role.Name == toggle.transform.Find("Label").GetComponent<Text>().text);
                     SquadBuilderBehaviour.current.fullRefresh();

@@ -12,7 +12,7 @@ public class SimpleMatch : Match
         // first, is the draft's own team rather than a copy, so its edits reach the match.
         for (int i = 0; i < matchTeams.Length; i++)
         {
-            matchTeams[i] = new MatchTeam(this, tag.matchTeamTags[i], i == 0 ? team : null);
+            matchTeams[i] = new MatchTeam(this, tag.matchTeamTags[i]);
         }
 
         isMatchEnded = tag.isMatchEnded;
@@ -170,6 +170,7 @@ public class SimpleMatch : Match
         }
 
         [System.Serializable]
+        [XmlType("MatchHighlightTag")]
         public class Tag
         {
             public int highlightTypeId;
@@ -201,6 +202,7 @@ public class SimpleMatch : Match
     }
 
     [System.Serializable]
+    [XmlType("SimpleMatchTag")]
     public class Tag
     {
         public bool isMatchEnded;

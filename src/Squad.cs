@@ -100,7 +100,7 @@ public class Squad
     /// Setting the formation keeps each slot's card, rebuilds the slots and links and recalculates
     /// chemistry. A null formation records id -1.
     /// </summary>
-    public Formation Formation { get { return formation; } set { if(value == null) { formationId = -1; } else { formationId = value.Id; } formation = value; refreshTeamChemistry(); resetSquadSlots(null); resetSquadLinks(); } }
+    public Formation Formation { get { return formation; } set { if(value == null) { formationId = -1; } else { formationId = value.Id; } formation = value; resetSquadSlots(null); resetSquadLinks(); refreshTeamChemistry(); } }
     public SquadSlot[] SquadSlots { get { return squadSlots; } }
     public SquadLink[] SquadLinks { get { return squadLinks; } }
     public Manager Manager { get { return manager; } set { manager = value; refreshTeamChemistry();} }
@@ -356,7 +356,7 @@ public class Squad
         // final check: finding best squad (best chemistry and overall)
         int squadIndex = 0;
         int maxPointsCount = 0;
-        for(int i=1; i < filterList.Count; i++)
+        for(int i=0; i < filterList.Count; i++)
         {
             int currentPointsCount = 0;
             List<Role> roleList = filterList[i];
@@ -475,6 +475,7 @@ public class Squad
         for(int i=0; i< squadLinks.Length; i++)
         {
             squadLinks[i] = new SquadLink(this);
+            squadLinks[i].refresh();
         }
     }
 

@@ -3,6 +3,7 @@ using UnityEngine;
 public class Team {
 
 	[System.Serializable]
+	[System.Xml.Serialization.XmlType("TeamTag")]
 	public class Tag {
 		public string clubLinkName;
 		public string nationLinkName;

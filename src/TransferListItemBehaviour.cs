@@ -126,7 +126,7 @@ public class TransferListItemBehaviour : MonoBehaviour
             new FUTCardInteractable(null, Initializer.futCardsCollection.getItemById(tranferListTag.futCardId));
 
         TextsLayout.Find("PlayerName").GetComponent<Text>().text =
-            futCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.cardName;
+            futCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.CardName;
 
         if (transferItemTag == null)
         {
@@ -267,7 +267,7 @@ public class TransferListItemBehaviour : MonoBehaviour
             Initializer.futCardsCollection.getItemById(transferItemTag.fut_card_id));
 
         TextsLayout.Find("PlayerName").GetComponent<Text>().text = 
-            futCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.cardName;
+            futCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.CardName;
 
         if (!transferTargetTag.deleted)
         {

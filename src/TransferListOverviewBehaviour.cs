@@ -193,7 +193,7 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                 startTime = Time.realtimeSinceStartup;
                 prevSecs = 0;
 
-                if (!timer.error && Initializer.savedData.transferList.thereIsOneTagged())
+                if (!timer.error && Array.Exists(Initializer.savedData.transferList.list, tlt => null != tlt && tlt.hasBeenCreated && !tlt.claimed && null != tlt.transferItemTag))
                 {
                     var sql = "SELECT owner_device_id,"                                            +
                                    " transfer_list_index,"                                         +
@@ -374,7 +374,7 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                 startTime = Time.realtimeSinceStartup;
                 prevSecs = 0;
 
-                if (!timer.error && 0 < Initializer.savedData.transferTargetsList.list.Count)
+                if (!timer.error && Initializer.savedData.transferTargetsList.list.Exists(ttt => !ttt.claimed))
                 {
                     var sql = "SELECT owner_device_id,"                                            +
                                    " transfer_list_index,"                                         +
@@ -663,6 +663,7 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                         transferItemTag.buy_now_price = tlt.transferItemTag.buy_now_price;
                         transferItemTag.duration = tlt.transferItemTag.duration;
                         transferItemTag.expiration_time = newExpirationTimer.getTimerString();
+                        Initializer.savedData.transferList.clear(tlt);
                         Initializer.savedData.transferList.refreshTag (transferItemTag);
                     }
                     SaveManager.EncryptedSave<SavesData>(Initializer.savedData, SavesData.EncryptedDataPath);

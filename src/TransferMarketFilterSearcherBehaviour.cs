@@ -347,7 +347,7 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
         if (TransferMarketFilterSearcher.PlayerBio != null)
         {
             pbImageCoroutine = StartCoroutine(TransferMarketFilterSearcher.PlayerBio.BaseFUTCard.setImageToImageComponent(PlayerButton.Find("Image").GetComponent<Image>(), false));
-            PlayerButton.Find("Text").GetComponent<Text>().text = TransferMarketFilterSearcher.PlayerBio.cardName.ToUpper();
+            PlayerButton.Find("Text").GetComponent<Text>().text = TransferMarketFilterSearcher.PlayerBio.CardName.ToUpper();
 
             NationButton.GetComponent<Button>().interactable = false;
         }
@@ -643,7 +643,7 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
                 {
                     filteredVersions = pb.versions;
                 }
-                if (filteredVersions.Length >= 0)
+                if (filteredVersions.Length > 0)
                 {
                     sql += " AND (";
                     for (int i = 0; i < filteredVersions.Length; i++)
@@ -656,6 +656,7 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
                     }
                     sql += ")";
                 }
+                else sql += " AND 0 = 1";
             }
             else
             {

@@ -52,7 +52,7 @@ public class TransferMarketItemBehaviour : MonoBehaviour
         Card_Transform.localScale = new Vector3(1f, 1f, 1f);
         Card_Transform.localPosition = new Vector3(0f, 0f, 0f);
         FUTCardMiniBehaviour.FUTCardInteractable = new FUTCardInteractable(null, Initializer.futCardsCollection.getItemById(transferItemTag.fut_card_id));
-        TextsLayout.Find("PlayerName").GetComponent<Text>().text = FUTCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.cardName;
+        TextsLayout.Find("PlayerName").GetComponent<Text>().text = FUTCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.CardName;
         int currentPrice = 0;
         if (transferItemTag.current_bid == 0)
         {

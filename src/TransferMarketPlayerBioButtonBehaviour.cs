@@ -33,7 +33,7 @@ public class TransferMarketPlayerBioButtonBehaviour : MonoBehaviour
             transferMarketFilterSearcher.PlayerBio = playerBio;
             transferMarketPlayerBioSearcherBehaviour.close();
         });
-        NameText.GetComponent<Text>().text = playerBio.fullName;
+        NameText.GetComponent<Text>().text = playerBio.FullName;
         StartCoroutine(playerBio.Nation.setImageToImageComponent(NationImage.GetComponent<Image>()));
         OverallValue.GetComponent<Text>().text = Initializer.playerBiosIdTagsCollection.getItemById(playerBio.id).value.ToString();
     }

@@ -4,34 +4,35 @@ using Xunit;
 
 public class DataClassesTests
 {
-    static FUTCard Card(int id, string cardType, int overall) => new FUTCard(id, id, 0, overall, "ST", 0, 0, cardType, new int[6], new int[34]);
+    static FUTCard NewCard(int id, string cardType, int overall) => new FUTCard(id, id, 0, overall, "ST", 0, 0, cardType, new int[6], new int[34]);
+    static int[] RulesAt80(string cardType) => new[] { NewCard(1, cardType, 80).PackOpenType, NewCard(1, cardType, 80).DiscardPrice };
 
     [Fact]
     public void FUTCardResolvesTypeClubLeagueAndBioAndTheirRules()
     {
         GameStart.Run();
         FUTCard futCard = Initializer.futCardsCollection.list.First(fc => fc.Card.Id <= 5);
-        Assert.Same(global::Card.list[futCard.Card.Id], futCard.Card);
+        Assert.Same(Card.list[futCard.Card.Id], futCard.Card);
         Assert.Equal(futCard.clubId, futCard.Club.Id);
         Assert.Same(Initializer.leaguesCollection.getItemById(futCard.Club.leagueId), futCard.Club.League);
         Assert.Equal(futCard.playerBioId, futCard.PlayerBio.Id);
 
         // Type strings as the crawler parses them from a page (leading space kept).
-        Assert.Equal(new[] { 0, 96000 }, new[] { Card(1, " icon", 80).PackOpenType, Card(1, " icon", 80).DiscardPrice });
-        Assert.Equal(new[] { 1, 9760 }, new[] { Card(1, " totw", 80).PackOpenType, Card(1, " totw", 80).DiscardPrice });
-        Assert.Equal(new[] { 2, 640 }, new[] { Card(1, " rare-gold", 80).PackOpenType, Card(1, " rare-gold", 80).DiscardPrice });
-        Assert.Equal(new[] { 3, 320 }, new[] { Card(1, " non-rare-gold", 80).PackOpenType, Card(1, " non-rare-gold", 80).DiscardPrice });
-        Assert.True(Card(1, "world-cup-icon", 90).Card.IsWorldCupCard && Card(1, "world-cup-icon", 90).Card.IsIconCard);
+        Assert.Equal(new[] { 0, 96000 }, RulesAt80(" icon"));
+        Assert.Equal(new[] { 1, 9760 }, RulesAt80(" totw"));
+        Assert.Equal(new[] { 2, 640 }, RulesAt80(" rare-gold"));
+        Assert.Equal(new[] { 3, 320 }, RulesAt80(" non-rare-gold"));
+        Assert.True(Card.getFromString("world-cup-icon").IsWorldCupCard && Card.getFromString("world-cup-icon").IsIconCard);
     }
 
     [Fact]
     public void PacksReplaceCardsAndBiosWithTheirIdAndAddTheRest()
     {
         var cards = new FUTCardsCollector();
-        cards.list.AddRange(new[] { Card(1, "rare-gold", 70), Card(2, "rare-gold", 70) });
+        cards.list.AddRange(new[] { NewCard(1, "rare-gold", 70), NewCard(2, "rare-gold", 70) });
         var packs = new FUTCardsPacksCollector();
         packs.list.Add(new FUTCardsPacksCollector.FUTCardsPack(new FUTCardsCollector()));
-        packs.list[0].futCardsCollection.list.AddRange(new[] { Card(1, "rare-gold", 75), Card(3, "rare-gold", 70) });
+        packs.list[0].futCardsCollection.list.AddRange(new[] { NewCard(1, "rare-gold", 75), NewCard(3, "rare-gold", 70) });
         cards.addFutCardsPacks(packs);
         Assert.Equal(new[] { 1, 2, 3 }, cards.list.Select(fc => fc.id));
         Assert.Equal(75, cards.getItemById(1).overall);

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using UnityEngine;
+using System.Linq;
 using Xunit;
 
 public class SaveFormatTests
@@ -8,7 +8,7 @@ public class SaveFormatTests
     static string TempDir()
     {
         string dir = Path.Combine(Path.GetTempPath(), "saveformat-" + Path.GetRandomFileName());
-        Directory.CreateDirectory(Path.Combine(dir, "Binaries"));
+        Directory.CreateDirectory(dir);
         return dir;
     }
 
@@ -30,25 +30,16 @@ public class SaveFormatTests
     }
 
     [Fact]
-    public void BinaryDataReadsBackFromFileAndFromResources()
+    public void ShippedBinaryDataLoadsAndRoundTrips()
     {
-        string dir = TempDir();
-        var tags = new IdTagsCollector();
-        tags.list.Add(new IdTagsCollector.IdTag(11, 85, 1));
-        SaveManager.SaveWithBinaryFormatter(tags, Path.Combine(dir, "Binaries", "SortedPlayersByBaseFUTCardOverall.txt"));
+        var shipped = new IdTagsCollector();
+        SaveManager.LoadBinFromAssets(ref shipped, "SortedPlayersByBaseFUTCardOverall");
+        Assert.NotEmpty(shipped.list);
 
-        var fromFile = new IdTagsCollector();
-        SaveManager.LoadWithBinaryFormatter(ref fromFile, Path.Combine(dir, "Binaries", "SortedPlayersByBaseFUTCardOverall.txt"));
-        Assert.Equal(85, fromFile.getItemById(11).value);
-
-        string shipped = FrameDriver.ResourcesFolder;
-        FrameDriver.ResourcesFolder = dir;
-        try
-        {
-            var fromAssets = new IdTagsCollector();
-            SaveManager.LoadBinFromAssets(ref fromAssets, "SortedPlayersByBaseFUTCardOverall");
-            Assert.Equal(85, fromAssets.getItemById(11).value);
-        }
-        finally { FrameDriver.ResourcesFolder = shipped; }
+        string path = Path.Combine(TempDir(), "SortedPlayersByBaseFUTCardOverall.txt");
+        SaveManager.SaveWithBinaryFormatter(shipped, path);
+        var loaded = new IdTagsCollector();
+        SaveManager.LoadWithBinaryFormatter(ref loaded, path);
+        Assert.Equal(shipped.list.Select(t => (t.id, t.value, t.type)), loaded.list.Select(t => (t.id, t.value, t.type)));
     }
 }

@@ -150,7 +150,7 @@ public class ScreenRulesTests
         GameStart.Run();
         SceneManager.LoadScene("SBCBuilder");
         FrameDriver.Step();
-        var sbc = new SquadBuildingChallenge("Test", "Test", "Test", new Squad("Test", Squad.SquadTypes.SquadBuildingChallenge, Formation.list[0]), new List<Requirement>(), false, 0, new List<Pack>());
+        var sbc = new SquadBuildingChallenge("Test", "Test", "Test", new Squad("Test", Squad.SquadTypes.SquadBuildingChallenge, Formation.list[0]), new List<SquadBuildingChallenge.Requirement>(), false, 0, new List<Pack>());
         SBCBuilderBehaviour.sbc = sbc;
         // The screen's Awake sets current; no frame is run, so its Start (the whole screen) is not.
         new GameObject("Main Camera").AddComponent<SBCBuilderBehaviour>();

@@ -267,7 +267,7 @@ public class ServerJobsTests : IDisposable
         Set(element, "id", Convert.ToInt32(global[0]));
         Set(element, "pack", Pack.getById(Convert.ToInt32(global[1])));
         Set(message, "packsStoreElementBehaviour", element);
-        int coins = MenuBehaviour.Coins = 100000;
+        int coins = MenuBehaviour.Coins = 1000000;
         for (int stock = Convert.ToInt32(global[4]); stock > 0; stock--) Drive(message.buyGlobalPack());
         Assert.Equal(coins - Convert.ToInt32(global[4]) * element.PackPrice, MenuBehaviour.Coins);
         Assert.Contains(element.Pack.Id, Initializer.savedData.myPackIds);
