@@ -31,7 +31,7 @@ public static class DevTools
             for (int i = 0; i < empty.Length; i++)
                 SaveManager.SaveWithBinaryFormatter(empty[i], FrameDriver.ResourcesFolder + "/Binaries/" + names[i] + ".txt");
         }
-        Downloader.startCounter = isBase ? 58830 : 58935;
+        Downloader.startCounter = isBase ? 58829 : 58935;
         Downloader.finalCounter = isBase ? 58935 : 59011;
         new GameObject("Downloader").AddComponent<Downloader>();
         RunUntilPrinted(600, "Done");
@@ -75,9 +75,9 @@ public static class DevTools
             new GameObject("XmlsDownloader").AddComponent<XmlsDownloader>();
             RunUntilPrinted(30, "Finished Uploading", "Invalid", "Empty", "error");
         }
-        Directory.CreateDirectory(Path.Combine(repo, "src", "Resources", "Binaries"));
+        string binaries = Directory.CreateDirectory(Path.Combine(repo, "src", "Resources", "Binaries")).FullName;
         foreach (string file in Directory.GetFiles(Downloader.path + "Xmls", "*.txt"))
-            File.Copy(file, Path.Combine(repo, "src", "Resources", "Binaries", Path.GetFileName(file)), true);
+            File.Copy(file, Path.Combine(binaries, Path.GetFileName(file)), true);
         // The update files the start reads; the whole pack collections are only the crawler's own state.
         foreach (string file in isBase ? new string[0] : Directory.GetFiles(Downloader.path, "*.txt", SearchOption.AllDirectories))
         {

@@ -69,7 +69,7 @@ public class Pack
             new Pack("The Midnight Sun #106 Silvers", "Silver", "1 guaranteed TOTS silver", 8, 10000),
             new Pack("The Midnight Sun #106 Bronzes", "Bronze", "1 guaranteed TOTS bronze", 8, 5000),
             new Pack("World Cup", "WorldCup", "World Cup players", 8, 15000),
-            new Pack("the big 8-6", "WorldCup", "86+ World Cup players", 3, 50000),
+            new Pack("the big 8-6", "WorldCup", "1 86+ World Cup player", 1, 50000),
             new Pack("middle Icon", "WorldCup", "82+ World Cup players with a chance of a World Cup icon", 5, 40000),
             new Pack("Icon Mania", "Icon", "1 guaranteed World Cup icon", 5, 150000),
             new Pack("Flashback", "Special", "1 guaranteed Flashback player", 5, 30000),

@@ -1474,6 +1474,8 @@ public class PackAnimationBehaviour : MonoBehaviour
         {
             PackOpenerBehaviour.current.hasToReturnToMyPacks = true;
         }
+        if (Initializer.savedData.globalLRPurchasedPackId == Initializer.savedData.packIdToOpen)
+            Initializer.savedData.globalLRPurchasedPackId = -1;
         Initializer.savedData.packIdToOpen = Initializer.savedData.standardPackId;
         // The save comes last, so every change above is written in one go.
         SaveManager.EncryptedSave<SavesData>(Initializer.savedData, SavesData.EncryptedDataPath);

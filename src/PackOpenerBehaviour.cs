@@ -272,7 +272,7 @@ public class PackOpenerBehaviour : MonoBehaviour
             // of 25 standard packs, and only while daily views remain.
             if (packCounter == 5 || packCounter == 10 || packCounter == 15 || packCounter == 20)
                 {
-                if (PlayAd.IsReady)
+                if (PlayAd.IsReady && PackTransform != null)
                     {
                     Transform watchVideoButton = PackTransform.Find("WatchVideoButton");
                     watchVideoButton.gameObject.SetActive(true);

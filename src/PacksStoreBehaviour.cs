@@ -269,12 +269,12 @@ public class PacksStoreBehaviour : MonoBehaviour
                 this.NoPacksText.gameObject.SetActive(true);
                 this.NoPacksText.GetComponent<Text>().text = "Connection error";
             }
-            this.StorePacksButton.GetComponent<Button>().onClick.AddListener(delegate
-            {
-                PacksStoreBehaviour.packsStoreMode = PacksStoreModes.Store;
-                this.refresh();
-            });
             yield return null;
         }
+        this.StorePacksButton.GetComponent<Button>().onClick.AddListener(delegate
+        {
+            PacksStoreBehaviour.packsStoreMode = PacksStoreModes.Store;
+            this.refresh();
+        });
     }
 }

@@ -276,7 +276,7 @@ public class PacksStoreMessageBackgroundBehaviour : MonoBehaviour {
                                     MessageOkButton.Find("Text").GetComponent<Text>().text = "Go open it";
                                     MessageOkButton.GetComponent<Button>().onClick.RemoveAllListeners();
                                     MessageOkButton.GetComponent<Button>().onClick.AddListener(delegate {
-                                        Initializer.savedData.packIdToOpen = packsStoreElementBehaviour.Pack.Id;
+                                        Initializer.savedData.packIdToOpen = Initializer.savedData.globalLRPurchasedPackId;
                                         PacksStoreElementBehaviour = null;
                                         SceneManager.LoadScene("PackOpener");
                                     });

@@ -12,7 +12,7 @@ public class SimpleMatch : Match
         // first, is the draft's own team rather than a copy, so its edits reach the match.
         for (int i = 0; i < matchTeams.Length; i++)
         {
-            matchTeams[i] = new MatchTeam(this, tag.matchTeamTags[i]);
+            matchTeams[i] = new MatchTeam(this, tag.matchTeamTags[i], i == 0 ? team : null);
         }
 
         isMatchEnded = tag.isMatchEnded;

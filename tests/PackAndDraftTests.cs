@@ -15,7 +15,7 @@ public class PackAndDraftTests
         {
             string[] parts = spec.Split(':');
             Transform t = r;
-            foreach (string n in parts[0].Split('/'))
+            foreach (string n in parts[0].Split(new[] { '/' }, System.StringSplitOptions.RemoveEmptyEntries))
             {
                 Transform c = t.Find(n);
                 if (c == null) { c = new GameObject(n).transform; c.SetParent(t); }
@@ -152,5 +152,87 @@ public class PackAndDraftTests
         if (draft.Wons < 4) Assert.Equal(0, credits);
         Assert.Null(DraftMenuBehaviour.draft);
         Assert.False(Initializer.savedData.existsSavedDraft());
+    }
+
+    // The PackStore scene's objects that PacksStoreBehaviour finds by name.
+    static Transform Store(params string[] more) => Ui("PackStore", new[] { "Canvas/Background", "Canvas/Layout/WatchVideoButton:Button",
+        "Canvas/Layout/WatchVideoButton/Quantity:Text", "Canvas/Layout/Buttons/StorePacksButton:Button", "Canvas/Layout/Buttons/LightningRoundsButton:Button",
+        "Canvas/Layout/Buttons/MyPacksText", "Canvas/Layout/PacksScrollRect/PacksLayout", "Canvas/Layout/PacksScrollRect/NoPacksText:Text" }.Concat(more).ToArray());
+
+    [Fact]
+    public void GoOpenItOpensThePurchasedGlobalPack()
+    {
+        GameStart.Run();
+        Initializer.savedData.Coins = 1000000;
+        Initializer.savedData.globalLRPurchasedPackId = 96;
+        PacksStoreBehaviour.packsStoreMode = PacksStoreBehaviour.PacksStoreModes.LightningRounds;
+        string box = "Canvas/MessageBackground/MessageBox/";
+        Transform store = Store("Canvas/MessageBackground:Button", "Canvas/MessageBackground/CounterMessageBox", box + "Text:Text", box + "OkButton:Button",
+            box + "OkButton/Text:Text", box + "CancelButton:Button", box + "CancelButton/Text:Text", "Canvas/MessageBackground:PacksStoreMessageBackgroundBehaviour");
+        store.gameObject.AddComponent<PacksStoreBehaviour>().timer = new Timer("2018|06|01|12|00|00");
+        Transform element = Ui("PackElement", ":Button,Image", "PackImage/Image0:Image", "PackImage/Image1:Image", "TextsLayout/PackName:Text",
+            "TextsLayout/Description:Text", "TextsLayout/Size/Text:Text", "TextsLayout/Price/Text:Text", "LightningRound/Time/Text:Text",
+            "LightningRound/Discount/Text:Text", "LightningRound/Quantity/Text:Text");
+        element.gameObject.AddComponent<PacksStoreElementBehaviour>().build(Pack.getById(8), new List<string> { "7", "1", "0", "3", "2018|06|02|12|00|00" });
+        element.GetComponent<Button>().onClick.Invoke();
+        Button ok = store.Find("Canvas/MessageBackground/MessageBox/OkButton").GetComponent<Button>();
+        ok.onClick.Invoke();
+        ok.onClick.Invoke();
+        Assert.Equal(96, Initializer.savedData.packIdToOpen);
+    }
+
+    [Fact]
+    public void StoreTabReopensAfterLightningRoundsCannotBeShown()
+    {
+        GameStart.Run();
+        Initializer.connectionError = true;
+        PacksStoreBehaviour.packsStoreMode = PacksStoreBehaviour.PacksStoreModes.LightningRounds;
+        Store().gameObject.AddComponent<PacksStoreBehaviour>();
+        FrameDriver.RunFrames(3);
+        PacksStoreBehaviour.current.StorePacksButton.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(PacksStoreBehaviour.PacksStoreModes.Store, PacksStoreBehaviour.packsStoreMode);
+    }
+
+    // The PackOpener scene's objects that PackOpenerBehaviour finds by name; its Start is not run.
+    static PackOpenerBehaviour Opener(params string[] more)
+    {
+        PackOpenerBehaviour opener = Ui("PackOpener", new[] { "Canvas/Background", "Canvas/PackLayout", "ObscurerCanvas/Obscurer:Image" }.Concat(more).ToArray())
+            .gameObject.AddComponent<PackOpenerBehaviour>();
+        opener.enabled = false;
+        return opener;
+    }
+
+    [Fact]
+    public void KeepingAOneCardGlobalPackLetsAnotherGlobalPackBeBought()
+    {
+        GameStart.Run();
+        Initializer.savedData.packIdToOpen = Initializer.savedData.globalLRPurchasedPackId = 96;
+        Initializer.savedData.myPackIds.Add(96);
+        FUTCard card = Initializer.futCardsCollection.list.First(c => c.PackOpenType == 3);
+        Initializer.savedData.addFutCardToClub(card);
+        PackOpenerBehaviour.packOpenedFUTCardInteractables = new List<FUTCardInteractable> { new FUTCardInteractable(null, card) };
+        string[] face = { "Player:Image,Shadow", "Overall:Text", "Role:Text", "Badge:Image", "Nationality:Image", "ChemistryStyle/ChemistryImage:Image",
+            "ChemistryStyle/ChemistryName:Text", "Name:Text", "LeftStatsNames:Text", "RightStatsNames:Text", "LeftStatsValues:Text", "RightStatsValues:Text" };
+        Transform pack = Opener(new[] { "Canvas/Pack/PackSideA:Image", "Canvas/Pack/PackSideB:Image", "Canvas/Pack/TouchText:Text", "Canvas/Pack/SavePackButton:Button",
+            "Canvas/Pack/CardNormal:Image,FUTCardNormalBehaviour" }.Concat(face.Select(f => "Canvas/Pack/CardNormal/" + f)).ToArray()).transform.Find("Canvas/Pack");
+        pack.Find("SavePackButton").gameObject.SetActive(false);
+        pack.gameObject.AddComponent<PackAnimationBehaviour>();
+        Assert.True(FrameDriver.RunUntil(() => pack.Find("SavePackButton").gameObject.activeSelf));
+        pack.Find("SavePackButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(Initializer.savedData.duplicateFutCardsIds.itemExistsInList(card.Id));
+        Assert.DoesNotContain(96, Initializer.savedData.myPackIds);
+        Assert.Equal(-1, Initializer.savedData.globalLRPurchasedPackId);
+    }
+
+    [Fact]
+    public void RebuildAfterANonStandardPackOnAnAdTurnDoesNotThrow()
+    {
+        GameStart.Run();
+        Initializer.savedData.videoToShowToday = 1;
+        PackOpenerBehaviour.packCounter = 5;
+        PackOpenerBehaviour.packOpenedFUTCardInteractables = new List<FUTCardInteractable>();
+        PackOpenerBehaviour opener = Opener();
+        opener.hasToReturnToMyPacks = true;
+        Assert.Null(Record.Exception(() => opener.startReBuild()));
     }
 }

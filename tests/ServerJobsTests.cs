@@ -156,6 +156,7 @@ public class ServerJobsTests : IDisposable
         Assert.Equal("No results found", Text(search.ResultsStatusText));
     }
 
+    // Issue 10 item 12: a player with no version of the chosen card type sent "AND ()", invalid SQL.
     [Fact]
     public void SearchForAPlayerWithoutTheChosenCardTypeFindsNothing()
     {
@@ -204,8 +205,7 @@ public class ServerJobsTests : IDisposable
     public void ListSellAndRemoveTheSoldItem()
     {
         var overview = Overview(TransferListBehaviour.Modes.TransferList);
-        FUTCard card = Initializer.futCardsCollection.list[0];
-        TransferList.TransferListTag tlt = List(overview, card, 200, 1000);
+        TransferList.TransferListTag tlt = List(overview, Initializer.futCardsCollection.list[0], 200, 1000);
 
         int coins = MenuBehaviour.Coins;
         Offer(tlt.transferItemTag, 1000, "rival-device");

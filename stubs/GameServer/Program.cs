@@ -5,7 +5,7 @@
 // Run:   dotnet run --project stubs/GameServer -- [port, 8088] [dataFolder] [packsFolder] [seedFile]
 // Tests: using var server = GameServer.Server.Start(0);  // 0 = a free port; server.Address, ClockAhead; Dispose stops it.
 //        Start(int port, string dataFolder = null, string packsFolder = null, string seedFile = null): the defaults are
-//        a new temporary folder, stubs/GameServer/packs and stubs/GameServer/seed.txt.
+//        a new temporary folder (deleted when stopped), stubs/GameServer/packs and stubs/GameServer/seed.txt.
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -31,6 +31,7 @@ public sealed class Server : IDisposable
     readonly WebApplication app;
     readonly string data, packs;
     readonly string[] seed;
+    readonly bool temporary;
     public int Port { get; }
     public TimeSpan ClockAhead; // how far this server's clock runs ahead of the machine's (tests move time with it)
     DateTime Now => DateTime.Now + ClockAhead;
@@ -47,6 +48,7 @@ public sealed class Server : IDisposable
 
     Server(int port, string dataFolder, string packsFolder, string seedFile, [CallerFilePath] string source = "")
     {
+        temporary = dataFolder == null;
         data = dataFolder ?? Directory.CreateTempSubdirectory("GameServer").FullName;
         packs = packsFolder ?? Path.Combine(Path.GetDirectoryName(source), "packs");
         seed = File.ReadAllLines(seedFile ?? Path.Combine(Path.GetDirectoryName(source), "seed.txt"));
@@ -65,6 +67,7 @@ public sealed class Server : IDisposable
         app.StopAsync().GetAwaiter().GetResult();
         ((IDisposable)app).Dispose();
         SqliteConnection.ClearAllPools();
+        if (temporary) Directory.Delete(data, true);
     }
 
     async Task Answer(HttpContext context)
