@@ -146,7 +146,7 @@ public sealed class Server : IDisposable
         long? current = row[2] as long?;
         DateTime end = DateTime.ParseExact((string)row[4], TimeFormat, CultureInfo.InvariantCulture).AddSeconds((long)row[5]);
         if (Now <= end && current != buyNow && (current == null ? bid >= start : bid > current) && bid <= buyNow)
-            Run(c, "UPDATE cards_on_market SET current_bid = $1, bidder_device_id = $2, extra_time = MAX(extra_time, $3) WHERE rowid = $0", row[0], bid, post("bidder_device_id"), int.Parse(post("extra_time")));
+            Run(c, "UPDATE cards_on_market SET current_bid = $1, bidder_device_id = $2, extra_time = $3 WHERE rowid = $0", row[0], bid, post("bidder_device_id"), int.Parse(post("extra_time")));
         return Rows(c, "SELECT * FROM cards_on_market WHERE rowid = $0", row[0]);
     }
 
