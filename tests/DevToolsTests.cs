@@ -82,6 +82,16 @@ public class DevToolsTests
     }
 
     [Fact]
+    public void GiveawayPacksAreSavedByIdWhereTheServerServesThem()
+    {
+        Downloader.path = Folder();
+        GiveawayPack.idCounter = 0;
+        GiveawayPack.setAndSavePacks();
+        GiveawayPack pack = Load<GiveawayPack>("GiveawayPacks/GiveawayPack0.txt");
+        Assert.Equal((GiveawayPack.list[0].title, GiveawayPack.list[0].imageName), (pack.title, pack.imageName));
+    }
+
+    [Fact]
     public void UploadTestPrintsTheFileBack()
     {
         string address = ServerData.address;

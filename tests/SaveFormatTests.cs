@@ -32,6 +32,7 @@ public class SaveFormatTests
     [Fact]
     public void ShippedBinaryDataLoadsAndRoundTrips()
     {
+        UnityEngine.FrameDriver.ResourcesFolder = Path.Combine(GameStart.Repo, "src", "Resources");
         var shipped = new IdTagsCollector();
         SaveManager.LoadBinFromAssets(ref shipped, "SortedPlayersByBaseFUTCardOverall");
         Assert.NotEmpty(shipped.list);

@@ -12,6 +12,7 @@ public class StartTests
         Assert.True(Initializer.connectionError);
         Assert.False(Initializer.iAmACheater);
         Assert.False(TransfersBehaviour.transferMarketAvailability);
+        Assert.Equal(0, Initializer.savedData.videoToShowToday);
         Assert.NotEmpty(Initializer.futCardsCollection.list);
         Assert.NotEmpty(Initializer.packListsCollection.getIndexesListByPackListType(PackListsCollector.PackListTypes.AllGolds));
         Assert.NotEmpty(Initializer.draftListsCollection.clubListsClasses[3]);
@@ -28,6 +29,7 @@ public class StartTests
 
         Assert.False(Initializer.connectionError);
         Assert.True(TransfersBehaviour.transferMarketAvailability);
+        Assert.Equal(5, Initializer.savedData.videoToShowToday);
         var pack = Initializer.savedLists.futCardsPacksCollection.list[0];
         Assert.NotNull(Initializer.futCardsCollection.getItemById(pack.futCardsCollection.list[0].id));
         Assert.NotEmpty(Initializer.savedLists.wcNationsCollection.list);

@@ -139,7 +139,6 @@ namespace UnityEngine.UI
 
         public class OptionData
         {
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
             public string text { get; set; }
         }

@@ -21,7 +21,7 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient client = new HttpClient();
+        static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
         volatile bool done;
         byte[] bytes = new byte[0];
         Texture2D tex;
