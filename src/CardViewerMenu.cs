@@ -144,6 +144,10 @@ public class CardViewerMenu : MonoBehaviour
 
         playerBioRectBehaviour.refresh();
 
+        // The chemistry sliders, dragged or set by a best-combination label, reach the card.
+        GameObject.Find("TeamChemistrySlider").GetComponent<Slider>().onValueChanged.AddListener(delegate (float value) { TeamChemistry = (int)value; });
+        GameObject.Find("PlayerChemistrySlider").GetComponent<Slider>().onValueChanged.AddListener(delegate (float value) { PlayerChemistry = (int)value; });
+
         MenuBehaviour.setBackButtonActive(true);
     }
 

@@ -33,7 +33,7 @@ public class ScreenRulesTests
         var menu = new GameObject("Menu");
         menu.SetActive(false);
         MenuBehaviour.current = menu.AddComponent<MenuBehaviour>();
-        Make(menu, "BackButton", typeof(MenuBackButtonBehaviour));
+        Make(menu, "BackButton", typeof(Button), typeof(MenuBackButtonBehaviour));
         Make(menu, "Bar", typeof(MenuBarManagerBehaviour));
         Make(menu, "Bar/CoinsImage/CoinsText", typeof(Text));
     }
@@ -52,6 +52,8 @@ public class ScreenRulesTests
         foreach (string b in new[] { "PreviousPageButton", "NextPageButton" }) Make(camera, "Canvas/CardsListLayout/ButtonsLayout/" + b, typeof(Button));
         Make(camera, "Canvas/CardsListLayout/ButtonsLayout/PageInputField", typeof(InputField));
         Make(camera, "Canvas/CardsListLayout/CardsListRect/GridLayoutGroup").transform.parent.gameObject.SetActive(false);
+        foreach (string l in new[] { "MyFUTCardsButton", "DuplicateFUTCardsButton", "MySquadsButton" }) Make(camera, "Canvas/MainLayout/" + l + "/QuantityText", typeof(Text)).transform.parent.gameObject.AddComponent<Button>();
+        Make(camera, "Canvas/SquadsListLayout");
         return shown;
     }
 
@@ -104,8 +106,6 @@ public class ScreenRulesTests
         var tagA = new IdTagsCollector.IdTag(a.Id, 3, 0);
         var tagB = new IdTagsCollector.IdTag(b.Id, 2, 0);
         IdTagsCollector shown = MyCards(camera, new List<IdTagsCollector.IdTag> { tagA }, tagB);
-        foreach (string l in new[] { "MyFUTCardsButton", "DuplicateFUTCardsButton", "MySquadsButton" }) Make(camera, "Canvas/MainLayout/" + l + "/QuantityText", typeof(Text)).transform.parent.gameObject.AddComponent<Button>();
-        Make(camera, "Canvas/SquadsListLayout");
         Make(camera, "MessageCanvas/MessageBackground", typeof(Button));
         Make(camera, "MessageCanvas/MessageBackground/MessageBox/Text", typeof(Text));
         Make(camera, "MessageCanvas/MessageBackground/MessageBox/OkayButton", typeof(Button));
@@ -142,6 +142,71 @@ public class ScreenRulesTests
         Assert.Contains(Initializer.savedData.transferList.list, t => t != null && t.futCardId == card.Id);
         Assert.Empty(shown.list);
         Assert.False(Initializer.savedData.duplicateFutCardsIds.itemExistsInList(card.Id));
+    }
+
+    [Fact]
+    public void BackButtonDoesWhatEscapeDoesOnTheScreenShowing()
+    {
+        GameStart.Run();
+        SceneManager.LoadScene("MyCards");
+        FrameDriver.Step();
+        Menu();
+        var camera = new GameObject("Main Camera");
+        MyCards(camera, new List<IdTagsCollector.IdTag>(), new IdTagsCollector.IdTag(Initializer.futCardsCollection.list[0].Id, 1, 0));
+        // The collection layout open over the hidden main layout, as MyCardsBehaviour.openLayout(2) leaves it.
+        var collection = Make(camera, "Canvas/CollectionLayout/MainLayout").transform.parent.gameObject;
+        collection.AddComponent<MyCardsCollectionLayoutBehaviour>();
+        MyCardsBehaviour.current.MainLayout.gameObject.SetActive(false);
+        // Only the menu's Awakes run (no frame), so its Start, which needs the whole menu, does not.
+        MenuBehaviour.current.gameObject.SetActive(true);
+
+        MenuBehaviour.current.BackButton.GetComponent<Button>().onClick.Invoke();
+
+        Assert.False(collection.activeSelf);
+        Assert.True(MyCardsBehaviour.current.MainLayout.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void CombinationLabelShowsTheCardAtItsChemistry()
+    {
+        GameStart.Run();
+        SceneManager.LoadScene("CardViewer");
+        FrameDriver.Step();
+        Menu();
+        CardViewerMenu.FUTCardInteractable = new FUTCardInteractable(null, Initializer.futCardsCollection.list.Find(c => c.AreStatsAvailable && !c.IsGoalkeeper));
+        GameObject card = Make(new GameObject("Main Camera"), "Canvas/CardNormal", typeof(Image));
+        foreach (string t in new[] { "Overall", "Role", "Name", "LeftStatsNames", "RightStatsNames", "LeftStatsValues", "RightStatsValues", "ChemistryStyle/ChemistryName" }) Make(card, t, typeof(Text));
+        foreach (string i in new[] { "Badge", "Nationality", "ChemistryStyle/ChemistryImage" }) Make(card, i, typeof(Image));
+        Make(card, "Player", typeof(Image), typeof(Shadow));
+        card.AddComponent<FUTCardNormalBehaviour>();
+        // The screen is built inactive, so every Awake runs once all of it is there.
+        var screen = new GameObject("CardViewer");
+        screen.SetActive(false);
+        screen.AddComponent<CardViewerMenu>();
+        Make(screen, "ChemistryStylesDropdown", typeof(Dropdown), typeof(ChemistryStyleDropdownBehaviour));
+        Make(screen, "RolesDropdown", typeof(Dropdown), typeof(RolesDropdownBehaviour)).GetComponent<Dropdown>().captionText = Make(screen, "RolesDropdown/Label", typeof(Text)).GetComponent<Text>();
+        for (int i = 0; i < 29; i++)
+            foreach (string t in new[] { "Stat{0}/StatValue", "Stat{0}/ValueIncrease", "Attribute{0}/AttributeValue", "Attribute{0}/ValueIncrease", "GKAttribute{0}/AttributeValue", "GKAttribute{0}/ValueIncrease" })
+                Make(screen, "StatsScrollRect/Content/" + string.Format(t, i), typeof(Text));
+        screen.transform.Find("StatsScrollRect").gameObject.AddComponent<StatsScrollRectBehaviour>();
+        foreach (string t in new[] { "Club/Name", "League/Name", "Nation/Name", "SkillMoves/Value", "WeakFoot/Value", "StrongFoot/Value", "Age/Value", "Height/Value", "Workrates/Value" }) Make(screen, "PlayerBioRect/LayoutGroup/" + t, typeof(Text));
+        foreach (string i in new[] { "Club/Badge", "League/Logo", "Nation/Flag" }) Make(screen, "PlayerBioRect/LayoutGroup/" + i, typeof(Image));
+        screen.transform.Find("PlayerBioRect").gameObject.AddComponent<PlayerBioRectBehaviour>();
+        foreach (string o in new[] { "ChemistryRect", "MenusLayout", "BestCombinationsRect/LayoutGroup", "BestCombinationsRect/Text" }) Make(screen, o);
+        foreach (string o in new[] { "TeamChemistrySlider", "PlayerChemistrySlider" }) Make(screen, o, typeof(Slider));
+        Button calculate = Make(screen, "CalculateButton", typeof(Button), typeof(CalculateChemistryCombinationButtonBehaviour)).GetComponent<Button>();
+        var label = new GameObject("CombinationLabel");
+        label.SetActive(false);
+        foreach (string t in new[] { "Role", "ChemistryStyle", "Overall", "BestConditions" }) Make(label, t, typeof(Text));
+        FrameDriver.Prefabs["Prefabs/ChemistryCombination/CombinationLabel"] = label;
+        screen.SetActive(true);
+        FrameDriver.Step();
+
+        calculate.onClick.Invoke();
+        ChemistryCombination best = CardViewerMenu.FUTCardInteractable.ChemistryCombinations[0];
+        screen.transform.Find("BestCombinationsRect/LayoutGroup").GetChild(0).GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(Mathf.RoundToInt(best.Overall).ToString(), card.transform.Find("Overall").GetComponent<Text>().text);
     }
 
     [Fact]

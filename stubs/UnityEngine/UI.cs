@@ -189,7 +189,20 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value { get; set; }
+        float v;
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public class SliderEvent : UnityEvent<float> { }
+
+        public float value
+        {
+            get => v;
+            set
+            {
+                if (v == value) return;
+                v = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 
     public class ScrollRect : UIBehaviour

@@ -19,6 +19,9 @@ namespace UnityEngine
         public static RuntimePlatform Platform = RuntimePlatform.Android;
         public static float FrameSeconds = 1f / 30f;
 
+        // Prefabs are engine assets, not written here: a test may build one and name it by its Resources path.
+        public static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
+
         internal static double clock;
         internal static int frame;
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -97,6 +100,7 @@ namespace UnityEngine
             toDestroy.Clear();
             sceneToLoad = activeScene = null;
             PlayerPrefs.values.Clear();
+            Prefabs.Clear();
         }
     }
 
@@ -470,6 +474,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             if (typeof(T) == typeof(TextAsset) || typeof(T) == typeof(Object)) return LoadText(path) as T;
+            if (typeof(T) == typeof(GameObject)) return FrameDriver.Prefabs.GetValueOrDefault(path) as T;
             if (typeof(T) != typeof(Sprite) && typeof(T) != typeof(Texture2D) && typeof(T) != typeof(Font)) return null;
             if (!art.TryGetValue((typeof(T), path), out var o))
             {
