@@ -97,7 +97,10 @@ public class FUTCardInteractable
     /// </summary>
     public int Loyalty { get { if (FUTCard != null) return loyalty;
             else return 0;
-        } set { loyalty = value; } }
+        } set { loyalty = value;
+            if(Squad != null)
+                Squad.refreshTeamChemistry();
+        } }
     /// <summary>
     /// The clamp to 0–100 only applies to the stored value. When in a squad, the squad's figure is
     /// returned unclamped.

@@ -29,6 +29,7 @@ public class SquadVisualizationBehaviour : MonoBehaviour {
 			SquadBuilderBehaviour.Squad.refreshTeamChemistry();
 			sqbb.refreshSlbs();
 			sqbb.refreshSsbs();
+			sqbb.refreshLabel();
 		});
 	}
 

@@ -52,6 +52,16 @@ public class SquadTests
     }
 
     [Fact]
+    public void LoyaltyOfAStarterCountsInTheTeamChemistry()
+    {
+        GameStart.Run();
+        Squad squad = Build(Squad.SquadTypes.Normal, FourFourTwo(101), Formation.list[1]);
+        // In the 4-3-3 the RM plays CM (5): loyalty gives him one more.
+        squad.SquadSlots[5].FUTCardInteractable.Loyalty = 1;
+        Assert.Equal(90, squad.RealTeamChemistry);
+    }
+
+    [Fact]
     public void SBCRequirementsCheckTheSquad()
     {
         GameStart.Run();

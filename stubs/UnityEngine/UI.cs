@@ -14,6 +14,8 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> listeners = new List<Delegate>();
         public void RemoveAllListeners() => listeners.Clear();
+        // As in Unity, a listener whose target is a destroyed Object is not invoked.
+        internal IEnumerable<T> Live<T>() => listeners.ToList().Where(l => !(l.Target is UnityEngine.Object o) || o != null).Cast<T>();
     }
 
     public class UnityEvent : UnityEventBase
@@ -21,7 +23,7 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => listeners.Add(call);
         public void Invoke()
         {
-            foreach (UnityAction l in listeners.ToList()) l();
+            foreach (UnityAction l in Live<UnityAction>()) l();
         }
     }
 
@@ -30,7 +32,7 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> l in listeners.ToList()) l(arg0);
+            foreach (UnityAction<T0> l in Live<UnityAction<T0>>()) l(arg0);
         }
     }
 }
