@@ -37,7 +37,10 @@ public static class DevTools
         RunUntilPrinted(600, "Done");
         if (isBase)
         {
-            // The first base holds every crawled card and bio, the packs merged in by saveAll.
+            // The first base holds every crawled card and bio, the packs merged in by saveAll. The pages list the player's later
+            // cards too; the base, crawled before they came out, names only its own cards.
+            foreach (PlayerBio playerBio in Downloader.playerBiosCollection.list)
+                playerBio.versions = Array.FindAll(playerBio.versions, id => Downloader.futCardsCollection.getItemById(id) != null);
             SaveManager.SaveWithBinaryFormatter(Downloader.futCardsCollection, Downloader.path + "Xmls/FUTCardsCollection.txt");
             SaveManager.SaveWithBinaryFormatter(Downloader.playerBiosCollection, Downloader.path + "Xmls/PlayerBiosCollection.txt");
         }
@@ -76,7 +79,7 @@ public static class DevTools
             RunUntilPrinted(30, "Finished Uploading", "Invalid", "Empty", "error");
         }
         string binaries = Directory.CreateDirectory(Path.Combine(repo, "src", "Resources", "Binaries")).FullName;
-        foreach (string file in Directory.GetFiles(Downloader.path + "Xmls", "*.txt"))
+        foreach (string file in isBase ? Directory.GetFiles(Downloader.path + "Xmls", "*.txt") : new string[0])
             File.Copy(file, Path.Combine(binaries, Path.GetFileName(file)), true);
         // The update files the start reads; the whole pack collections are only the crawler's own state.
         foreach (string file in isBase ? new string[0] : Directory.GetFiles(Downloader.path, "*.txt", SearchOption.AllDirectories))
