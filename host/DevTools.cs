@@ -2,6 +2,7 @@
 // upload test, the game server stand-in. The id ranges are those of stubs/PlayerPages/players.txt.
 //   dotnet run --project host -- devtools base   crawls the base cards from empty collections and writes the base
 //   dotnet run --project host -- devtools        crawls the updates on that base, runs the other tools, writes the data
+// The crawler reads the stand-in at --pages (default http://127.0.0.1:8089/).
 // The base collections go to src/Resources/Binaries, the update files to stubs/GameServer/packs.
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ public static class DevTools
         while (!File.Exists(Path.Combine(repo, "Assembly-CSharp.csproj")))
             repo = Path.GetDirectoryName(repo);
         Downloader.path = Path.Combine(Path.GetTempPath(), "devtools", isBase ? "base" : "updates") + "/";
+        Downloader.pagesHost = Downloader.imagesHost = Program.Arg(args, "--pages") ?? "http://127.0.0.1:8089/";
         if (Directory.Exists(Downloader.path))
             Directory.Delete(Downloader.path, true);
         foreach (string folder in new[] { "Xmls", "Players", "Clubs", "Nations", "Leagues", "WorldCup/Players", "WorldCup/Clubs", "WorldCup/Nations", "WorldCup/Leagues" })

@@ -146,8 +146,8 @@ public class Downloader : MonoBehaviour
 	}
 	// The developer tools' settings: output folder, player-pages host and image host.
 	public static string path = "DevToolsOutput/";
-	public static string pagesHost = "http://127.0.0.1:8089/";
-	public static string imagesHost = "http://127.0.0.1:8089/";
+	public static string pagesHost = "https://www.futhead.com/";
+	public static string imagesHost = "https://futhead.cursecdn.com/";
 	public static PlayerBiosCollector playerBiosCollection;
 	public static NationsCollector nationsCollection;
 	public static ClubsCollector clubsCollection;
