@@ -14,6 +14,7 @@ public class StartTests
         Assert.False(TransfersBehaviour.transferMarketAvailability);
         Assert.Equal(0, Initializer.savedData.videoToShowToday);
         Assert.NotEmpty(Initializer.futCardsCollection.list);
+        Assert.DoesNotContain(Initializer.playerBiosCollection.list, pb => pb.Versions.Contains(null));
         Assert.NotEmpty(Initializer.packListsCollection.getIndexesListByPackListType(PackListsCollector.PackListTypes.AllGolds));
         Assert.NotEmpty(Initializer.draftListsCollection.clubListsClasses[3]);
         Assert.Equal(FrameDriver.DeviceUniqueIdentifier, Initializer.savedData.deviceId);
@@ -32,6 +33,7 @@ public class StartTests
         Assert.Equal(5, Initializer.savedData.videoToShowToday);
         var pack = Initializer.savedLists.futCardsPacksCollection.list[0];
         Assert.NotNull(Initializer.futCardsCollection.getItemById(pack.futCardsCollection.list[0].id));
+        Assert.DoesNotContain(Initializer.playerBiosCollection.list, pb => pb.Versions.Contains(null));
         Assert.NotEmpty(Initializer.savedLists.wcNationsCollection.list);
         Assert.NotEmpty(SquadBuildingChallengesGroup.list);
         Assert.True(Initializer.hasNewSBCGsBeenAdded);
