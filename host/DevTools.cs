@@ -2,6 +2,7 @@
 // upload test, the game server stand-in. The id ranges are those of stubs/PlayerPages/players.txt.
 //   dotnet run --project host -- devtools base   crawls the base cards from empty collections and writes the base
 //   dotnet run --project host -- devtools        crawls the updates on that base, runs the other tools, writes the data
+// The crawler reads the stand-in at --pages (default http://127.0.0.1:8089/).
 // The base collections go to src/Resources/Binaries, the update files to stubs/GameServer/packs.
 using System;
 using System.Collections.Generic;
@@ -17,6 +18,7 @@ public static class DevTools
         while (!File.Exists(Path.Combine(repo, "Assembly-CSharp.csproj")))
             repo = Path.GetDirectoryName(repo);
         Downloader.path = Path.Combine(Path.GetTempPath(), "devtools", isBase ? "base" : "updates") + "/";
+        Downloader.pagesHost = Downloader.imagesHost = Program.Arg(args, "--pages") ?? "http://127.0.0.1:8089/";
         if (Directory.Exists(Downloader.path))
             Directory.Delete(Downloader.path, true);
         foreach (string folder in new[] { "Xmls", "Players", "Clubs", "Nations", "Leagues", "WorldCup/Players", "WorldCup/Clubs", "WorldCup/Nations", "WorldCup/Leagues" })
@@ -37,7 +39,10 @@ public static class DevTools
         RunUntilPrinted(600, "Done");
         if (isBase)
         {
-            // The first base holds every crawled card and bio, the packs merged in by saveAll.
+            // The first base holds every crawled card and bio, the packs merged in by saveAll. The pages list the player's later
+            // cards too; the base, crawled before they came out, names only its own cards.
+            foreach (PlayerBio playerBio in Downloader.playerBiosCollection.list)
+                playerBio.versions = Array.FindAll(playerBio.versions, id => Downloader.futCardsCollection.getItemById(id) != null);
             SaveManager.SaveWithBinaryFormatter(Downloader.futCardsCollection, Downloader.path + "Xmls/FUTCardsCollection.txt");
             SaveManager.SaveWithBinaryFormatter(Downloader.playerBiosCollection, Downloader.path + "Xmls/PlayerBiosCollection.txt");
         }
@@ -76,7 +81,7 @@ public static class DevTools
             RunUntilPrinted(30, "Finished Uploading", "Invalid", "Empty", "error");
         }
         string binaries = Directory.CreateDirectory(Path.Combine(repo, "src", "Resources", "Binaries")).FullName;
-        foreach (string file in Directory.GetFiles(Downloader.path + "Xmls", "*.txt"))
+        foreach (string file in isBase ? Directory.GetFiles(Downloader.path + "Xmls", "*.txt") : new string[0])
             File.Copy(file, Path.Combine(binaries, Path.GetFileName(file)), true);
         // The update files the start reads; the whole pack collections are only the crawler's own state.
         foreach (string file in isBase ? new string[0] : Directory.GetFiles(Downloader.path, "*.txt", SearchOption.AllDirectories))
