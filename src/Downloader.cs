@@ -145,7 +145,7 @@ public class Downloader : MonoBehaviour
 		}
 	}
 	// The developer tools' settings: output folder, player-pages host and image host.
-	public static string path = "DevToolsOutput/";
+	public static string path = "C:/Users/user/Desktop/Chemistry Master Project/Databases/CM18New/";
 	public static string pagesHost = "https://www.futhead.com/";
 	public static string imagesHost = "https://futhead.cursecdn.com/";
 	public static PlayerBiosCollector playerBiosCollection;
