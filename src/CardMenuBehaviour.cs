@@ -90,10 +90,11 @@ public class CardMenuBehaviour : MonoBehaviour
                 squadSlotBehaviour.SquadSlot.FUTCardInteractable.Loyalty = 1;
                 layoutButtons[3].Find("Image").GetComponent<Image>().enabled = true;
             }
-            // Both the slot and this menu's card are refreshed so the loyalty change shows in both
-            // places.
+            // The slot, this menu's card and the pitch's label are refreshed so the loyalty change
+            // shows in all three places.
             squadSlotBehaviour.refresh();
             FUTCardNormalBehaviour.refreshDetails();
+            SquadBuilderBehaviour.current.refreshLabel();
         });
         layoutButtons[4].GetComponent<Button>().onClick.AddListener(delegate {
             // Passing null empties the slot; the menu then hides and removes itself, as close()
