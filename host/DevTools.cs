@@ -46,7 +46,7 @@ public static class DevTools
             SaveManager.SaveWithBinaryFormatter(Downloader.futCardsCollection, Downloader.path + "Xmls/FUTCardsCollection.txt");
             SaveManager.SaveWithBinaryFormatter(Downloader.playerBiosCollection, Downloader.path + "Xmls/PlayerBiosCollection.txt");
         }
-        // Each bio with its base card's overall and card type, highest first; the pack lists are made again with them.
+        // Each bio with its base card's overall and card type, highest first; the base's pack lists are made again with them.
         Initializer.futCardsCollection = Downloader.futCardsCollection;
         IdTagsCollector sorted = new IdTagsCollector();
         foreach (PlayerBio playerBio in Downloader.playerBiosCollection.list)
@@ -57,7 +57,17 @@ public static class DevTools
         }
         sorted.list.Sort((x, y) => y.value.CompareTo(x.value));
         SaveManager.SaveWithBinaryFormatter(sorted, Downloader.path + "Xmls/SortedPlayersByBaseFUTCardOverall.txt");
-        PackListsCollector.createAndSave(Downloader.futCardsCollection, sorted);
+        // The update's pack lists index what the client holds: the shipped cards with the packs merged in as the start merges
+        // them, and the shipped sorted players.
+        FUTCardsCollector cards = Downloader.futCardsCollection;
+        if (!isBase)
+        {
+            cards = new FUTCardsCollector();
+            SaveManager.LoadBinFromAssets(ref cards, "FUTCardsCollection");
+            cards.addFutCardsPacks(Downloader.futCardsPacksCollection);
+            sorted = Downloader.playerBiosIdTagsCollection;
+        }
+        PackListsCollector.createAndSave(cards, sorted);
         Console.WriteLine("cards " + Downloader.futCardsCollection.list.Count + " (" + Downloader.futCardsPacksCollection.list.Count + " packs), bios "
             + Downloader.playerBiosCollection.list.Count + ", clubs " + Downloader.clubsCollection.list.Count + ", leagues " + Downloader.leaguesCollection.list.Count
             + ", nations " + Downloader.nationsCollection.list.Count + ", World Cup nations " + Downloader.wcNationsCollection.list.Count);

@@ -46,6 +46,25 @@ public class StartTests
     }
 
     [Fact]
+    public void ServedPackListsPointAtTheClientsCardsAndSortedPlayers()
+    {
+        using (var server = GameServer.Server.Start(0))
+            GameStart.Run(server.Address);
+
+        Assert.NotNull(Initializer.savedLists.packListsCollection);
+        // The rule extractListFUTCards rests on: each chance is a sorted player with a card at one of the type's indexes.
+        foreach (PackListsCollector.PackListTypes type in System.Enum.GetValues(typeof(PackListsCollector.PackListTypes)))
+        {
+            int[] indexes = Initializer.packListsCollection.getIndexesListByPackListType(type);
+            foreach (int chance in Initializer.packListsCollection.getChancesListByPackListType(type))
+            {
+                Assert.InRange(chance, 0, Initializer.playerBiosIdTagsCollection.list.Count - 1);
+                Assert.Contains(indexes, i => Initializer.futCardsCollection.list[i].playerBioId == Initializer.playerBiosIdTagsCollection.list[chance].id);
+            }
+        }
+    }
+
+    [Fact]
     public void SaveFromAnotherDeviceMakesACheater()
     {
         string device = FrameDriver.DeviceUniqueIdentifier, folder;
