@@ -226,4 +226,42 @@ public class ScreenRulesTests
 
         Assert.True(Initializer.savedData.mySbcsCollection.itemExistsInList(sbc.Id));
     }
+
+    [Fact]
+    public void LoyaltyTickShowsTheNewTeamChemistryOnThePitch()
+    {
+        GameStart.Run();
+        var squad = new Squad("Test", Squad.SquadTypes.Normal, Formation.list[0]);
+        squad.setFutCard(squad.SquadSlots[0], Initializer.futCardsCollection.list[0]);
+        // Set before any builder exists, so the setter has no screen to rebuild.
+        SquadBuilderBehaviour.Squad = squad;
+        var camera = new GameObject("Main Camera");
+        Make(camera, "Canvas/Pitch/Label/Rating/Value", typeof(Text));
+        Text chemistry = Make(camera, "Canvas/Pitch/Label/Chemistry/Value", typeof(Text)).GetComponent<Text>();
+        // The starter's slot, disabled so its Start (which needs a Collider) never runs. Its field is set directly:
+        // the SquadSlot setter would also give the mini card the slot, which then needs the whole card to draw.
+        var slot = new GameObject("SquadSlot");
+        Make(slot, "CardMini", typeof(FUTCardMiniBehaviour));
+        Make(slot, "ChemistryLabel", typeof(Image));
+        foreach (string t in new[] { "Pedestal/Role", "ChemistryLabel/Role", "ChemistryLabel/PlayerChemistry" }) Make(slot, t, typeof(Text));
+        var fsb = slot.AddComponent<SquadSlotBehaviour>();
+        fsb.enabled = false;
+        Set(fsb, "squadSlot", squad.SquadSlots[0]);
+        GameObject menu = Make(camera, "Canvas/CardMenu");
+        for (int i = 0; i < 5; i++) Make(menu, "Layout/Button (" + i + ")", typeof(Button));
+        Make(menu, "Layout/Button (3)/Image", typeof(Image));
+        foreach (string o in new[] { "RoleLayout", "ChemistryStyleLayout" }) Make(menu, o);
+        Make(menu, "DoneButton", typeof(Button));
+        Make(menu, "CardNormal", typeof(FUTCardNormalBehaviour));
+        menu.AddComponent<CardMenuBehaviour>().FSB = fsb;
+        FrameDriver.Step();
+        // The builder's Awake sets current; no further frame runs, so its Start (the whole screen) does not.
+        camera.AddComponent<SquadBuilderBehaviour>().refreshLabel();
+        string before = chemistry.text;
+
+        menu.transform.Find("Layout/Button (3)").GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal(SquadBuilderBehaviour.Squad.TeamChemistry.ToString(), chemistry.text);
+        Assert.NotEqual(before, chemistry.text);
+    }
 }
