@@ -87,10 +87,6 @@ public class Initializer : MonoBehaviour
         SettingsBehaviour.isToCheck = false;
         StayUpdatedBehaviour.isAvailable = false;
         WWWForm form = new WWWForm();
-        form.AddField("server_name_post", ServerData.sN);
-        form.AddField("server_username_post", ServerData.sUn);
-        form.AddField("server_password_post", ServerData.sPw);
-        form.AddField("server_dbName_post", ServerData.sD_b);
         WWW www = new WWW(ServerData.mainUrl + "GetCheckers.php", form);
         yield return www;
         if (string.IsNullOrEmpty(www.error))

@@ -182,10 +182,6 @@ public class PacksStoreBehaviour : MonoBehaviour
         else
         {
             WWWForm wwwForm = new WWWForm();
-            wwwForm.AddField("server_name_post", ServerData.sN);
-            wwwForm.AddField("server_username_post", ServerData.sUn);
-            wwwForm.AddField("server_password_post", ServerData.sPw);
-            wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
             WWW www = new WWW(ServerData.editionUrl + "GetLightningRounds.php", wwwForm);
             yield return www;
             if (string.IsNullOrEmpty(www.error))

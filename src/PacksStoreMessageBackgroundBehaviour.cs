@@ -324,10 +324,6 @@ public class PacksStoreMessageBackgroundBehaviour : MonoBehaviour {
         MessageOkButton.GetComponent<Button>().interactable = false;
         MessageCancelButton.GetComponent<Button>().interactable = false;
         WWWForm form = new WWWForm();
-        form.AddField("server_name_post", ServerData.sN);
-        form.AddField("server_username_post", ServerData.sUn);
-        form.AddField("server_password_post", ServerData.sPw);
-        form.AddField("server_dbName_post", ServerData.sD_tm);
         form.AddField("lightning_round_id", packsStoreElementBehaviour.Id);
         WWW w = new WWW(ServerData.editionUrl + "BuyLightningRoundPack.php", form);
         yield return w;

@@ -1,5 +1,5 @@
 /// <summary>
-/// The game server's addresses and credentials; address is the one setting.
+/// The game server's addresses; address is the one setting. The server keeps its database and its credentials.
 /// GetCheckers.php answers ints split by ';': 0 transfer market open (1) or closed (0),
 /// 1 settings notice (1 shows the badge), 2 live giveaway id (-1 none),
 /// 3 version of the update files under packsUrl (compared with SavesData.lastVersion).
@@ -11,10 +11,4 @@ public class ServerData
     public static string editionUrl { get { return address + "edition/"; } }
     public static string imagesUrl { get { return address + "images/"; } }
     public static string packsUrl { get { return address + "packs/"; } }
-
-    public static string sN = "localhost";
-    public static string sUn = "game";
-    public static string sPw = "game";
-    public static string sD_tm = "transfers";
-    public static string sD_b = "base";
 }

@@ -172,10 +172,6 @@ public class StayUpdatedBehaviour : MonoBehaviour {
 
 	public IEnumerator getLiveEvent() {
 		WWWForm form = new WWWForm();
-		form.AddField("server_name_post", ServerData.sN);
-		form.AddField("server_username_post", ServerData.sUn);
-		form.AddField("server_password_post", ServerData.sPw);
-		form.AddField("server_dbName_post", ServerData.sD_b);
 
 		WWW www = new WWW(ServerData.mainUrl + "GetCheckers.php", form);
 		yield return www;

@@ -61,16 +61,9 @@ public class TransferItemTag {
     return owner_device_id == tit.owner_device_id && transfer_list_index == tit.transfer_list_index && expiration_time == tit.expiration_time && duration == tit.duration;
   }
 
-  static string sqlEscape(string value) {
-    return value == null ? null : value.Replace("'", "''");
-  }
-
-  public string getSQLEqualityString() {
-    if (string.IsNullOrEmpty(owner_device_id)) {
-      return "owner_device_id IS NULL AND transfer_list_index = " + transfer_list_index + " AND expiration_time = '" + sqlEscape(expiration_time) + "' AND duration = " + duration;
-    } else {
-      return "owner_device_id = '" + sqlEscape(owner_device_id) + "' AND transfer_list_index = " + transfer_list_index + " AND expiration_time = '" + sqlEscape(expiration_time) + "' AND duration = " + duration;
-    }
+  // The listing's identity as the server takes it: owner ("" for none), index, expiration time and duration.
+  public string getIdentityString() {
+    return owner_device_id + "/" + transfer_list_index + "/" + expiration_time + "/" + duration;
   }
 
   public Timer getExpirationTimer() {

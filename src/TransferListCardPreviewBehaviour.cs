@@ -707,16 +707,13 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
             TransferList.TransferListTag tlt = transferListItemBehaviour.TransferListTag;
             FUTCard futCard = Initializer.futCardsCollection.getItemById(tlt.futCardId);
 
-            // Create String SQL
-            string sql = "INSERT INTO cards_on_market (owner_device_id, transfer_list_index, fut_card_id, card_id, role_id, nation_id, league_id, club_id, start_price, current_bid, buy_now_price, bidder_device_id, duration, expiration_time, extra_time, has_seller_removed, has_buyer_claimed) VALUES ('" + Initializer.savedData.deviceId + "', " + tlt.id + ", " + futCard.id + ", " + futCard.Card.Id + ", " + futCard.Role.Id + ", " + futCard.PlayerBio.nationId + ", " + futCard.leagueId + ", " + futCard.clubId + ", " + startPrice + ", NULL, " + buyNowPrice + ", NULL, " + duration + ", '" + expTimer.getTimerString() + "', 0, 0, 0)";
+            // Create the listing's values
+            string rows = tlt.id + "/" + futCard.id + "/" + futCard.Card.Id + "/" + futCard.Role.Id + "/" + futCard.PlayerBio.nationId + "/" + futCard.leagueId + "/" + futCard.clubId + "/" + startPrice + "/" + buyNowPrice + "/" + duration + "/" + expTimer.getTimerString();
             
 			// Create POST form
             WWWForm wwwForm = new WWWForm();
-            wwwForm.AddField("server_name_post", ServerData.sN);
-            wwwForm.AddField("server_username_post", ServerData.sUn);
-            wwwForm.AddField("server_password_post", ServerData.sPw);
-            wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
-            wwwForm.AddField("sql", sql);
+            wwwForm.AddField("owner_device_id", Initializer.savedData.deviceId);
+            wwwForm.AddField("rows", rows);
 
             // Send POST to InsertIntoMarket.php
             WWW www = new WWW(ServerData.editionUrl + "InsertIntoMarket.php", wwwForm);
@@ -775,16 +772,12 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         TransferList.TransferListTag tlt = transferListItemBehaviour.TransferListTag;
         FUTCard futCard = Initializer.futCardsCollection.getItemById(tlt.futCardId);
 
-        // Create String SQL
-        string sql = "UPDATE cards_on_market SET has_seller_removed = 1 WHERE " + tlt.transferItemTag.getSQLEqualityString();
+        // Create the listing's identity
+        string listings = tlt.transferItemTag.getIdentityString();
 
         // Create POST form
         WWWForm wwwForm = new WWWForm();
-        wwwForm.AddField("server_name_post", ServerData.sN);
-        wwwForm.AddField("server_username_post", ServerData.sUn);
-        wwwForm.AddField("server_password_post", ServerData.sPw);
-        wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
-        wwwForm.AddField("sql", sql);
+        wwwForm.AddField("listings", listings);
 
         // Send POST to RemoveFromList.php
         WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
@@ -845,16 +838,12 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
 
         if (tlt.transferItemTag != null)
         {
-            // Create String SQL
-            string sql = "UPDATE cards_on_market SET has_seller_removed = 1 WHERE " + tlt.transferItemTag.getSQLEqualityString();
+            // Create the listing's identity
+            string listings = tlt.transferItemTag.getIdentityString();
 
             // Create POST form
             WWWForm wwwForm = new WWWForm();
-            wwwForm.AddField("server_name_post", ServerData.sN);
-            wwwForm.AddField("server_username_post", ServerData.sUn);
-            wwwForm.AddField("server_password_post", ServerData.sPw);
-            wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
-            wwwForm.AddField("sql", sql);
+            wwwForm.AddField("listings", listings);
 
             // Send POST to RemoveFromList.php
             WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
@@ -901,16 +890,13 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         TransferTargetsList.TransferTargetTag ttt = transferListItemBehaviour.TransferTargetTag;
         FUTCard futCard = Initializer.futCardsCollection.getItemById(ttt.transferItemTag.fut_card_id);
 
-        // Create String SQL
-        string sql = "UPDATE cards_on_market SET has_buyer_claimed = 1 WHERE " + ttt.transferItemTag.getSQLEqualityString();
+        // Create the listing's identity
+        string listings = ttt.transferItemTag.getIdentityString();
             
         // Create POST form
         WWWForm wwwForm = new WWWForm();
-        wwwForm.AddField("server_name_post", ServerData.sN);
-        wwwForm.AddField("server_username_post", ServerData.sUn);
-        wwwForm.AddField("server_password_post", ServerData.sPw);
-        wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
-        wwwForm.AddField("sql", sql);
+        wwwForm.AddField("listings", listings);
+        wwwForm.AddField("buyer", 1);
 
         // Send POST to RemoveFromList.php
         WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);

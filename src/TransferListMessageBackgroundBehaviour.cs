@@ -215,10 +215,6 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
         {
             WWWForm wwwForm = new WWWForm();
 
-            wwwForm.AddField("server_name_post", ServerData.sN);
-            wwwForm.AddField("server_username_post", ServerData.sUn);
-            wwwForm.AddField("server_password_post", ServerData.sPw);
-            wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
 
             wwwForm.AddField("owner_device_id", tit.owner_device_id);
             wwwForm.AddField("transfer_list_index", tit.transfer_list_index);
@@ -319,10 +315,6 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
         {
             WWWForm wwwForm = new WWWForm();
 
-            wwwForm.AddField("server_name_post", ServerData.sN);
-            wwwForm.AddField("server_username_post", ServerData.sUn);
-            wwwForm.AddField("server_password_post", ServerData.sPw);
-            wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
 
             wwwForm.AddField("owner_device_id", tit.owner_device_id);
             wwwForm.AddField("transfer_list_index", tit.transfer_list_index);

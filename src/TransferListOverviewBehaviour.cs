@@ -195,25 +195,7 @@ public class TransferListOverviewBehaviour : MonoBehaviour
 
                 if (!timer.error && Array.Exists(Initializer.savedData.transferList.list, tlt => null != tlt && tlt.hasBeenCreated && !tlt.claimed && null != tlt.transferItemTag))
                 {
-                    var sql = "SELECT owner_device_id,"                                            +
-                                   " transfer_list_index,"                                         +
-                                   " fut_card_id,"                                                 +
-                                   " card_id,"                                                     +
-                                   " role_id,"                                                     +
-                                   " nation_id,"                                                   +
-                                   " league_id,"                                                   +
-                                   " club_id,"                                                     +
-                                   " start_price,"                                                 +
-                                   " current_bid,"                                                 +
-                                   " buy_now_price,"                                               +
-                                   " bidder_device_id,"                                            +
-                                   " duration,"                                                    +
-                                   " expiration_time,"                                             +
-                                   " extra_time,"                                                  +
-                                   " has_seller_removed,"                                          +
-                                   " has_buyer_claimed"                                            +
-                              " FROM cards_on_market"                                              +
-                              " WHERE";
+                    var listings = "";
 
                     var isMoreThanOne = false;
                     foreach(var transferListTag in Initializer.savedData.transferList.list)
@@ -224,22 +206,18 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                         {
                             if (isMoreThanOne)
                             {
-                                sql += " OR (" + transferListTag.transferItemTag.getSQLEqualityString() + ")";
+                                listings += ";" + transferListTag.transferItemTag.getIdentityString();
                             }
                             else
                             {
-                                sql += "(" + transferListTag.transferItemTag.getSQLEqualityString() + ")";
+                                listings += transferListTag.transferItemTag.getIdentityString();
                             }
                             isMoreThanOne = true;
                         }
                     }
 
                     WWWForm form = new WWWForm();
-                    form.AddField("server_name_post", ServerData.sN);
-                    form.AddField("server_username_post", ServerData.sUn);
-                    form.AddField("server_password_post", ServerData.sPw);
-                    form.AddField("server_dbName_post", ServerData.sD_tm);
-                    form.AddField("sql", sql);
+                    form.AddField("listings", listings);
                     form.AddField("updated", 1);
                     WWW w = new WWW(ServerData.editionUrl + "SearchCardsInMarket.php", form);
                     yield return w;
@@ -376,25 +354,7 @@ public class TransferListOverviewBehaviour : MonoBehaviour
 
                 if (!timer.error && Initializer.savedData.transferTargetsList.list.Exists(ttt => !ttt.claimed))
                 {
-                    var sql = "SELECT owner_device_id,"                                            +
-                                   " transfer_list_index,"                                         +
-                                   " fut_card_id,"                                                 +
-                                   " card_id,"                                                     +
-                                   " role_id,"                                                     +
-                                   " nation_id,"                                                   +
-                                   " league_id,"                                                   +
-                                   " club_id,"                                                     +
-                                   " start_price,"                                                 +
-                                   " current_bid,"                                                 +
-                                   " buy_now_price,"                                               +
-                                   " bidder_device_id,"                                            +
-                                   " duration,"                                                    +
-                                   " expiration_time,"                                             +
-                                   " extra_time,"                                                  +
-                                   " has_seller_removed,"                                          +
-                                   " has_buyer_claimed"                                            +
-                              " FROM cards_on_market"                                              +
-                              " WHERE";
+                    var listings = "";
                     var isMoreThanOne = false;
                     foreach(var tttl in Initializer.savedData.transferTargetsList.list)
                     {
@@ -402,22 +362,18 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                         {
                             if (isMoreThanOne)
                             {
-                                sql += " OR (" + tttl.transferItemTag.getSQLEqualityString() + ")";
+                                listings += ";" + tttl.transferItemTag.getIdentityString();
                             }
                             else
                             {
-                                sql += "(" + tttl.transferItemTag.getSQLEqualityString() + ")";
+                                listings += tttl.transferItemTag.getIdentityString();
                             }
                             isMoreThanOne = true;
                         }
                     }
 
                     WWWForm form = new WWWForm();
-                    form.AddField("server_name_post", ServerData.sN);
-                    form.AddField("server_username_post", ServerData.sUn);
-                    form.AddField("server_password_post", ServerData.sPw);
-                    form.AddField("server_dbName_post", ServerData.sD_tm);
-                    form.AddField("sql", sql);
+                    form.AddField("listings", listings);
                     form.AddField("updated", 1);
                     WWW w = new WWW(ServerData.editionUrl + "SearchCardsInMarket.php", form);
                     yield return w;
@@ -581,25 +537,7 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                 }
             }
 
-            var sql = "INSERT INTO cards_on_market"                                           +
-                           " (owner_device_id,"                                               +
-                           " transfer_list_index,"                                            +
-                           " fut_card_id,"                                                    +
-                           " card_id,"                                                        +
-                           " role_id,"                                                        +
-                           " nation_id,"                                                      +
-                           " league_id,"                                                      +
-                           " club_id,"                                                        +
-                           " start_price,"                                                    +
-                           " current_bid,"                                                    +
-                           " buy_now_price,"                                                  +
-                           " bidder_device_id,"                                               +
-                           " duration,"                                                       +
-                           " expiration_time,"                                                +
-                           " extra_time,"                                                     +
-                           " has_seller_removed,"                                             +
-                           " has_buyer_claimed)"                                              +
-                      " VALUES ";
+            var rows = "";
 
             var isMoreThanOne = false;
             foreach(var transferListTag in tltsList)
@@ -611,30 +549,26 @@ public class TransferListOverviewBehaviour : MonoBehaviour
 
                 if (isMoreThanOne)
                 {
-                    sql += ", ";
+                    rows += ";";
                 }
 
-                sql += "('" + Initializer.savedData.deviceId                                  + "', "                      +
-                             transferListTag.id.ToString()                                    + ", "                       +
-                             futCard.id.ToString()                                            + ", "                       +
-                             futCard.Card.Id.ToString()                                       + ", "                       +
-                             futCard.Role.Id.ToString()                                       + ", "                       +
-                             futCard.PlayerBio.nationId.ToString()                            + ", "                       +
-                             futCard.leagueId.ToString()                                      + ", "                       +
-                             futCard.clubId.ToString()                                        + ", "                       +
-                             transferItemTag.start_price.ToString()                           + ", NULL, "                 +
-                             transferItemTag.buy_now_price.ToString()                         + ", NULL, "                 +
-                             transferItemTag.duration.ToString()                              + ", '"                      +
-                             newExpirationTimer.getTimerString()                              + "', 0, 0, 0)";
+                rows += transferListTag.id.ToString()                                 + "/"                        +
+                             futCard.id.ToString()                                            + "/"                        +
+                             futCard.Card.Id.ToString()                                       + "/"                        +
+                             futCard.Role.Id.ToString()                                       + "/"                        +
+                             futCard.PlayerBio.nationId.ToString()                            + "/"                        +
+                             futCard.leagueId.ToString()                                      + "/"                        +
+                             futCard.clubId.ToString()                                        + "/"                        +
+                             transferItemTag.start_price.ToString()                           + "/"                        +
+                             transferItemTag.buy_now_price.ToString()                         + "/"                        +
+                             transferItemTag.duration.ToString()                              + "/"                        +
+                             newExpirationTimer.getTimerString();
                 isMoreThanOne = true;
             }
 
             WWWForm form = new WWWForm();
-            form.AddField("server_name_post", ServerData.sN);
-            form.AddField("server_username_post", ServerData.sUn);
-            form.AddField("server_password_post", ServerData.sPw);
-            form.AddField("server_dbName_post", ServerData.sD_tm);
-            form.AddField("sql", sql);
+            form.AddField("owner_device_id", Initializer.savedData.deviceId);
+            form.AddField("rows", rows);
             WWW w = new WWW(ServerData.editionUrl + "InsertIntoMarket.php", form);
             yield return w;
 
@@ -716,25 +650,21 @@ public class TransferListOverviewBehaviour : MonoBehaviour
             }
         }
 
-        var sql = "UPDATE cards_on_market SET has_seller_removed = 1 WHERE ";
+        var listings = "";
 
         var isMoreThanOne = false;
         foreach(var transferListTag in tltsList)
         {
             if (isMoreThanOne)
             {
-                sql += " OR ";
+                listings += ";";
             }
-            sql += "(" + transferListTag.transferItemTag.getSQLEqualityString() + ")";
+            listings += transferListTag.transferItemTag.getIdentityString();
             isMoreThanOne = true;
         }
 
         WWWForm form = new WWWForm();
-        form.AddField("server_name_post", ServerData.sN);
-        form.AddField("server_username_post", ServerData.sUn);
-        form.AddField("server_password_post", ServerData.sPw);
-        form.AddField("server_dbName_post", ServerData.sD_tm);
-        form.AddField("sql", sql);
+        form.AddField("listings", listings);
         WWW w = new WWW(ServerData.editionUrl + "RemoveFromList.php", form);
         yield return w;
 
@@ -820,25 +750,21 @@ public class TransferListOverviewBehaviour : MonoBehaviour
 
         if (isExpired)
         {
-            var sql = "UPDATE cards_on_market SET has_seller_removed = 1 WHERE ";
+            var listings = "";
 
             var isMoreThanOne = false;
             foreach(var transferListTag in tltsList)
             {
                 if (isMoreThanOne)
                 {
-                    sql += " OR ";
+                    listings += ";";
                 }
-                sql += "(" + transferListTag.transferItemTag.getSQLEqualityString() + ")";
+                listings += transferListTag.transferItemTag.getIdentityString();
                 isMoreThanOne = true;
             }
 
             WWWForm form = new WWWForm();
-            form.AddField("server_name_post", ServerData.sN);
-            form.AddField("server_username_post", ServerData.sUn);
-            form.AddField("server_password_post", ServerData.sPw);
-            form.AddField("server_dbName_post", ServerData.sD_tm);
-            form.AddField("sql", sql);
+            form.AddField("listings", listings);
             WWW w = new WWW(ServerData.editionUrl + "RemoveFromList.php", form);
             yield return w;
 
@@ -911,25 +837,22 @@ public class TransferListOverviewBehaviour : MonoBehaviour
             }
         }
 
-        var sql = "UPDATE cards_on_market SET has_buyer_claimed = 1 WHERE ";
+        var listings = "";
 
         var isMoreThanOne = false;
         foreach(var tttskList in tttsList)
         {
             if (isMoreThanOne)
             {
-                sql += " OR ";
+                listings += ";";
             }
-            sql += "(" + tttskList.transferItemTag.getSQLEqualityString() + ")";
+            listings += tttskList.transferItemTag.getIdentityString();
             isMoreThanOne = true;
         }
 
         WWWForm form = new WWWForm();
-        form.AddField("server_name_post", ServerData.sN);
-        form.AddField("server_username_post", ServerData.sUn);
-        form.AddField("server_password_post", ServerData.sPw);
-        form.AddField("server_dbName_post", ServerData.sD_tm);
-        form.AddField("sql", sql);
+        form.AddField("listings", listings);
+        form.AddField("buyer", 1);
         WWW w = new WWW(ServerData.editionUrl + "RemoveFromList.php", form);
         yield return w;
 

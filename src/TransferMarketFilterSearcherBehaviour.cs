@@ -606,28 +606,9 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
         if (!timer.error)
         {
             Timer acceptableTimer = new Timer(timer, 30);
-            string sql = "SELECT " +
-                         "owner_device_id, " +
-                         "transfer_list_index, " +
-                         "fut_card_id, " +
-                         "card_id, " +
-                         "role_id, " +
-                         "nation_id, " +
-                         "league_id, " +
-                         "club_id, " +
-                         "start_price, " +
-                         "current_bid, " +
-                         "buy_now_price, " +
-                         "bidder_device_id, " +
-                         "duration, " +
-                         "expiration_time, " +
-                         "extra_time, " +
-                         "has_seller_removed, " +
-                         "has_buyer_claimed " +
-                         "FROM cards_on_market WHERE " +
-                         "expiration_time > '" + acceptableTimer.getTimerString() + "' AND " +
-                         "fut_card_id <= " + Initializer.futCardsCollection.getLastFutCardId() + " AND " +
-                         "(current_bid IS NULL OR current_bid != buy_now_price)";
+            WWWForm form = new WWWForm();
+            form.AddField("time", acceptableTimer.getTimerString());
+            form.AddField("last_fut_card_id", Initializer.futCardsCollection.getLastFutCardId());
 
             TransferMarketFilterSearcher tmfs = TransferMarketFilterSearcher;
             if (tmfs.PlayerBio != null)
@@ -643,94 +624,51 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
                 {
                     filteredVersions = pb.versions;
                 }
-                if (filteredVersions.Length > 0)
-                {
-                    sql += " AND (";
-                    for (int i = 0; i < filteredVersions.Length; i++)
-                    {
-                        if (i != 0)
-                        {
-                            sql += " OR ";
-                        }
-                        sql += "fut_card_id = " + filteredVersions[i].ToString();
-                    }
-                    sql += ")";
-                }
-                else sql += " AND 0 = 1";
+                form.AddField("fut_card_ids", string.Join(",", filteredVersions));
             }
             else
             {
                 if (tmfs.CardsDictionaryKey != null)
                 {
                     List<Card> cardsList = TransferMarketFilterSearcher.cardsLists[tmfs.CardsDictionaryKey];
-                    sql += " AND (";
-                    for (int i = 0; i < cardsList.Count; i++)
-                    {
-                        if (i != 0)
-                        {
-                            sql += " OR ";
-                        }
-                        sql += "card_id = " + cardsList[i].Id;
-                    }
-                    sql += ")";
+                    form.AddField("card_ids", string.Join(",", cardsList.Select(c => c.Id)));
                 }
                 if (tmfs.Nation != null)
                 {
-                    sql += " AND nation_id = " + tmfs.Nation.Id;
+                    form.AddField("nation_id", tmfs.Nation.Id);
                 }
             }
             if (!String.IsNullOrEmpty(tmfs.RolesDictionaryKey))
             {
                 List<Role> rolesList = TransferMarketFilterSearcher.rolesLists[tmfs.RolesDictionaryKey];
-                if (rolesList.Count >= 0)
-                {
-                    sql += " AND (";
-                    for (int i = 0; i < rolesList.Count; i++)
-                    {
-                        if (i != 0)
-                        {
-                            sql += " OR ";
-                        }
-                        sql += "role_id = " + rolesList[i].Id.ToString();
-                    }
-                    sql += ")";
-                }
+                form.AddField("role_ids", string.Join(",", rolesList.Select(r => r.Id)));
             }
             if (tmfs.Club != null)
             {
-                sql += " AND club_id = " + tmfs.Club.Id;
+                form.AddField("club_id", tmfs.Club.Id);
             }
             else if (tmfs.League != null)
             {
-                sql += " AND league_id = " + tmfs.League.Id;
+                form.AddField("league_id", tmfs.League.Id);
             }
             if (tmfs.PriceRanges[0] > 0)
             {
-                string sRange = tmfs.PriceRanges[0].ToString();
-                sql += " AND ((current_bid IS NULL AND start_price >= " + sRange + ") OR (current_bid IS NOT NULL AND current_bid >= " + sRange + "))";
+                form.AddField("min_bid", tmfs.PriceRanges[0]);
             }
             if (tmfs.PriceRanges[1] > 0)
             {
-                string sRange = tmfs.PriceRanges[1].ToString();
-                sql += " AND ((current_bid IS NULL AND start_price <= " + sRange + ") OR (current_bid IS NOT NULL AND current_bid <= " + sRange + "))";
+                form.AddField("max_bid", tmfs.PriceRanges[1]);
             }
             if (tmfs.PriceRanges[2] > 0)
             {
-                sql += " AND buy_now_price >= " + tmfs.PriceRanges[2].ToString();
+                form.AddField("min_buy_now", tmfs.PriceRanges[2]);
             }
             if (tmfs.PriceRanges[3] > 0)
             {
-                sql += " AND buy_now_price <= " + tmfs.PriceRanges[3].ToString();
+                form.AddField("max_buy_now", tmfs.PriceRanges[3]);
             }
-            sql += " AND (owner_device_id IS NULL OR owner_device_id != '" + (Initializer.savedData.deviceId ?? "").Replace("'", "''") + "')";
-            sql += " ORDER BY expiration_time ASC LIMIT " + (resultsPage * 10).ToString() + ", 11";
-
-            WWWForm form = new WWWForm();
-            form.AddField("server_name_post", ServerData.sN);
-            form.AddField("server_username_post", ServerData.sUn);
-            form.AddField("server_password_post", ServerData.sPw);
-            form.AddField("server_dbName_post", ServerData.sD_tm);
-            form.AddField("sql", sql);
+            form.AddField("device_id", Initializer.savedData.deviceId ?? "");
+            form.AddField("page", resultsPage);
             form.AddField("updated", 1);
 
             WWW www = new WWW(ServerData.editionUrl + "SearchCardsInMarket.php", form);

@@ -91,10 +91,6 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
         if (TransferMarketFilterSearcherBehaviour.CurrentTimer.compare(x.getExpirationTimer()) <= 0)
         {
             WWWForm form = new WWWForm();
-            form.AddField("server_name_post", ServerData.sN);
-            form.AddField("server_username_post", ServerData.sUn);
-            form.AddField("server_password_post", ServerData.sPw);
-            form.AddField("server_dbName_post", ServerData.sD_tm);
             form.AddField("owner_device_id", x.owner_device_id);
             form.AddField("transfer_list_index", x.transfer_list_index);
             form.AddField("bid", tmcpb.BidAmount);
@@ -160,10 +156,6 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
         if (TransferMarketFilterSearcherBehaviour.CurrentTimer.compare(x.getExpirationTimer()) <= 0)
         {
             WWWForm form = new WWWForm();
-            form.AddField("server_name_post", ServerData.sN);
-            form.AddField("server_username_post", ServerData.sUn);
-            form.AddField("server_password_post", ServerData.sPw);
-            form.AddField("server_dbName_post", ServerData.sD_tm);
             form.AddField("owner_device_id", x.owner_device_id);
             form.AddField("transfer_list_index", x.transfer_list_index);
             form.AddField("bid", x.buy_now_price);

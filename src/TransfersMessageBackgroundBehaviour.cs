@@ -57,10 +57,6 @@ public class TransfersMessageBackgroundBehaviour : MonoBehaviour
 	{
 		yield return new WaitForSecondsRealtime(3);
 		WWWForm wwwForm = new WWWForm();
-		wwwForm.AddField("server_name_post", ServerData.sN);
-		wwwForm.AddField("server_username_post", ServerData.sUn);
-		wwwForm.AddField("server_password_post", ServerData.sPw);
-		wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
 		wwwForm.AddField("device_id_post", Initializer.savedData.deviceId);
 		wwwForm.AddField("club_name_post", Initializer.savedData.clubName);
 		WWW www = new WWW(ServerData.editionUrl + "AddToWaitingTraders.php", wwwForm);

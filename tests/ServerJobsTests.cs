@@ -72,7 +72,6 @@ public class ServerJobsTests : IDisposable
     string Post(string script, params object[] fields)
     {
         var form = new WWWForm();
-        form.AddField("server_dbName_post", ServerData.sD_tm);
         for (int i = 0; i < fields.Length; i += 2) form.AddField((string)fields[i], fields[i + 1].ToString());
         var www = new WWW(ServerData.editionUrl + script, form);
         Assert.True(FrameDriver.RunUntil(() => www.isDone));
@@ -86,8 +85,8 @@ public class ServerJobsTests : IDisposable
             "bidder_device_id", bidder, "expiration_time", t.expiration_time, "duration", t.duration, "extra_time", 0);
 
     TransferItemTag[] Market() =>
-        Post("SearchCardsInMarket.php", "sql", "SELECT * FROM cards_on_market WHERE owner_device_id LIKE 'seed-%' ORDER BY fut_card_id", "updated", 1)
-            .Split(';', StringSplitOptions.RemoveEmptyEntries).Select(row => new TransferItemTag(row)).ToArray();
+        Post("SearchCardsInMarket.php", "time", "", "last_fut_card_id", int.MaxValue, "device_id", "", "page", 0, "updated", 1)
+            .Split(';', StringSplitOptions.RemoveEmptyEntries).Select(row => new TransferItemTag(row)).OrderBy(t => t.fut_card_id).ToArray();
 
     TransferListOverviewBehaviour Overview(TransferListBehaviour.Modes mode)
     {

@@ -1,7 +1,12 @@
 // Stands in for the game's PHP + SQL game server (not here): what the client reads (shared/protocol.md), on loopback.
 // mainUrl: Date.php, GetCheckers.php, XmlsUpload.php, Xmls/{name}; editionUrl (edition/): the market and lightning-round
-// scripts; images/...: a blank PNG; packs/...: files of the packs folder. One SQLite file per posted server_dbName_post
-// in the data folder, its tables made and filled from the seed file (seed.txt says its format) when first used.
+// scripts; images/...: a blank PNG; packs/...: files of the packs folder. Two SQLite files in the data folder, base
+// (GetCheckers.php) and transfers (the rest), their tables made and filled from the seed file (seed.txt says its format)
+// when first used. The client sends no database credentials and no SQL, only values, which every query takes as parameters:
+// listings = identities "owner/index/expiration_time/duration" split by ';' (SearchCardsInMarket.php without it searches by
+// the filter fields, RemoveFromList.php sets has_seller_removed, or has_buyer_claimed with buyer=1); InsertIntoMarket.php
+// takes owner_device_id and rows "index/fut_card_id/card_id/role_id/nation_id/league_id/club_id/start_price/buy_now_price/
+// duration/expiration_time" split by ';'.
 // Run:   dotnet run --project stubs/GameServer -- [port, 8088] [dataFolder] [packsFolder] [seedFile]
 // Tests: using var server = GameServer.Server.Start(0);  // 0 = a free port; server.Address, ClockAhead; Dispose stops it.
 //        Start(int port, string dataFolder = null, string packsFolder = null, string seedFile = null): the defaults are
@@ -27,6 +32,7 @@ public sealed class Server : IDisposable
     static readonly string[] RowOrder = "owner_device_id transfer_list_index fut_card_id card_id role_id nation_id league_id club_id start_price current_bid buy_now_price bidder_device_id duration expiration_time has_seller_removed has_buyer_claimed extra_time".Split(' ');
     static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGP4DwQACfsD/fteaysAAAAASUVORK5CYII=");
     const string TimeFormat = "yyyy|MM|dd|HH|mm|ss";
+    const string Insert = "INSERT INTO cards_on_market VALUES ($0, $1, $2, $3, $4, $5, $6, $7, $8, NULL, $9, NULL, $10, $11, 0, 0, 0)";
 
     readonly WebApplication app;
     readonly string data, packs;
@@ -109,7 +115,7 @@ public sealed class Server : IDisposable
             using (Stream stream = File.Create(Path.Combine(data, "Xmls", Path.GetFileName(file.FileName)))) file.CopyTo(stream);
             return "DONE";
         }
-        using SqliteConnection c = Open(post("server_dbName_post"));
+        using SqliteConnection c = Open(path == "/GetCheckers.php" ? "base" : "transfers");
         switch (path)
         {
             case "/GetCheckers.php":
@@ -120,10 +126,13 @@ public sealed class Server : IDisposable
                 if (Run(c, "UPDATE lightning_rounds SET quantity = quantity - 1 WHERE id = $0 AND global != 0 AND quantity > 0", post("lightning_round_id")) == 1) return "OK";
                 return Query(c, "SELECT id FROM lightning_rounds WHERE id = $0", post("lightning_round_id")).Count > 0 ? "NO OK" : "NO ROUND";
             case "/edition/SearchCardsInMarket.php":
-                return Rows(c, post("sql"));
+                return form.ContainsKey("listings") ? Listings(c, "SELECT * FROM cards_on_market WHERE ", post("listings"), Rows) : Search(c, form);
             case "/edition/InsertIntoMarket.php":
+                foreach (string row in post("rows").Split(';', StringSplitOptions.RemoveEmptyEntries))
+                    Run(c, Insert, row.Split('/').Prepend(post("owner_device_id")).ToArray());
+                return "DONE";
             case "/edition/RemoveFromList.php":
-                Run(c, post("sql"));
+                Listings(c, "UPDATE cards_on_market SET " + (post("buyer") == "1" ? "has_buyer_claimed" : "has_seller_removed") + " = 1 WHERE ", post("listings"), Run);
                 return "DONE";
             case "/edition/AddToWaitingTraders.php":
                 Run(c, "INSERT OR REPLACE INTO waiting_traders VALUES ($0, $1)", post("device_id_post"), post("club_name_post"));
@@ -150,6 +159,36 @@ public sealed class Server : IDisposable
         return Rows(c, "SELECT * FROM cards_on_market WHERE rowid = $0", row[0]);
     }
 
+    // The rows of the listings by their identities, each "owner/index/expiration_time/duration" (owner "" for NULL).
+    static T Listings<T>(SqliteConnection c, string sql, string listings, Func<SqliteConnection, string, object[], T> run)
+    {
+        var values = new List<object>();
+        sql += "0";
+        foreach (string[] f in listings.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('/')))
+        {
+            sql += string.Format(" OR (owner_device_id IS ${0} AND transfer_list_index = ${1} AND expiration_time = ${2} AND duration = ${3})", values.Count, values.Count + 1, values.Count + 2, values.Count + 3);
+            values.AddRange(new object[] { f[0] == "" ? null : f[0], long.Parse(f[1]), f[2], long.Parse(f[3]) });
+        }
+        return run(c, sql, values.ToArray());
+    }
+
+    // The market search by the filter fields the client posts: ids lists split by ',' (an empty list matches nothing).
+    static string Search(SqliteConnection c, IFormCollection form)
+    {
+        var values = new List<object> { form["time"].ToString(), long.Parse(form["last_fut_card_id"]), form["device_id"].ToString(), long.Parse(form["page"]) * 10 };
+        string sql = "SELECT * FROM cards_on_market WHERE expiration_time > $0 AND fut_card_id <= $1 AND (current_bid IS NULL OR current_bid != buy_now_price) AND (owner_device_id IS NULL OR owner_device_id != $2)";
+        string Value(string field) { values.Add(long.Parse(form[field])); return "$" + (values.Count - 1); }
+        foreach (string field in new[] { "fut_card_id", "card_id", "role_id" }.Where(f => form.ContainsKey(f + "s")))
+            sql += " AND " + field + " IN (" + string.Join(", ", form[field + "s"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => { values.Add(long.Parse(id)); return "$" + (values.Count - 1); })) + ")";
+        foreach (string field in new[] { "nation_id", "club_id", "league_id" }.Where(form.ContainsKey))
+            sql += " AND " + field + " = " + Value(field);
+        if (form.ContainsKey("min_bid")) sql += " AND COALESCE(current_bid, start_price) >= " + Value("min_bid");
+        if (form.ContainsKey("max_bid")) sql += " AND COALESCE(current_bid, start_price) <= " + Value("max_bid");
+        if (form.ContainsKey("min_buy_now")) sql += " AND buy_now_price >= " + Value("min_buy_now");
+        if (form.ContainsKey("max_buy_now")) sql += " AND buy_now_price <= " + Value("max_buy_now");
+        return Rows(c, sql + " ORDER BY expiration_time ASC LIMIT $3, 11", values.ToArray());
+    }
+
     SqliteConnection Open(string dbName)
     {
         string file = Path.Combine(data, string.Concat(dbName.Where(ch => char.IsLetterOrDigit(ch) || ch == '_')) + ".db");
@@ -172,7 +211,7 @@ public sealed class Server : IDisposable
                 for (int i = 0; i < values.Length; i++) Run(c, "INSERT INTO checkers VALUES ($0, $1)", i, values[i]);
             }
             else if (f[0] == "round") Run(c, "INSERT INTO lightning_rounds VALUES ($0, $1, $2, $3, $4, $5, $6)", f[1], f[2], f[3], f[4], f[5], Later(f[6]), Later(f[7]));
-            else if (f[0] == "listing") Run(c, "INSERT INTO cards_on_market VALUES ($0, $1, $2, $3, $4, $5, $6, $7, $8, NULL, $9, NULL, $10, $11, 0, 0, 0)", f[1..12].Append(Later(f[12])).ToArray());
+            else if (f[0] == "listing") Run(c, Insert, f[1..12].Append(Later(f[12])).ToArray());
         }
     }
 
