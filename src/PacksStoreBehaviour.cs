@@ -186,7 +186,7 @@ public class PacksStoreBehaviour : MonoBehaviour
             wwwForm.AddField("server_username_post", ServerData.sUn);
             wwwForm.AddField("server_password_post", ServerData.sPw);
             wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
-            WWW www = new WWW(ServerData.editionUrl + "GetLightningRounds.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "GetLightningRounds.php", wwwForm);
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {

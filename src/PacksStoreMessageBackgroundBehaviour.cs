@@ -131,7 +131,7 @@ public class PacksStoreMessageBackgroundBehaviour : MonoBehaviour {
         InputField counterInputField = CounterMessageQuantity.Find("InputField").GetComponent<InputField>();
         counterInputField.onEndEdit.AddListener(delegate (string eventData)
         {
-            PacksToBuy = Convert.ToInt32(counterInputField.text);
+            PacksToBuy = int.TryParse(counterInputField.text, out int quantity) ? quantity : packsToBuy;
         });
         CounterMessageQuantity.Find("MinusButton").GetComponent<Button>().onClick.AddListener(delegate {
             PacksToBuy--;
@@ -216,6 +216,7 @@ public class PacksStoreMessageBackgroundBehaviour : MonoBehaviour {
         ReviewMessageBox.localPosition = new Vector3(startPosition.x, startPosition.y - deposY, startPosition.z);
     }
     public void close() {
+        ReviewMessageBox.localPosition = startPosition;
         ReviewMessageBox.gameObject.SetActive(false);
         gameObject.SetActive(false);
         enabled = false;
@@ -329,12 +330,13 @@ public class PacksStoreMessageBackgroundBehaviour : MonoBehaviour {
         form.AddField("server_password_post", ServerData.sPw);
         form.AddField("server_dbName_post", ServerData.sD_tm);
         form.AddField("lightning_round_id", packsStoreElementBehaviour.Id);
-        WWW w = new WWW(ServerData.editionUrl + "BuyLightningRoundPack.php", form);
+        using WWW w = new WWW(ServerData.editionUrl + "BuyLightningRoundPack.php", form);
         yield return w;
         if (string.IsNullOrEmpty(w.error)) {
             if (w.text == "OK") {
                 Initializer.savedData.myPackIds.Add(packsStoreElementBehaviour.Pack.Id);
-                if (PacksStoreBehaviour.packsStoreMode == PacksStoreBehaviour.PacksStoreModes.LightningRounds && Initializer.savedData.lightningRoundTags.itemExistsInList(packsStoreElementBehaviour.Id)) {
+                if (PacksStoreBehaviour.packsStoreMode == PacksStoreBehaviour.PacksStoreModes.LightningRounds && Initializer.savedData.lightningRoundTags.itemExistsInList(packsStoreElementBehaviour.Id)
+                    && Initializer.savedData.lightningRoundTags.getItemById(packsStoreElementBehaviour.Id).value != -1) {
                     Initializer.savedData.lightningRoundTags.getItemById(packsStoreElementBehaviour.Id).value--;
                 }
                 MenuBehaviour.Coins -= packsStoreElementBehaviour.PackPrice;

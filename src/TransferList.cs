@@ -53,7 +53,7 @@ public class TransferList {
 	}
 
   public int getQuantity() {
-    return Array.FindAll(list, tlt => tlt.hasBeenCreated).Length;
+    return Array.FindAll(list, tlt => tlt != null && tlt.hasBeenCreated).Length;
   }
 
   public bool thereIsOneTagged() {
@@ -77,7 +77,7 @@ public class TransferList {
 	}
 
 	public void refreshTag(TransferItemTag transferItemTag) { 
-		TransferListTag tlt = Array.Find(list, t => t.id == transferItemTag.transfer_list_index);
+		TransferListTag tlt = Array.Find(list, t => t != null && t.id == transferItemTag.transfer_list_index);
 		tlt.transferItemTag = transferItemTag;
     TransferItemTag tit = tlt.transferItemTag;
     if (!tlt.claimed) {

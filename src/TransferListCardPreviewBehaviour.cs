@@ -719,7 +719,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
             wwwForm.AddField("sql", sql);
 
             // Send POST to InsertIntoMarket.php
-            WWW www = new WWW(ServerData.editionUrl + "InsertIntoMarket.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "InsertIntoMarket.php", wwwForm);
             yield return www;
 
             if (!string.IsNullOrEmpty(www.error)) // Error Connection to Server
@@ -787,7 +787,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         wwwForm.AddField("sql", sql);
 
         // Send POST to RemoveFromList.php
-        WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
+        using WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
         yield return www;
 
         bool done = false;
@@ -857,7 +857,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
             wwwForm.AddField("sql", sql);
 
             // Send POST to RemoveFromList.php
-            WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
             yield return www;
 
             if (!string.IsNullOrEmpty(www.error))
@@ -913,7 +913,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         wwwForm.AddField("sql", sql);
 
         // Send POST to RemoveFromList.php
-        WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
+        using WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
         yield return www;
 
         if (!string.IsNullOrEmpty(www.error))

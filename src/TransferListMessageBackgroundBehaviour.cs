@@ -238,7 +238,7 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
 
             wwwForm.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
 
             yield return www;
 
@@ -289,6 +289,8 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
                 else
                 {
                     print(www.text);
+
+                    open(3);
                 }
             }
         }
@@ -342,7 +344,7 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
 
             wwwForm.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
 
             yield return www;
 
@@ -393,6 +395,8 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
                 else
                 {
                     print(www.text);
+
+                    open(3);
                 }
             }
         }

@@ -110,7 +110,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
 
             form.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
             yield return www;
             if (!String.IsNullOrEmpty(www.error))
             {
@@ -120,6 +120,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
             else if (String.IsNullOrEmpty(www.text))
             {
                 print(www.text);
+                open(2);
             }
             else if (www.text.Contains("/") && www.text.Contains(";"))
             {
@@ -179,7 +180,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
 
             form.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
             yield return www;
             if (!String.IsNullOrEmpty(www.error))
             {
@@ -189,6 +190,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
             else if (String.IsNullOrEmpty(www.text))
             {
                 print(www.text);
+                open(2);
             }
             else if (www.text.Contains("/") && www.text.Contains(";"))
             {

@@ -96,6 +96,10 @@ public class TransferMarketPlayerBioSearcherBehaviour : MonoBehaviour
         });
         yield return null;
         GameObject transferMarketPlayerBioButtonPrefab = Resources.Load<GameObject>("Prefabs/TransferMarket/TransferMarketPlayerBioButton");
+        foreach (Transform tra in ResultsLayoutGroup)
+        {
+            Destroy(tra.gameObject);
+        }
         for (int i = 0; i < Mathf.Min(foundIdTagsCollection.list.Count, 30); i++)
         {
             Transform tmpbb = Instantiate(transferMarketPlayerBioButtonPrefab).transform;

@@ -63,7 +63,7 @@ public class TransfersMessageBackgroundBehaviour : MonoBehaviour
 		wwwForm.AddField("server_dbName_post", ServerData.sD_tm);
 		wwwForm.AddField("device_id_post", Initializer.savedData.deviceId);
 		wwwForm.AddField("club_name_post", Initializer.savedData.clubName);
-		WWW www = new WWW(ServerData.editionUrl + "AddToWaitingTraders.php", wwwForm);
+		using WWW www = new WWW(ServerData.editionUrl + "AddToWaitingTraders.php", wwwForm);
 		yield return www;
 		if (string.IsNullOrEmpty(www.error)) {
 			print (www.text);

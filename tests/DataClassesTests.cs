@@ -49,6 +49,15 @@ public class DataClassesTests
         Assert.Equal("New", bios.getItemById(1).cardName);
     }
 
+    // Issue 26 item 30: the count read the empty slots of a list built without clearing them.
+    [Fact]
+    public void TransferListCountsItsCardsBesideEmptySlots()
+    {
+        var transferList = new TransferList();
+        transferList.insert(NewCard(1, "rare-gold", 70));
+        Assert.Equal(1, transferList.getQuantity());
+    }
+
     [Fact]
     public void SavedSBCGroupRebuildsAndAChangedGroupGetsTheNextVersion()
     {

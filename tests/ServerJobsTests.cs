@@ -319,4 +319,22 @@ public class ServerJobsTests : IDisposable
         button.build(null, TransferMarketFilterSearcherBehaviour.TransferMarketFilterSearcher, bio);
         Assert.Equal("José Rivera", Text(button.NameText));
     }
+
+    // Issue 26 item 27: a fourth letter after a three-letter search added its results to the old ones.
+    [Fact]
+    public void PlayerSearchShowsOnlyTheLastResults()
+    {
+        FrameDriver.Prefabs["Prefabs/TransferMarket/TransferMarketPlayerBioButton"] =
+            Screen<TransferMarketPlayerBioButtonBehaviour>("|Button", "NameText|Text", "NationImage|Image", "OverallValue|Text").gameObject;
+        var searcher = Screen<TransferMarketPlayerBioSearcherBehaviour>("PlayerNameInputField", "ResultsScrollRect/LayoutGroup");
+        searcher.PlayerNameInputField.gameObject.AddComponent<InputField>();
+        searcher.enabled = true;
+        string name = Initializer.playerBiosCollection.list[0].FullFixedNameToUpper;
+        searcher.InputField.text = name.Substring(0, 3);
+        FrameDriver.RunFrames(40);
+        searcher.InputField.text = name.Substring(0, 4);
+        FrameDriver.RunFrames(40);
+        int found = Initializer.playerBiosCollection.list.Count(pb => pb.FullFixedNameToUpper.Contains(searcher.InputField.text) || pb.CardName.Contains(searcher.InputField.text));
+        Assert.Equal(Math.Min(found, 30), searcher.ResultsLayoutGroup.childCount);
+    }
 }
