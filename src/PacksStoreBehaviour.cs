@@ -182,7 +182,7 @@ public class PacksStoreBehaviour : MonoBehaviour
         else
         {
             WWWForm wwwForm = new WWWForm();
-            WWW www = new WWW(ServerData.editionUrl + "GetLightningRounds.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "GetLightningRounds.php", wwwForm);
             yield return www;
             if (string.IsNullOrEmpty(www.error))
             {

@@ -716,7 +716,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
             wwwForm.AddField("rows", rows);
 
             // Send POST to InsertIntoMarket.php
-            WWW www = new WWW(ServerData.editionUrl + "InsertIntoMarket.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "InsertIntoMarket.php", wwwForm);
             yield return www;
 
             if (!string.IsNullOrEmpty(www.error)) // Error Connection to Server
@@ -780,7 +780,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         wwwForm.AddField("listings", listings);
 
         // Send POST to RemoveFromList.php
-        WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
+        using WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
         yield return www;
 
         bool done = false;
@@ -846,7 +846,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
             wwwForm.AddField("listings", listings);
 
             // Send POST to RemoveFromList.php
-            WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
             yield return www;
 
             if (!string.IsNullOrEmpty(www.error))
@@ -899,7 +899,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         wwwForm.AddField("buyer", 1);
 
         // Send POST to RemoveFromList.php
-        WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
+        using WWW www = new WWW(ServerData.editionUrl + "RemoveFromList.php", wwwForm);
         yield return www;
 
         if (!string.IsNullOrEmpty(www.error))

@@ -234,7 +234,7 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
 
             wwwForm.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
 
             yield return www;
 
@@ -285,6 +285,8 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
                 else
                 {
                     print(www.text);
+
+                    open(3);
                 }
             }
         }
@@ -334,7 +336,7 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
 
             wwwForm.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", wwwForm);
 
             yield return www;
 
@@ -385,6 +387,8 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
                 else
                 {
                     print(www.text);
+
+                    open(3);
                 }
             }
         }

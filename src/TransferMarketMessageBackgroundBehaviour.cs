@@ -106,7 +106,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
 
             form.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
             yield return www;
             if (!String.IsNullOrEmpty(www.error))
             {
@@ -116,6 +116,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
             else if (String.IsNullOrEmpty(www.text))
             {
                 print(www.text);
+                open(2);
             }
             else if (www.text.Contains("/") && www.text.Contains(";"))
             {
@@ -171,7 +172,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
 
             form.AddField("extra_time", newExtraTime);
 
-            WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
+            using WWW www = new WWW(ServerData.editionUrl + "MakeAnOffer.php", form);
             yield return www;
             if (!String.IsNullOrEmpty(www.error))
             {
@@ -181,6 +182,7 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
             else if (String.IsNullOrEmpty(www.text))
             {
                 print(www.text);
+                open(2);
             }
             else if (www.text.Contains("/") && www.text.Contains(";"))
             {
