@@ -13,8 +13,8 @@ public class DraftBuilderBehaviour : StandardSquadBuilderBehaviour
 
 
     /// <summary>
-    /// True when the draft was already complete at load, so fullRefresh does not save and reopen
-    /// the summary again.
+    /// True once the draft is complete, at load or at the first refresh that finds it complete, so
+    /// fullRefresh does not save and reopen the summary again.
     /// </summary>
     private bool isTeamCompleted;
     public static DraftBuilderBehaviour current;
@@ -177,9 +177,10 @@ public class DraftBuilderBehaviour : StandardSquadBuilderBehaviour
         // inizialization
         for (int i = 0; i < squadSlotBehaviours.Length; i++)
         {
-            // Assumes every entry was filled above; a squad with more slots than 11 plus the
-            // substitute rects leaves a null entry here.
-            squadSlotBehaviours[i].SquadSlot = squad.SquadSlots[i];
+            // A squad with more slots than 11 plus the substitute rects leaves a null entry here,
+            // which is skipped.
+            if (squadSlotBehaviours[i] != null)
+                squadSlotBehaviours[i].SquadSlot = squad.SquadSlots[i];
         }
 
     }
@@ -250,10 +251,11 @@ public class DraftBuilderBehaviour : StandardSquadBuilderBehaviour
         refreshSlbs();
         refreshSsbs();
         refreshLabel();
-        // Saves and shows the summary every time a refresh finds the draft complete, unless it was
-        // complete at load; isTeamCompleted is not set here.
+        // Saves and shows the summary the first time a refresh finds the draft complete, unless it
+        // was complete at load.
         if (DraftMenuBehaviour.draft.isTeamCompleted() && !isTeamCompleted)
         {
+            isTeamCompleted = true;
             DraftSavesData.save();
             MessageCanvas.GetComponent<DraftBuilderMessageCanvasBehaviour>().open();
         }

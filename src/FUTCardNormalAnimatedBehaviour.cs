@@ -93,11 +93,15 @@ public class FUTCardNormalAnimatedBehaviour : MonoBehaviour
             Badge.color = new Color(1, 1, 1, 1);
             Name.color = card.NameTextColor;
             Name.text = FUTCardInteractable.FUTCard.PlayerBio.CardName;
-            // The font only changes for World Cup designs. Size and style keep the prefab values,
-            // and a non-World Cup card shown after a World Cup one keeps the World Cup font.
+            // World Cup designs use their own font, other designs the normal card's. Size and style
+            // keep the prefab values.
             if (card.IsWorldCupCard)
             {
                 Name.font = Initializer.dusha;
+            }
+            else
+            {
+                Name.font = Initializer.dinProCondMedIta;
             }
             // Both arrays need at least six entries. Indices 0 to 2 go to the left column and 3 to
             // 5 to the right, each joined by newlines, for example 88, 91 and 76 become

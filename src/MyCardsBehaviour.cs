@@ -248,8 +248,9 @@ public class MyCardsBehaviour : MainCameraBehaviour {
         newFCIs.Add(new FUTCardInteractable(null, FUTCardToShow));
       }
     }
-    // The skipped id leaves intsRange too, so the count badges below keep the index of newFCIs.
-    intsRange.RemoveAll(it => it.id == 58630);
+    // Ids with no card shown (the skipped id, or one the lookup does not return) leave intsRange
+    // too, so the count badges below keep the index of newFCIs.
+    intsRange.RemoveAll(it => !newFCIs.Exists(fci => fci.FUTCard.Id == it.id));
     // setCards rebuilds the cards in the order of intsRange, since getItemsListByIdsList may
     // return them in another order. Each comparison is a linear search, so a page of 30 costs
     // about 30 lookups per comparison.

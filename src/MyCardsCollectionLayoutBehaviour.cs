@@ -272,9 +272,11 @@ public class MyCardsCollectionLayoutBehaviour : MonoBehaviour
         {
             int pageNumber = 0;
             // The field shows pages starting at 1 and ResultsPage starts at 0; out-of-range
-            // numbers are clamped by the setter and text that does not parse is ignored.
+            // numbers are clamped by the setter and text that does not parse is ignored. The field
+            // is then rewritten with the page shown.
             if (int.TryParse(pageInputField.text, out pageNumber))
                 this.ResultsPage = pageNumber - 1;
+            this.setInputFieldText();
         });
 
         this.ResultsLayoutTitleRectOnlyMissingButton.GetComponent<Button>().onClick.AddListener(delegate 
@@ -586,7 +588,7 @@ public class MyCardsCollectionLayoutBehaviour : MonoBehaviour
         {
             // Stops adding cards once the results area is hidden, so a page started before leaving
             // the results view does not keep spawning items.
-            if (this.ResultsLayoutResultsRect.gameObject.activeSelf)
+            if (this.ResultsLayoutResultsRect.gameObject.activeInHierarchy)
             {
                 // Copied into a local so each click handler previews its own card rather than the
                 // loop's final value of i.

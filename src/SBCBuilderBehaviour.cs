@@ -147,7 +147,8 @@ public class SBCBuilderBehaviour : MonoBehaviour
     public void resetSquadSlotBehaviours()
     {
         for (int i = 0; i < squadSlotBehaviours.Length; i++)
-            squadSlotBehaviours[i].SquadSlot = sbc.Squad.SquadSlots[i];
+            if (squadSlotBehaviours[i] != null)
+                squadSlotBehaviours[i].SquadSlot = sbc.Squad.SquadSlots[i];
     }
 
     public void resetSquadLinkBehaviours()

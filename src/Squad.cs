@@ -387,11 +387,13 @@ public class Squad
             finalSquad.setFutCard(finalSquad.SquadSlots[k], futCard);
         }
 
-        // The bench takes the next cards in list order whose player is not yet in the squad.
+        // The bench takes the next cards in list order whose player is not yet in the squad, while
+        // the list lasts.
         int playerCardsCounter = 0;
         for (int k = 11; k < 18; k++)
         {
-            while(finalSquad.findSquadSlotByPlayerBioId(playerCards[playerCardsCounter].playerBioId) != null) { playerCardsCounter++; }
+            while(playerCardsCounter < playerCards.Count && finalSquad.findSquadSlotByPlayerBioId(playerCards[playerCardsCounter].playerBioId) != null) { playerCardsCounter++; }
+            if (playerCardsCounter == playerCards.Count) break;
             finalSquad.setFutCard(finalSquad.SquadSlots[k], playerCards[playerCardsCounter]);
             playerCardsCounter++;
         }

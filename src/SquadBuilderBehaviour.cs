@@ -253,13 +253,15 @@ public class SquadBuilderBehaviour : StandardSquadBuilderBehaviour
 
 
     /// <summary>
-    /// Binds behaviour i to model slot i; needs the same array lengths and no null entries.
+    /// Binds behaviour i to model slot i; needs the same array lengths. Null entries (bench slots
+    /// the scene has no rect for) are skipped.
     /// </summary>
     public void resetSquadSlotBehaviours()
     {
         for(int i=0; i < squadSlotBehaviours.Length; i++)
         {
-            squadSlotBehaviours[i].SquadSlot = Squad.SquadSlots[i];
+            if(squadSlotBehaviours[i] != null)
+                squadSlotBehaviours[i].SquadSlot = Squad.SquadSlots[i];
         }
     }
     /// <summary>

@@ -156,6 +156,7 @@ public class SquadBuilderMessageCanvasBehaviour : MonoBehaviour
                         // Prefills the field with the current name, which can be the default "My
                         // Squad".
                         squadNameInputField.text = SquadBuilderBehaviour.Squad.Name;
+                        this.SquadName.Find("ErrorText").GetComponent<Text>().text = "";
                         squadNameInputField.onValueChanged.RemoveAllListeners();
                         squadNameInputField.onValueChanged.AddListener((eventData) =>
                         {
@@ -210,10 +211,12 @@ public class SquadBuilderMessageCanvasBehaviour : MonoBehaviour
                     }
                     else
                     {
-                        // At the limit the panel keeps whatever text and Cancel state it had from
-                        // before, and only a press of Save shows the limit message.
+                        // At the limit the panel shows the limit message with Cancel; a press of
+                        // Save leaves only OK.
                         this.MessageText.gameObject.SetActive(true);
+                        this.MessageText.GetComponent<Text>().text = "You have reached the maximum number of stored squads.";
                         this.SquadName.gameObject.SetActive(false);
+                        this.CancelButton.gameObject.SetActive(true);
 
                         this.SaveButton.GetComponent<Button>().onClick.RemoveAllListeners();
                         this.SaveButton.Find("Text").GetComponent<Text>().text = "Save";

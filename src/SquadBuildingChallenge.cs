@@ -249,6 +249,7 @@ public class SquadBuildingChallenge  {
     /// </summary>
     public IEnumerator setImageToImageComponent(Image imageComponent)
     {
+        imageComponent.color = Color.white;
         if (sprite != null)
             imageComponent.sprite = sprite;
         else
@@ -260,12 +261,13 @@ public class SquadBuildingChallenge  {
             yield return null;
             // The file name is taken directly from spriteName under the "SBCs/" folder of the
             // image server, with ".png" appended.
-            WWW www = new WWW(ServerData.imagesUrl + "SBCs/" + spriteName + ".png");
+            using WWW www = new WWW(ServerData.imagesUrl + "SBCs/" + spriteName + ".png");
             while (!www.isDone)
             {
                 yield return null;
             }
             yield return www;
+            UnityEngine.Object.Destroy(sbcTexture);
             if (string.IsNullOrEmpty(www.error))
             {
                 sbcTexture = www.texture;
@@ -275,7 +277,7 @@ public class SquadBuildingChallenge  {
             else
             {
                 // On a download error the local fallback sprite is shown and greyed to 75%
-                // brightness. This tint stays on the component afterwards.
+                // brightness, until a later call on the component resets the tint.
                 imageComponent.sprite = Resources.Load<Sprite>("Sprites/SBCEmpty");
                 imageComponent.color = new Color(0.75f, 0.75f, 0.75f);
             }

@@ -172,11 +172,13 @@ public class SquadSlotBehaviour : MonoBehaviour
                             }
                             break;
                     }
-                    // cardMini stays null when the card menu is open, so this line assumes the
-                    // menu is closed.
-                    FUTCardMiniBehaviour futCardMiniBehaviour = cardMini.GetComponent<FUTCardMiniBehaviour>();
-                    futCardMiniBehaviour.SquadSlot = squadSlot;
-                    deactivateCard();
+                    // cardMini stays null when the card menu is open, and then nothing is grabbed.
+                    if (cardMini != null)
+                    {
+                        FUTCardMiniBehaviour futCardMiniBehaviour = cardMini.GetComponent<FUTCardMiniBehaviour>();
+                        futCardMiniBehaviour.SquadSlot = squadSlot;
+                        deactivateCard();
+                    }
                 }
             }
             // Every exit clears the press, so a press that leaves and returns does not count as a

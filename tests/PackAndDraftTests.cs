@@ -154,6 +154,29 @@ public class PackAndDraftTests
         Assert.False(Initializer.savedData.existsSavedDraft());
     }
 
+    [Fact]
+    public void DraftSummaryOpensOnlyOnTheRefreshThatCompletesTheTeam()
+    {
+        GameStart.Run();
+        FullDraft();
+        string box = "MessageCanvas/MessageBackground/MessageBox/";
+        Transform camera = Ui("Main Camera", "Canvas/Pitch/Label/Rating/Value:Text", "Canvas/Pitch/Label/Chemistry/Value:Text", "Canvas/Pitch/ManagerLabel/League:Image",
+            "Canvas/Pitch/ManagerLabel/Nation:Image", box + "DraftRating/RadialBar/Filler:Image", box + "DraftRating/Text:Text", box + "CardsLayout",
+            box + "LeaguesLayout/Quantity:Text", box + "NationsLayout/Quantity:Text", box + "ContinueButton:Button");
+        var summary = camera.Find("MessageCanvas").gameObject.AddComponent<DraftBuilderMessageCanvasBehaviour>();
+        // The builder's Start (the whole screen) is not run: the team was not complete when it ran.
+        DraftBuilderBehaviour builder = camera.gameObject.AddComponent<DraftBuilderBehaviour>();
+        builder.enabled = false;
+        FrameDriver.Step();
+        builder.fullRefresh();
+        Assert.True(FrameDriver.RunUntil(() => !summary.enabled));
+
+        // As a swap after the completion does.
+        builder.fullRefresh();
+
+        Assert.False(summary.enabled);
+    }
+
     // The PackStore scene's objects that PacksStoreBehaviour finds by name.
     static Transform Store(params string[] more) => Ui("PackStore", new[] { "Canvas/Background", "Canvas/Layout/WatchVideoButton:Button",
         "Canvas/Layout/WatchVideoButton/Quantity:Text", "Canvas/Layout/Buttons/StorePacksButton:Button", "Canvas/Layout/Buttons/LightningRoundsButton:Button",

@@ -145,6 +145,36 @@ public class ScreenRulesTests
     }
 
     [Fact]
+    public void CountBadgesStayOnTheirCardsAfterAnIdWithNoCard()
+    {
+        GameStart.Run();
+        FUTCard a = Initializer.futCardsCollection.list[0], b = Initializer.futCardsCollection.list[1];
+        var camera = new GameObject("Main Camera");
+        var tags = new List<IdTagsCollector.IdTag> { new IdTagsCollector.IdTag(int.MaxValue, 2, 0), new IdTagsCollector.IdTag(a.Id, 3, 0), new IdTagsCollector.IdTag(b.Id, 1, 0) };
+        MyCards(camera, tags, new IdTagsCollector.IdTag(Initializer.futCardsCollection.list[2].Id, 1, 0));
+        Transform grid = camera.transform.Find("Canvas/CardsListLayout/CardsListRect/GridLayoutGroup");
+        grid.parent.gameObject.SetActive(true);
+        // Its Start (the whole screen) is not run; its coroutines run all the same.
+        MyCardsBehaviour.current.enabled = false;
+        // Inactive prefabs and mini card: the mini cards are not drawn.
+        var tile = new GameObject("ListLayoutCard");
+        tile.SetActive(false);
+        Make(tile, "CardMini", typeof(FUTCardMiniBehaviour), typeof(Button)).SetActive(false);
+        var badge = new GameObject("NewCardTag");
+        badge.SetActive(false);
+        Make(badge, "Text", typeof(Text));
+        FrameDriver.Prefabs["Prefabs/MyCards/ListLayoutCard"] = tile;
+        FrameDriver.Prefabs["Prefabs/PackOpener/NewCardTag"] = badge;
+
+        MyCardsBehaviour.current.refreshCardsPage();
+        FrameDriver.RunFrames(3);
+
+        Assert.Equal(2, grid.childCount);
+        Assert.Equal("3", grid.GetChild(0).Find("CardMini/NewCardTag/Text").GetComponent<Text>().text);
+        Assert.Null(grid.GetChild(1).Find("CardMini/NewCardTag"));
+    }
+
+    [Fact]
     public void BackButtonDoesWhatEscapeDoesOnTheScreenShowing()
     {
         GameStart.Run();
@@ -263,5 +293,91 @@ public class ScreenRulesTests
 
         Assert.Equal(SquadBuilderBehaviour.Squad.TeamChemistry.ToString(), chemistry.text);
         Assert.NotEqual(before, chemistry.text);
+    }
+
+    [Fact]
+    public void SquadBuilderStartsWithFewerBenchRectsThanBenchSlots()
+    {
+        GameStart.Run();
+        SquadBuilderBehaviour.Squad = new Squad("Test", Squad.SquadTypes.Normal, Formation.list[0]);
+        // Inactive prefabs: the slots' Starts (which need a Collider) never run.
+        var slot = new GameObject("FormationSlot");
+        slot.SetActive(false);
+        Make(slot, "Background");
+        Make(slot, "CardMini", typeof(FUTCardMiniBehaviour)).SetActive(false);
+        Make(slot, "ChemistryLabel", typeof(Image));
+        foreach (string t in new[] { "Pedestal/Role", "ChemistryLabel/Role", "ChemistryLabel/PlayerChemistry" }) Make(slot, t, typeof(Text));
+        var link = new GameObject("FormationLink");
+        link.AddComponent<Image>();
+        link.SetActive(false);
+        FrameDriver.Prefabs["Prefabs/FormationSlot"] = slot;
+        FrameDriver.Prefabs["Prefabs/FormationLink"] = link;
+        var camera = new GameObject("Main Camera");
+        // The bench layout has no slot rects at all.
+        foreach (string o in new[] { "Canvas/Pitch/FormationLayout", "Canvas/Pitch/SubstitutesRect/HLG", "Canvas/CardMenu" }) Make(camera, o);
+        Make(camera, "Canvas/Pitch/ManagerLabel", typeof(Button));
+        foreach (string i in new[] { "Canvas/Pitch/ManagerLabel/League", "Canvas/Pitch/ManagerLabel/Nation", "Canvas/Pitch/SperimentalPitch" }) Make(camera, i, typeof(Image));
+        Text rating = Make(camera, "Canvas/Pitch/Label/Rating/Value", typeof(Text)).GetComponent<Text>();
+        Make(camera, "Canvas/Pitch/Label/Chemistry/Value", typeof(Text));
+        camera.AddComponent<SquadBuilderBehaviour>();
+
+        FrameDriver.Step();
+
+        Assert.Equal(SquadBuilderBehaviour.Squad.Rating.ToString(), rating.text);
+    }
+
+    [Fact]
+    public void LeavingAPressedSlotWithTheCardMenuOpenGrabsNothing()
+    {
+        GameStart.Run();
+        var squad = new Squad("Test", Squad.SquadTypes.Normal, Formation.list[0]);
+        squad.setFutCard(squad.SquadSlots[0], Initializer.futCardsCollection.list[0]);
+        SquadBuilderBehaviour.Squad = squad;
+        var camera = new GameObject("Main Camera");
+        camera.AddComponent<Camera>();
+        Make(camera, "Canvas", typeof(Canvas));
+        foreach (string o in new[] { "Canvas/CardMenu", "Canvas/Pitch/SubstitutesRect/HLG" }) Make(camera, o);
+        var slot = new GameObject("SquadSlot");
+        Make(slot, "Collider", typeof(UnityEngine.EventSystems.EventTrigger));
+        GameObject cardMini = Make(slot, "CardMini");
+        // Its field is set directly: the SquadSlot setter would draw the whole card.
+        Set(slot.AddComponent<SquadSlotBehaviour>(), "squadSlot", squad.SquadSlots[0]);
+        FrameDriver.Step();
+        // The builder's Awake sets current; no further frame runs, so its Start (the whole screen) does not.
+        camera.AddComponent<SquadBuilderBehaviour>();
+        var triggers = slot.transform.Find("Collider").GetComponent<UnityEngine.EventSystems.EventTrigger>().triggers;
+
+        triggers.Find(e => e.eventID == UnityEngine.EventSystems.EventTriggerType.PointerDown).callback.Invoke(null);
+        triggers.Find(e => e.eventID == UnityEngine.EventSystems.EventTriggerType.PointerExit).callback.Invoke(null);
+
+        Assert.False(SquadBuilderBehaviour.current.IsGrabbing);
+        Assert.True(cardMini.activeSelf);
+    }
+
+    [Fact]
+    public void SaveDialogAtTheSquadLimitShowsTheLimitAfterASave()
+    {
+        GameStart.Run();
+        var canvas = new GameObject("MessageCanvas");
+        Make(canvas, "MessageBackground", typeof(Button));
+        Text text = Make(canvas, "MessageBackground/MessageBox/Text", typeof(Text)).GetComponent<Text>();
+        InputField name = Make(canvas, "MessageBackground/MessageBox/SquadName/InputField", typeof(InputField)).GetComponent<InputField>();
+        Make(canvas, "MessageBackground/MessageBox/SquadName/ErrorText", typeof(Text));
+        foreach (string b in new[] { "CancelButton", "SaveButton" }) Make(canvas, "MessageBackground/MessageBox/" + b, typeof(Button));
+        Make(canvas, "MessageBackground/MessageBox/SaveButton/Text", typeof(Text));
+        var message = canvas.AddComponent<SquadBuilderMessageCanvasBehaviour>();
+        Button save = message.SaveButton.GetComponent<Button>();
+        Initializer.savedData.maxSaveableSquads = Initializer.savedData.mySquadTagsCollection.list.Count + 1;
+        SquadBuilderBehaviour.Squad = new Squad("Test", Squad.SquadTypes.Normal, Formation.list[0]);
+        message.open(1);
+        name.text = "First";
+        save.onClick.Invoke();
+        save.onClick.Invoke();
+
+        SquadBuilderBehaviour.Squad = new Squad("Test", Squad.SquadTypes.Normal, Formation.list[0]);
+        message.open(1);
+
+        Assert.Equal("You have reached the maximum number of stored squads.", text.text);
+        Assert.True(message.CancelButton.gameObject.activeSelf);
     }
 }

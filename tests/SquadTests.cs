@@ -101,6 +101,15 @@ public class SquadTests
     }
 
     [Fact]
+    public void AutoBuiltSquadOfFewerThanEighteenPlayersFillsTheBenchWithTheRest()
+    {
+        GameStart.Run();
+        // Fourteen players, each card twice.
+        List<FUTCard> cards = FourFourTwo(101).Concat(Initializer.futCardsCollection.list.Where(fc => fc.role == "GK" && fc.clubId != 101).Take(3)).ToList();
+        Assert.Equal(14, Squad.getByFUTCardsList(cards.Concat(cards).ToList()).PlayersCount);
+    }
+
+    [Fact]
     public void SquadReloadedFromItsTagKeepsItsChemistry()
     {
         GameStart.Run();

@@ -470,7 +470,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<(Type, string), Object> art = new Dictionary<(Type, string), Object>();
 
-        public static Object Load(string path) => LoadText(path);
+        public static Object Load(string path) => (Object)FrameDriver.Prefabs.GetValueOrDefault(path) ?? LoadText(path);
         public static T Load<T>(string path) where T : Object
         {
             if (typeof(T) == typeof(TextAsset) || typeof(T) == typeof(Object)) return LoadText(path) as T;
