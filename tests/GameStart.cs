@@ -29,7 +29,7 @@ public static class GameStart
         return FrameDriver.PersistentDataPath;
     }
 
-    static int UnusedPort()
+    public static int UnusedPort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();

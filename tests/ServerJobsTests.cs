@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -153,6 +156,32 @@ public class ServerJobsTests : IDisposable
         filter.PriceRanges[2] = listed.buy_now_price + 50;
         Drive(search.searchCardsInMarket());
         Assert.Equal("No results found", Text(search.ResultsStatusText));
+    }
+
+    // Issue 26 items 7 and 10: the search posted the database's credentials and its own SQL. It posts its filter values only.
+    [Fact]
+    public void MarketSearchPostsItsFilterValuesOnly()
+    {
+        var search = SearchScreen();
+        TransferMarketFilterSearcherBehaviour.TransferMarketFilterSearcher.Nation = Nation.getById(Market()[0].nation_id);
+        using var listener = new HttpListener();
+        listener.Prefixes.Add(ServerData.address = "http://127.0.0.1:" + GameStart.UnusedPort() + "/");
+        listener.Start();
+        string posted = null;
+        Task.Run(() =>
+        {
+            while (posted == null)
+            {
+                HttpListenerContext request = listener.GetContext();
+                string body = new StreamReader(request.Request.InputStream).ReadToEnd();
+                if (request.Request.Url.AbsolutePath == "/Date.php") request.Response.OutputStream.Write(Encoding.UTF8.GetBytes(DateTime.Now.ToString("yyyy|MM|dd|HH|mm|ss")));
+                else posted = body;
+                request.Response.Close();
+            }
+        });
+        Drive(search.searchCardsInMarket());
+        Assert.Equal(new[] { "device_id", "last_fut_card_id", "nation_id", "page", "time", "updated" },
+            posted.Split('&').Select(field => field.Split('=')[0]).OrderBy(name => name, StringComparer.Ordinal));
     }
 
     // Issue 10 item 12: a player with no version of the chosen card type sent "AND ()", invalid SQL.
