@@ -52,7 +52,7 @@ public class AdsManager : MonoBehaviour
     private IEnumerator checkAndRefresh()
     {
         yield return new WaitForSecondsRealtime(10); //Check every 10 seconds
-        WWW www = new WWW("http://google.com");
+        using WWW www = new WWW("http://google.com");
         yield return www;
         if(www.error != null) //No internet
         {

@@ -198,6 +198,13 @@ public class Downloader : MonoBehaviour
 		}
 		if (!checkOldCards)
 		{
+			// A page that threw while it was parsed left canGo false: its id is skipped, as a
+			// missing page is, so the same id is not fetched again every frame.
+			if (!canGo)
+			{
+				counter++;
+				canGo = true;
+			}
 			// The crawl ends only when the id range is past finalCounter and no ratings-refresh
 			// list is pending. Otherwise the last card's related versions would be cut off.
 			if (counter > finalCounter && isDownloadActive && ratRefCards == null)
@@ -280,6 +287,12 @@ public class Downloader : MonoBehaviour
 		}
 		else
 		{
+			// In check mode the card whose page threw is passed over the same way.
+			if (!canGo)
+			{
+				indexer++;
+				canGo = true;
+			}
 			// When the refresh list is used up, check mode ends. The data is saved and the normal
 			// walk restarts at startCounter.
 			if(indexer >= cardToRefresh.Count && isDownloadActive)
@@ -429,6 +442,8 @@ public class Downloader : MonoBehaviour
 	private IEnumerator downloadFutCard()
 	{
 		string str = webClientString(LinkString);
+		// Set again once the page is parsed; Update skips the id if parsing throws first.
+		canGo = false;
 		print(LinkString);
 		// The page escapes markup inside some blocks. The escapes are undone first so the marker
 		// searches below match.
@@ -1132,18 +1147,22 @@ public class Downloader : MonoBehaviour
 			case 3: folder += "Leagues/"; break;
 		}
 #pragma warning disable 618
-		WWW www = new WWW(url);
+		using WWW www = new WWW(url);
 #pragma warning restore 618
 		yield return www;
-		// The image is decoded into a texture and encoded again as PNG before it is written.
-		File.WriteAllBytes(path + folder + value + ".png", www.texture.EncodeToPNG());
+		// The image is decoded into a texture and encoded again as PNG before it is written; a
+		// failed request writes nothing.
+		if (www.error == null)
+		{
+			File.WriteAllBytes(path + folder + value + ".png", www.texture.EncodeToPNG());
+		}
 	}
 
 	/// <summary>
 	/// Forces one card, looked up by id 58935 in the packs, into league and club 1000001. The card
 	/// must exist in some pack: Find returns null otherwise, and reading its collection throws.
-	/// When the card changes, both the pack version and its stored version go up by one, so the
-	/// pack does not stay marked with -1.
+	/// When the card changes, a pack not marked with -1 gets both its version and its stored
+	/// version raised by one; a marked pack already has its new version.
 	/// </summary>
 	private static void correctValues()
 	{
@@ -1153,8 +1172,11 @@ public class Downloader : MonoBehaviour
 			jemerson.leagueId = 1000001;
 			jemerson.clubId = 1000001;
 			int index = futCardsPacksCollection.list.FindIndex(fcp => fcp.futCardsCollection.itemExistsInList(jemerson));
-			futCardsPacksCollection.list[index].version++;
-			futCardsPacksCollection.versionsCollection.list[index]++;
+			if (futCardsPacksCollection.versionsCollection.list[index] != -1)
+			{
+				futCardsPacksCollection.list[index].version++;
+				futCardsPacksCollection.versionsCollection.list[index]++;
+			}
 		}
 	}
 
@@ -1190,11 +1212,12 @@ public class Downloader : MonoBehaviour
 		for (int i = 0; i < charList.Length; i++)
 		{
 			int a = charList[i];
-			if (oldIndex == 0)
+			if (newIndex == 0)
 			{
 				if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || a >= 0x0100 && a < 0x0180)
 				{
 					oldIndex = i;
+					newIndex = 1;
 				}
 			}
 			else if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || a >= 0x0100 && a < 0x0180)

@@ -128,8 +128,8 @@ public class DraftListsCollector
             }
             else
             {
-                // For lower ids the tag is looked up by playerBioId and may be null; the Special
-                // branches read its value, so an id without a tag would fail there.
+                // For lower ids the tag is looked up by playerBioId and may be null; a Special card
+                // without one then enters no pool, as a higher id without one is left out above.
                 playerBiosIdTag = playerBiosIdTagsCollector.getItemById(futCard.playerBioId);
             }
 
@@ -147,11 +147,13 @@ public class DraftListsCollector
                     }
 
                     // One entry per player bio: a later card for the same bio takes the earlier
-                    // one's slot, so a club's list holds distinct players.
+                    // one's place, moved to its own overall's position, so a club's list holds
+                    // distinct players and stays sorted.
                     int plbioIndexInDictionary = clubCardsBestElevenDictionary[futCard.clubId].FindIndex(fc => fc.playerBioId == futCard.playerBioId);
                     if (plbioIndexInDictionary != -1)
                     {
-                        clubCardsBestElevenDictionary[futCard.clubId][plbioIndexInDictionary] = futCard;
+                        clubCardsBestElevenDictionary[futCard.clubId].RemoveAt(plbioIndexInDictionary);
+                        clubCardsBestElevenDictionary[futCard.clubId].Insert(clubCardsBestElevenDictionary[futCard.clubId].FindLastIndex(fc => fc.overall >= futCard.overall) + 1, futCard);
                     }
                     else
                     {
@@ -174,7 +176,8 @@ public class DraftListsCollector
                     int plbioIndexInDictionary = worldCupNationCardsBestElevenDictionary[pb.nationId].FindIndex(fc => fc.playerBioId == futCard.playerBioId);
                     if (plbioIndexInDictionary != -1)
                     {
-                        worldCupNationCardsBestElevenDictionary[pb.nationId][plbioIndexInDictionary] = futCard;
+                        worldCupNationCardsBestElevenDictionary[pb.nationId].RemoveAt(plbioIndexInDictionary);
+                        worldCupNationCardsBestElevenDictionary[pb.nationId].Insert(worldCupNationCardsBestElevenDictionary[pb.nationId].FindLastIndex(fc => fc.overall >= futCard.overall) + 1, futCard);
                     }
                     else
                     {
@@ -235,7 +238,7 @@ public class DraftListsCollector
                                                     addIndexToLists(futCard, playerBiosIdTag, DraftListTypes.Gold_92_99_Normal);
                                                 }
                                             }
-                                            else
+                                            else if (playerBiosIdTag != null)
                                             {
                                                 if (playerBiosIdTag.value <= 80)
                                                 {

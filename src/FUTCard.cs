@@ -184,6 +184,7 @@ public class FUTCard
             yield return null;
             if(playerImages.Exists(t => t.name == imageId.ToString()))
             {
+                Object.Destroy(texture);
                 texture = playerImages.Find(t => t.name == imageId.ToString());
                 imageComponent.enabled = true;
                 if (isOnCard && faceVisualization)
@@ -204,6 +205,7 @@ public class FUTCard
                     yield return www;
                     if (www.error == null)
                     {
+                        Object.Destroy(texture);
                         texture = www.texture;
                         texture.name = imageId.ToString();
                         imageComponent.enabled = true;
@@ -219,11 +221,13 @@ public class FUTCard
                         // If the imageId file fails, a second request uses playerBioId. The
                         // texture is still named after imageId so the cache key matches next time.
                         PlayerBio pBio = PlayerBio;
-                        int[] versions = pBio.versions;
+                        int[] versions = pBio?.versions;
+                        www.Dispose();
                         www = new WWW(ServerData.imagesUrl + "Players/" + playerBioId.ToString() + ".png");
                         yield return www;
                         if (www.error == null)
                         {
+                            Object.Destroy(texture);
                             texture = www.texture;
                             texture.name = imageId.ToString();
                             imageComponent.enabled = true;
@@ -238,6 +242,7 @@ public class FUTCard
                             imageComponent.enabled = false;
                         }
                     }
+                    www.Dispose();
                 }
                 else
                 {
@@ -247,6 +252,7 @@ public class FUTCard
                     yield return www;
                     if (www.error == null)
                     {
+                        Object.Destroy(texture);
                         texture = www.texture;
                         texture.name = imageId.ToString();
                         imageComponent.enabled = true;
@@ -256,11 +262,13 @@ public class FUTCard
                     else
                     {
                         PlayerBio pBio = PlayerBio;
-                        int[] versions = pBio.versions;
+                        int[] versions = pBio?.versions;
+                        www.Dispose();
                         www = new WWW(ServerData.imagesUrl + "WhitePlayers/" + playerBioId.ToString() + ".png");
                         yield return www;
                         if (www.error == null)
                         {
+                            Object.Destroy(texture);
                             texture = www.texture;
                             texture.name = imageId.ToString();
                             imageComponent.enabled = true;
@@ -272,6 +280,7 @@ public class FUTCard
                             imageComponent.enabled = false;
                         }
                     }
+                    www.Dispose();
                 }
             }
             // A disabled image here means both downloads failed. Re-enabling it shows the

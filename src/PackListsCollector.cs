@@ -148,13 +148,13 @@ public class PackListsCollector
             chancesCountersLists[i] = 0;
         }
 
-        // Each category is first sized for the worst case: every card, or every bio. The final
-        // loop trims it to the counter. For example, 5000 cards with 120 entries in a category
-        // gives a 5000-slot array that ends at length 120.
+        // Each category is first sized for the worst case, every card: a card adds one index and
+        // at most one chance. The final loop trims it to the counter. For example, 5000 cards
+        // with 120 entries in a category gives a 5000-slot array that ends at length 120.
         for (int i = 0; i < indexesLists.Count; i++)
         {
             indexesLists[i] = new int[this.futCardsCollection.list.Count];
-            chancesLists[i] = new int[this.playerBiosIdTagsCollection.list.Count];
+            chancesLists[i] = new int[this.futCardsCollection.list.Count];
         }
 
 

@@ -53,10 +53,9 @@ public class PlayerBio {
         get {
             string fullName = this.fullName;
             while (fullName.Contains("/-")) {
-                // Reads exactly three digits after "/-". The Replace only matches when the number
-                // has no leading zeros, otherwise the loop never ends.
-                int intInString = System.Convert.ToInt32(fullName.Substring(fullName.IndexOf("/-") + "/-".Length, 3));
-                fullName = fullName.Replace("/-" + intInString + "-/", Char.ConvertFromUtf32(intInString));
+                // Reads the digits up to "-/" and replaces that marker as it is written.
+                string intInString = fullName.Substring(fullName.IndexOf("/-") + "/-".Length).Split("-/")[0];
+                fullName = fullName.Replace("/-" + intInString + "-/", Char.ConvertFromUtf32(System.Convert.ToInt32(intInString)));
             }
             return fullName;
         }
@@ -66,8 +65,8 @@ public class PlayerBio {
         get {
             string cardName = this.cardName;
             while (cardName.Contains("/-")) {
-                int intInString = System.Convert.ToInt32(cardName.Substring(cardName.IndexOf("/-") + "/-".Length, 3));
-                cardName = cardName.Replace("/-" + intInString + "-/", Char.ConvertFromUtf32(intInString));
+                string intInString = cardName.Substring(cardName.IndexOf("/-") + "/-".Length).Split("-/")[0];
+                cardName = cardName.Replace("/-" + intInString + "-/", Char.ConvertFromUtf32(System.Convert.ToInt32(intInString)));
             }
             return cardName;
         }
@@ -138,8 +137,7 @@ public class PlayerBio {
     }
 
     public bool matchName(string nameToMatch) {
-        // Case-insensitive only on the fixed full name. cardName is compared as stored, so a
-        // lowercase cardName never matches.
-        return fullFixedNameToUpper.Contains(nameToMatch.ToUpper()) || cardName.Contains(nameToMatch.ToUpper());
+        // Case-insensitive on the fixed full name and on the card name.
+        return fullFixedNameToUpper.Contains(nameToMatch.ToUpper()) || cardName.ToUpper().Contains(nameToMatch.ToUpper());
     }
 }

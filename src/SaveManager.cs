@@ -4,12 +4,14 @@ using System.Security.Cryptography;
 using UnityEngine;
 using System.Text;
 using System;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Collections.Generic;
 public class SaveManager {
     public static void Save<T>(T obj, string path)
     {
         XmlSerializer _seializer = new XmlSerializer(obj.GetType());
-        FileStream stream = new FileStream(path, FileMode.Create);
+        using FileStream stream = new FileStream(path, FileMode.Create);
         _seializer.Serialize(stream, obj);
         stream.Close();
     }
@@ -48,7 +50,7 @@ public class SaveManager {
     public static void Load<T>(ref T obj, string path)
     {
         XmlSerializer deseializer = new XmlSerializer(obj.GetType());
-        FileStream stream = new FileStream(path, FileMode.Open);
+        using FileStream stream = new FileStream(path, FileMode.Open);
         obj = (T)deseializer.Deserialize(stream);
         stream.Close();
     }
@@ -61,11 +63,35 @@ public class SaveManager {
         obj = (T)bf.Deserialize(ms); 
     }
 
+    /// <summary>
+    /// Lets the binary formatter make only the game's own data types, the lists of them and of
+    /// numbers, so downloaded data that names any other type is refused.
+    /// </summary>
+    class DataBinder : SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !isDataType(type))
+                throw new SerializationException("Not a game data type: " + typeName);
+            return type;
+        }
+
+        static bool isDataType(Type type)
+        {
+            if (type.IsArray)
+                return isDataType(type.GetElementType());
+            if (type.IsGenericType)
+                return type.GetGenericTypeDefinition() == typeof(List<>) && isDataType(type.GetGenericArguments()[0]);
+            return type.IsPrimitive || type.Assembly == typeof(SaveManager).Assembly;
+        }
+    }
+
     public static void LoadBinFromWWW<T>(ref T obj, WWW www)
     {
         string data = www.text;
         MemoryStream ms = new MemoryStream(Convert.FromBase64String(data));
-        BinaryFormatter bf = new BinaryFormatter();
+        BinaryFormatter bf = new BinaryFormatter { Binder = new DataBinder() };
         obj = (T)bf.Deserialize(ms);
     }
 

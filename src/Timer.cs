@@ -46,7 +46,7 @@ public class Timer {
 
 	public IEnumerator getCurrentTime() {
 		refreshing = true; yield return null;
-		WWW www = new WWW(ServerData.mainUrl + "Date.php"); yield return www;
+		using WWW www = new WWW(ServerData.mainUrl + "Date.php"); yield return www;
 		if (string.IsNullOrEmpty(www.error)) {
 			setTimerFromString(www.text);
 			error = false; yield return null;

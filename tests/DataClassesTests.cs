@@ -1,5 +1,9 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class DataClassesTests
@@ -26,6 +30,24 @@ public class DataClassesTests
     }
 
     [Fact]
+    public void CardImageOfABioInTheWorldCupListTriesTheBioIdAfterAFailedDownload()
+    {
+        GameStart.Run();
+        PlayerBio bio = Initializer.playerBiosCollection.list[0];
+        Initializer.savedLists.wcPlayerBiosCollection.list.Add(bio);
+        FUTCard card = new FUTCard(bio.id, 1, 987654321, 80, "ST", 0, 0, " rare-gold", new int[6], new int[34]);
+        Image image = new GameObject("Player").AddComponent<Image>();
+        foreach (bool faces in new[] { true, false })
+        {
+            FUTCard.faceVisualization = faces;
+            for (IEnumerator e = card.setImageToImageComponent(image, false); e.MoveNext();)
+                if (e.Current is WWW www) Assert.True(FrameDriver.RunUntil(() => www.isDone));
+            Assert.True(image.enabled);
+        }
+        FUTCard.faceVisualization = false;
+    }
+
+    [Fact]
     public void PacksReplaceCardsAndBiosWithTheirIdAndAddTheRest()
     {
         var cards = new FUTCardsCollector();
@@ -47,6 +69,15 @@ public class DataClassesTests
         bios.addPlayerBiosPacks(bioPacks, wcBios);
         Assert.Equal(new[] { 1, 2 }, bios.list.Select(pb => pb.id));
         Assert.Equal("New", bios.getItemById(1).cardName);
+    }
+
+    [Fact]
+    public void NamesDecodeCharacterCodesWithALeadingZeroOrFourDigits()
+    {
+        PlayerBio bio = new PlayerBio { fullName = "/-1040-/nton Dr/-0252-/ner", cardName = "Dr/-0252-/ner" };
+        Task<string> names = Task.Run(() => bio.FullName + " " + bio.CardName);
+        Assert.True(names.Wait(5000), "the names never decoded");
+        Assert.Equal("\u0410nton Dr\u00fcner Dr\u00fcner", names.Result);
     }
 
     [Fact]

@@ -21,8 +21,10 @@ public class DevToolsTests
     [Fact]
     public void CrawlSavesThePagesAndMovesType13And30CardsIntoAPack()
     {
-        using PlayerPages.Site pages = PlayerPages.Site.Start(0);
         Downloader.path = Folder();
+        // 58938's page has no overall.
+        File.WriteAllText(Downloader.path + "players.txt", File.ReadAllText(GameStart.Repo + "/stubs/PlayerPages/players.txt").Replace("F;58938;20102;78;", "F;58938;20102;;"));
+        using PlayerPages.Site pages = PlayerPages.Site.Start(0, Downloader.path + "players.txt");
         foreach (string folder in new[] { "Xmls", "Players", "Clubs", "Nations", "Leagues", "WorldCup/Players", "WorldCup/Clubs", "WorldCup/Nations", "WorldCup/Leagues" })
             Directory.CreateDirectory(Downloader.path + folder);
         // A base of two dynamic cards and nothing else.
@@ -39,7 +41,7 @@ public class DevToolsTests
         Downloader.pagesHost = Downloader.imagesHost = pages.Address;
         // 58936 has no page.
         Downloader.startCounter = 58933;
-        Downloader.finalCounter = 58937;
+        Downloader.finalCounter = 58938;
 
         new GameObject("Downloader").AddComponent<Downloader>();
         Assert.True(FrameDriver.RunUntil(() => File.Exists(Downloader.path + "FUTCardsPacksVersions.txt"), 60));
@@ -70,6 +72,8 @@ public class DevToolsTests
         Downloader.playerBiosCollection = new PlayerBiosCollector();
         FUTCardsCollector cards = new FUTCardsCollector();
         cards.list.Add(new FUTCard(7, 1, 7, 84, "ST", 101, 13, " rare-gold", new int[6], new int[34]));
+        // The same player's second card: more chances than sorted players.
+        cards.list.Add(new FUTCard(7, 2, 7, 76, "ST", 101, 13, " non-rare-gold", new int[6], new int[34]));
         IdTagsCollector tags = new IdTagsCollector();
         tags.list.Add(new IdTagsCollector.IdTag(7, 84, 5));
 
@@ -79,6 +83,7 @@ public class DevToolsTests
         Assert.Equal(new[] { 0 }, lists.getIndexesListByPackListType(PackListsCollector.PackListTypes.Plus83Normals));
         Assert.Equal(new[] { 0 }, lists.getChancesListByPackListType(PackListsCollector.PackListTypes.RareGolds));
         Assert.Empty(lists.getIndexesListByPackListType(PackListsCollector.PackListTypes.Plus86Normals));
+        Assert.Equal(new[] { 0, 0 }, lists.getChancesListByPackListType(PackListsCollector.PackListTypes.AllGolds));
     }
 
     [Fact]

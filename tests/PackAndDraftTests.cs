@@ -154,6 +154,15 @@ public class PackAndDraftTests
         Assert.False(Initializer.savedData.existsSavedDraft());
     }
 
+    [Fact]
+    public void DraftPoolsLeaveOutALowerIdSpecialCardWhoseBioHasNoTag()
+    {
+        Initializer.futCardsCollection = new FUTCardsCollector();
+        Initializer.futCardsCollection.list.Add(new FUTCard(7, 1, 7, 80, "ST", 101, 13, " totw", new int[6], new int[34]));
+        Initializer.playerBiosIdTagsCollection = new IdTagsCollector();
+        Assert.All(new DraftListsCollector().idTagsCollectorsCollection, tags => Assert.Empty(tags.list));
+    }
+
     // The PackStore scene's objects that PacksStoreBehaviour finds by name.
     static Transform Store(params string[] more) => Ui("PackStore", new[] { "Canvas/Background", "Canvas/Layout/WatchVideoButton:Button",
         "Canvas/Layout/WatchVideoButton/Quantity:Text", "Canvas/Layout/Buttons/StorePacksButton:Button", "Canvas/Layout/Buttons/LightningRoundsButton:Button",

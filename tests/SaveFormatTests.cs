@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using UnityEngine;
 using Xunit;
 
 public class SaveFormatTests
@@ -42,5 +44,18 @@ public class SaveFormatTests
         var loaded = new IdTagsCollector();
         SaveManager.LoadWithBinaryFormatter(ref loaded, path);
         Assert.Equal(shipped.list.Select(t => (t.id, t.value, t.type)), loaded.list.Select(t => (t.id, t.value, t.type)));
+    }
+
+    [Fact]
+    public void DownloadedDataNamingATypeOutsideTheGamesDataIsRefused()
+    {
+        string packs = TempDir();
+        SaveManager.SaveWithBinaryFormatter(new System.Collections.Hashtable(), Path.Combine(packs, "Other.txt"));
+        using var server = GameServer.Server.Start(0, null, packs);
+        WWW www = new WWW(server.Address + "packs/Other.txt");
+        Assert.True(FrameDriver.RunUntil(() => www.isDone));
+
+        object obj = null;
+        Assert.Throws<SerializationException>(() => SaveManager.LoadBinFromWWW(ref obj, www));
     }
 }
