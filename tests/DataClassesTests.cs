@@ -1,5 +1,9 @@
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class DataClassesTests
@@ -23,6 +27,24 @@ public class DataClassesTests
         Assert.Equal(new[] { 2, 640 }, RulesAt80(" rare-gold"));
         Assert.Equal(new[] { 3, 320 }, RulesAt80(" non-rare-gold"));
         Assert.True(Card.getFromString("world-cup-icon").IsWorldCupCard && Card.getFromString("world-cup-icon").IsIconCard);
+    }
+
+    [Fact]
+    public void CardImageOfABioInTheWorldCupListTriesTheBioIdAfterAFailedDownload()
+    {
+        GameStart.Run();
+        PlayerBio bio = Initializer.playerBiosCollection.list[0];
+        Initializer.savedLists.wcPlayerBiosCollection.list.Add(bio);
+        FUTCard card = new FUTCard(bio.id, 1, 987654321, 80, "ST", 0, 0, " rare-gold", new int[6], new int[34]);
+        Image image = new GameObject("Player").AddComponent<Image>();
+        foreach (bool faces in new[] { true, false })
+        {
+            FUTCard.faceVisualization = faces;
+            for (IEnumerator e = card.setImageToImageComponent(image, false); e.MoveNext();)
+                if (e.Current is WWW www) Assert.True(FrameDriver.RunUntil(() => www.isDone));
+            Assert.True(image.enabled);
+        }
+        FUTCard.faceVisualization = false;
     }
 
     [Fact]
@@ -56,6 +78,15 @@ public class DataClassesTests
         var transferList = new TransferList();
         transferList.insert(NewCard(1, "rare-gold", 70));
         Assert.Equal(1, transferList.getQuantity());
+    }
+
+    [Fact]
+    public void NamesDecodeCharacterCodesWithALeadingZeroOrFourDigits()
+    {
+        PlayerBio bio = new PlayerBio { fullName = "/-1040-/nton Dr/-0252-/ner", cardName = "Dr/-0252-/ner" };
+        Task<string> names = Task.Run(() => bio.FullName + " " + bio.CardName);
+        Assert.True(names.Wait(5000), "the names never decoded");
+        Assert.Equal("\u0410nton Dr\u00fcner Dr\u00fcner", names.Result);
     }
 
     [Fact]
