@@ -191,7 +191,7 @@ public sealed class Server : IDisposable
 
     SqliteConnection Open(string dbName)
     {
-        string file = Path.Combine(data, string.Concat(dbName.Where(ch => char.IsLetterOrDigit(ch) || ch == '_')) + ".db");
+        string file = Path.Combine(data, dbName + ".db");
         bool isNew = !File.Exists(file);
         var c = new SqliteConnection("Data Source=" + file);
         c.Open();
