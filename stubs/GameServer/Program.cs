@@ -177,15 +177,15 @@ public sealed class Server : IDisposable
     {
         var values = new List<object> { form["time"].ToString(), long.Parse(form["last_fut_card_id"]), form["device_id"].ToString(), long.Parse(form["page"]) * 10 };
         string sql = "SELECT * FROM cards_on_market WHERE expiration_time > $0 AND fut_card_id <= $1 AND (current_bid IS NULL OR current_bid != buy_now_price) AND (owner_device_id IS NULL OR owner_device_id != $2)";
-        string Value(string field) { values.Add(long.Parse(form[field])); return "$" + (values.Count - 1); }
+        string Value(string value) { values.Add(long.Parse(value)); return "$" + (values.Count - 1); }
         foreach (string field in new[] { "fut_card_id", "card_id", "role_id" }.Where(f => form.ContainsKey(f + "s")))
-            sql += " AND " + field + " IN (" + string.Join(", ", form[field + "s"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(id => { values.Add(long.Parse(id)); return "$" + (values.Count - 1); })) + ")";
+            sql += " AND " + field + " IN (" + string.Join(", ", form[field + "s"].ToString().Split(',', StringSplitOptions.RemoveEmptyEntries).Select(Value)) + ")";
         foreach (string field in new[] { "nation_id", "club_id", "league_id" }.Where(form.ContainsKey))
-            sql += " AND " + field + " = " + Value(field);
-        if (form.ContainsKey("min_bid")) sql += " AND COALESCE(current_bid, start_price) >= " + Value("min_bid");
-        if (form.ContainsKey("max_bid")) sql += " AND COALESCE(current_bid, start_price) <= " + Value("max_bid");
-        if (form.ContainsKey("min_buy_now")) sql += " AND buy_now_price >= " + Value("min_buy_now");
-        if (form.ContainsKey("max_buy_now")) sql += " AND buy_now_price <= " + Value("max_buy_now");
+            sql += " AND " + field + " = " + Value(form[field]);
+        if (form.ContainsKey("min_bid")) sql += " AND COALESCE(current_bid, start_price) >= " + Value(form["min_bid"]);
+        if (form.ContainsKey("max_bid")) sql += " AND COALESCE(current_bid, start_price) <= " + Value(form["max_bid"]);
+        if (form.ContainsKey("min_buy_now")) sql += " AND buy_now_price >= " + Value(form["min_buy_now"]);
+        if (form.ContainsKey("max_buy_now")) sql += " AND buy_now_price <= " + Value(form["max_buy_now"]);
         return Rows(c, sql + " ORDER BY expiration_time ASC LIMIT $3, 11", values.ToArray());
     }
 
