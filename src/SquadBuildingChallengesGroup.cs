@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
-public partial class SquadBuildingChallengesGroup
+public class SquadBuildingChallengesGroup
 {
     /// <summary>
     /// Shared by every instance and starts at zero; it is never reset in this class.
