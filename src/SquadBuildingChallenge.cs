@@ -773,8 +773,8 @@ public class SquadBuildingChallenge  {
                             if (squadSlot.futCardExists())
                             {
                                 PlayerBio playerBioToCheck = Initializer.playerBiosCollection.getItemById(parameterId);
-                                PlayerBio squadSlotNation = squadSlot.FUTCardInteractable.FUTCard.PlayerBio;
-                                if (squadSlotNation == playerBioToCheck)
+                                PlayerBio squadSlotPlayerBio = squadSlot.FUTCardInteractable.FUTCard.PlayerBio;
+                                if (squadSlotPlayerBio == playerBioToCheck)
                                 {
                                     counter++;
                                 }
