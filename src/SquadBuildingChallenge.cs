@@ -313,7 +313,7 @@ public class SquadBuildingChallenge  {
             CardsOfAPlayer
         }
 
-        public enum ComparisionTypes
+        public enum ComparisonTypes
         {
             Minimum,
             Exactly,
@@ -330,7 +330,7 @@ public class SquadBuildingChallenge  {
         /// </summary>
         SquadBuildingChallenge sbc;
         ParameterTypes parameterType;
-        ComparisionTypes comparisonType;
+        ComparisonTypes comparisonType;
         int parameterId;
         int comparisonQuantity;
 
@@ -338,7 +338,7 @@ public class SquadBuildingChallenge  {
 
         #region Builder
 
-        public Requirement(ParameterTypes parameterType, ComparisionTypes comparisonType, int parameterId, int comparisonQuantity)
+        public Requirement(ParameterTypes parameterType, ComparisonTypes comparisonType, int parameterId, int comparisonQuantity)
         {
             this.parameterType = parameterType;
             this.comparisonType = comparisonType;
@@ -352,7 +352,7 @@ public class SquadBuildingChallenge  {
             // the order in which the enum members are declared, so reordering those members
             // changes the meaning of saved or served data.
             this.parameterType = (ParameterTypes)requirementTag.parameterTypeId;
-            this.comparisonType = (ComparisionTypes)requirementTag.comparisonTypeId;
+            this.comparisonType = (ComparisonTypes)requirementTag.comparisonTypeId;
             this.parameterId = requirementTag.parameterId;
             this.comparisonQuantity = requirementTag.comparisonQuantity;
         }
@@ -372,7 +372,7 @@ public class SquadBuildingChallenge  {
             get { return this.parameterType; }
         }
 
-        public ComparisionTypes ComparisonType
+        public ComparisonTypes ComparisonType
         {
             get { return this.comparisonType; }
         }
@@ -476,13 +476,13 @@ public class SquadBuildingChallenge  {
                 string comparisonDescription = string.Empty;
                 switch (this.comparisonType)
                 {
-                    case ComparisionTypes.Minimum:
+                    case ComparisonTypes.Minimum:
                         comparisonDescription = "Min. " + this.comparisonQuantity;
                         break;
-                    case ComparisionTypes.Exactly:
+                    case ComparisonTypes.Exactly:
                         comparisonDescription = "Exactly " + this.comparisonQuantity;
                         break;
-                    case ComparisionTypes.Maximum:
+                    case ComparisonTypes.Maximum:
                         comparisonDescription = "Max. " + this.comparisonQuantity;
                         break;
                 }
@@ -786,15 +786,15 @@ public class SquadBuildingChallenge  {
                 bool result = false;
                 switch(this.comparisonType)
                 {
-                    case ComparisionTypes.Minimum:
+                    case ComparisonTypes.Minimum:
                         if (counter >= this.comparisonQuantity)
                             result = true;
                         break;
-                    case ComparisionTypes.Exactly:
+                    case ComparisonTypes.Exactly:
                         if (counter == this.comparisonQuantity)
                             result = true;
                         break;
-                    case ComparisionTypes.Maximum:
+                    case ComparisonTypes.Maximum:
                         if (counter <= this.comparisonQuantity)
                             result = true;
                         break;

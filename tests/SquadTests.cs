@@ -66,8 +66,8 @@ public class SquadTests
     {
         GameStart.Run();
         Squad squad = Build(Squad.SquadTypes.SquadBuildingChallenge, FourFourTwo(101), Formation.list[0]);
-        var chemistry = new SquadBuildingChallenge.Requirement(SquadBuildingChallenge.Requirement.ParameterTypes.SquadChemistry, SquadBuildingChallenge.Requirement.ComparisionTypes.Minimum, 0, 100);
-        var sameClub = new SquadBuildingChallenge.Requirement(SquadBuildingChallenge.Requirement.ParameterTypes.PlayersOfTheSameClub, SquadBuildingChallenge.Requirement.ComparisionTypes.Minimum, 0, 11);
+        var chemistry = new SquadBuildingChallenge.Requirement(SquadBuildingChallenge.Requirement.ParameterTypes.SquadChemistry, SquadBuildingChallenge.Requirement.ComparisonTypes.Minimum, 0, 100);
+        var sameClub = new SquadBuildingChallenge.Requirement(SquadBuildingChallenge.Requirement.ParameterTypes.PlayersOfTheSameClub, SquadBuildingChallenge.Requirement.ComparisonTypes.Minimum, 0, 11);
         var sbc = new SquadBuildingChallenge("Test", "Test", string.Empty, squad, new List<SquadBuildingChallenge.Requirement> { chemistry, sameClub }, false, 0, new List<Pack>());
         Assert.True(sbc.IsSubmittable);
 
