@@ -127,7 +127,7 @@ public class SBCBuilderMessageBackgroundBehaviour : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        float aux = 0.025f;
+        float alphaStep = 0.025f;
         switch (animationPhase)
         {
             //1st Phase: CompletedText apprears
@@ -149,14 +149,14 @@ public class SBCBuilderMessageBackgroundBehaviour : MonoBehaviour
                 {
                     if (animationCounter <= 4)
                     {
-                        CompletedText.GetComponent<Text>().color += new Color(0, 0, 0, aux);
+                        CompletedText.GetComponent<Text>().color += new Color(0, 0, 0, alphaStep);
                     }
                 }
                 else if (animationCounter <= 10)
                 {
                     if (animationCounter >= 6)
                     {
-                        CompletedText.GetComponent<Text>().color -= new Color(0, 0, 0, aux);
+                        CompletedText.GetComponent<Text>().color -= new Color(0, 0, 0, alphaStep);
                     }
                 }
                 else
@@ -181,22 +181,22 @@ public class SBCBuilderMessageBackgroundBehaviour : MonoBehaviour
                 {
                     if (animationCounter <= 4)
                     {
-                        ItemsRewardText.GetComponent<Text>().color += new Color(0, 0, 0, aux);
-                        ItemsRewardImage.GetComponent<Image>().color += new Color(0, 0, 0, aux);
+                        ItemsRewardText.GetComponent<Text>().color += new Color(0, 0, 0, alphaStep);
+                        ItemsRewardImage.GetComponent<Image>().color += new Color(0, 0, 0, alphaStep);
 
-                        CreditsRewardText.GetComponent<Text>().color += new Color(0, 0, 0, aux);
-                        CreditsRewardImage.GetComponent<Image>().color += new Color(0, 0, 0, aux);
+                        CreditsRewardText.GetComponent<Text>().color += new Color(0, 0, 0, alphaStep);
+                        CreditsRewardImage.GetComponent<Image>().color += new Color(0, 0, 0, alphaStep);
                     }
                 }
                 else if (animationCounter <= 10)
                 {
                     if (animationCounter >= 6)
                     {
-                        ItemsRewardText.GetComponent<Text>().color -= new Color(0, 0, 0, aux);
-                        ItemsRewardImage.GetComponent<Image>().color -= new Color(0, 0, 0, aux);
+                        ItemsRewardText.GetComponent<Text>().color -= new Color(0, 0, 0, alphaStep);
+                        ItemsRewardImage.GetComponent<Image>().color -= new Color(0, 0, 0, alphaStep);
 
-                        CreditsRewardText.GetComponent<Text>().color -= new Color(0, 0, 0, aux);
-                        CreditsRewardImage.GetComponent<Image>().color -= new Color(0, 0, 0, aux);
+                        CreditsRewardText.GetComponent<Text>().color -= new Color(0, 0, 0, alphaStep);
+                        CreditsRewardImage.GetComponent<Image>().color -= new Color(0, 0, 0, alphaStep);
                     }
                 }
                 else if (animationCounter >= 12)
