@@ -164,14 +164,14 @@ public class SBCMenuMessageBackgroundBehaviour : MonoBehaviour
             {
                 if(animationCounter <= 4f)
                 {
-                    CompletedText.GetComponent<Text>().color += new Color(0f, 0f, 0f, colorToUnitAddition/1f);
+                    CompletedText.GetComponent<Text>().color += new Color(0f, 0f, 0f, colorToUnitAddition);
                 }
             }
             else if(animationCounter <= 10f)
             {
                 if(animationCounter >= 6f) //6f, 7f, 8f, 9f i 10f
                 {
-                    CompletedText.GetComponent<Text>().color -= new Color(0f, 0f, 0f, colorToUnitAddition/1f);
+                    CompletedText.GetComponent<Text>().color -= new Color(0f, 0f, 0f, colorToUnitAddition);
                 }
             }
             else
@@ -191,20 +191,20 @@ public class SBCMenuMessageBackgroundBehaviour : MonoBehaviour
             {
                 if(animationCounter <= 4f)
                 {
-                    ItemsRewardText.GetComponent<Text>().color += new Color(0f, 0f, 0f, colorToUnitAddition/1f);
-                    ItemsRewardImage.GetComponent<Image>().color += new Color(0f, 0f, 0f, colorToUnitAddition/1f);
-                    CreditsRewardText.GetComponent<Text>().color += new Color(0f, 0f, 0f, colorToUnitAddition/1f);
-                    CreditsRewardImage.GetComponent<Image>().color += new Color(0f, 0f, 0f, colorToUnitAddition/1f);
+                    ItemsRewardText.GetComponent<Text>().color += new Color(0f, 0f, 0f, colorToUnitAddition);
+                    ItemsRewardImage.GetComponent<Image>().color += new Color(0f, 0f, 0f, colorToUnitAddition);
+                    CreditsRewardText.GetComponent<Text>().color += new Color(0f, 0f, 0f, colorToUnitAddition);
+                    CreditsRewardImage.GetComponent<Image>().color += new Color(0f, 0f, 0f, colorToUnitAddition);
                 }
             }
             else if(animationCounter <= 10f)
             {
                 if(animationCounter >= 6f) //6f, 7f, 8f, 9f i 10f
                 {
-                    ItemsRewardText.GetComponent<Text>().color -= new Color(0f, 0f, 0f, colorToUnitAddition/1f);
-                    ItemsRewardImage.GetComponent<Image>().color -= new Color(0f, 0f, 0f, colorToUnitAddition/1f);
-                    CreditsRewardText.GetComponent<Text>().color -= new Color(0f, 0f, 0f, colorToUnitAddition/1f);
-                    CreditsRewardImage.GetComponent<Image>().color -= new Color(0f, 0f, 0f, colorToUnitAddition/1f);
+                    ItemsRewardText.GetComponent<Text>().color -= new Color(0f, 0f, 0f, colorToUnitAddition);
+                    ItemsRewardImage.GetComponent<Image>().color -= new Color(0f, 0f, 0f, colorToUnitAddition);
+                    CreditsRewardText.GetComponent<Text>().color -= new Color(0f, 0f, 0f, colorToUnitAddition);
+                    CreditsRewardImage.GetComponent<Image>().color -= new Color(0f, 0f, 0f, colorToUnitAddition);
                 }
             }
             else if(animationCounter >= 12f)
