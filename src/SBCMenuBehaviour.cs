@@ -225,8 +225,7 @@ public class SBCMenuBehaviour : MonoBehaviour
             ( 
             () =>
             {
-                SquadBuildingChallengesGroupsClass sbcGroupsClassCopy = sbcGroupClass;
-                SBCMenuVerticalLayoutBehaviour.SBCGroupsClass = sbcGroupsClassCopy;
+                SBCMenuVerticalLayoutBehaviour.SBCGroupsClass = sbcGroupClass;
                 MainLayout.gameObject.SetActive(false);
             }
             );
