@@ -161,9 +161,9 @@ public class SBCBuilderBehaviour : MonoBehaviour
 
         for (int i = 0; i < sbc.Squad.SquadLinks.Length; i++)
         {
-            GameObject gameObject = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
-            gameObject.transform.SetParent(FormationLayout);
-            squadLinkBehaviours[i] = gameObject.AddComponent<SquadLinkBehaviour>();
+            GameObject linkObject = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
+            linkObject.transform.SetParent(FormationLayout);
+            squadLinkBehaviours[i] = linkObject.AddComponent<SquadLinkBehaviour>();
             squadLinkBehaviours[i].SquadLink = sbc.Squad.SquadLinks[i];
             // Links are placed first among the layout children so slots created earlier render
             // above them.
