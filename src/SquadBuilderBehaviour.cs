@@ -282,9 +282,9 @@ public class SquadBuilderBehaviour : StandardSquadBuilderBehaviour
 
         for (int i = 0; i < Squad.SquadLinks.Length; i++)
         {
-            GameObject primitiveGAmeObject = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
-            primitiveGAmeObject.transform.SetParent(FormationLayout);
-            squadLinkBehaviours[i] = primitiveGAmeObject.AddComponent<SquadLinkBehaviour>();
+            GameObject linkObject = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
+            linkObject.transform.SetParent(FormationLayout);
+            squadLinkBehaviours[i] = linkObject.AddComponent<SquadLinkBehaviour>();
             squadLinkBehaviours[i].SquadLink = Squad.SquadLinks[i];
             // Sibling index i keeps links behind the slot objects added to the same layout.
             squadLinkBehaviours[i].transform.SetSiblingIndex(i);
