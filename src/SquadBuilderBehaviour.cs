@@ -135,13 +135,13 @@ public class SquadBuilderBehaviour : StandardSquadBuilderBehaviour
             GameObject go = CardMenu.gameObject;
             go.SetActive(true);
             go.AddComponent<CardMenuBehaviour>().FSB = Array.Find(squadSlotBehaviours, (fsb) => { return fsb.SquadSlot == CardViewerMenu.SquadSlot; });
-            GameObject fc = go.transform.Find("CardNormal").gameObject;
+            GameObject cardNormal = go.transform.Find("CardNormal").gameObject;
             // Any earlier card component is removed so the new one starts from this slot's card.
-            if(fc.GetComponent<FUTCardNormalBehaviour>() != null)
+            if(cardNormal.GetComponent<FUTCardNormalBehaviour>() != null)
             {
-                Destroy(fc.GetComponent<FUTCardNormalBehaviour>());
+                Destroy(cardNormal.GetComponent<FUTCardNormalBehaviour>());
             }
-            FUTCardNormalBehaviour fcnb = fc.AddComponent<FUTCardNormalBehaviour>();
+            FUTCardNormalBehaviour fcnb = cardNormal.AddComponent<FUTCardNormalBehaviour>();
             fcnb.SquadSlot = CardViewerMenu.SquadSlot;
             // Cleared so coming back to this scene does not reopen the menu.
             CardViewerMenu.SquadSlot = null;
@@ -317,8 +317,8 @@ public class SquadBuilderBehaviour : StandardSquadBuilderBehaviour
     }
     public void refreshLabel()
     {
-        Pitch.Find("Label").Find("Rating").Find("Value").GetComponent<Text>().text = Squad.Rating.ToString(); ;
-        Pitch.Find("Label").Find("Chemistry").Find("Value").GetComponent<Text>().text = Squad.TeamChemistry.ToString(); ;
+        Pitch.Find("Label").Find("Rating").Find("Value").GetComponent<Text>().text = Squad.Rating.ToString();
+        Pitch.Find("Label").Find("Chemistry").Find("Value").GetComponent<Text>().text = Squad.TeamChemistry.ToString();
     }
     public void refreshManager()
     {
