@@ -36,35 +36,35 @@ public class SubstitutesRectBehaviour : MonoBehaviour {
 			enabled = true;
 		});
 
-		EventTrigger.Entry entry1 = new EventTrigger.Entry();
-		entry1.eventID = EventTriggerType.PointerEnter;
-		entry1.callback.AddListener((eventData) => {
+		EventTrigger.Entry leftSensorEnter = new EventTrigger.Entry();
+		leftSensorEnter.eventID = EventTriggerType.PointerEnter;
+		leftSensorEnter.callback.AddListener((eventData) => {
 			enabled = true;
 			activeSensorIndex = 0;
 		});
-		LeftSensor.GetComponent<EventTrigger>().triggers.Add(entry1);
+		LeftSensor.GetComponent<EventTrigger>().triggers.Add(leftSensorEnter);
 
-		EventTrigger.Entry entry2 = new EventTrigger.Entry();
-		entry2.eventID = EventTriggerType.PointerExit;
-		entry2.callback.AddListener((eventData) => {
+		EventTrigger.Entry leftSensorExit = new EventTrigger.Entry();
+		leftSensorExit.eventID = EventTriggerType.PointerExit;
+		leftSensorExit.callback.AddListener((eventData) => {
 			activeSensorIndex = -1;
 		});
-		LeftSensor.GetComponent<EventTrigger>().triggers.Add(entry2);
+		LeftSensor.GetComponent<EventTrigger>().triggers.Add(leftSensorExit);
 
-		EventTrigger.Entry entry3 = new EventTrigger.Entry();
-		entry3.eventID = EventTriggerType.PointerEnter;
-		entry3.callback.AddListener((eventData) => {
+		EventTrigger.Entry rightSensorEnter = new EventTrigger.Entry();
+		rightSensorEnter.eventID = EventTriggerType.PointerEnter;
+		rightSensorEnter.callback.AddListener((eventData) => {
 			enabled = true;
 			activeSensorIndex = 1;
 		});
-		RightSensor.GetComponent<EventTrigger>().triggers.Add(entry3);
+		RightSensor.GetComponent<EventTrigger>().triggers.Add(rightSensorEnter);
 
-		EventTrigger.Entry entry4 = new EventTrigger.Entry();
-		entry4.eventID = EventTriggerType.PointerExit;
-		entry4.callback.AddListener((eventData) => {
+		EventTrigger.Entry rightSensorExit = new EventTrigger.Entry();
+		rightSensorExit.eventID = EventTriggerType.PointerExit;
+		rightSensorExit.callback.AddListener((eventData) => {
 			activeSensorIndex = -1;
 		});
-		RightSensor.GetComponent<EventTrigger>().triggers.Add(entry4);
+		RightSensor.GetComponent<EventTrigger>().triggers.Add(rightSensorExit);
 
 		Destroy(TopSensor.GetComponent<EventTrigger>());
 		Destroy(OpenSensor.GetComponent<EventTrigger>());
