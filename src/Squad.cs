@@ -312,11 +312,11 @@ public class Squad
                 {
                     currentRoleIdOfYetAssignedFUTCard = futCard.Role.Id;
                 }
-                bool condition = false;
+                bool isToFill = false;
                 // assessing if there's already assigned another player card to the role list
                 if (futCard == null)
                 {
-                    condition = true;
+                    isToFill = true;
                 }
                 // assessing if current role is suiting better than already assessed card
                 else
@@ -332,13 +332,13 @@ public class Squad
                         }
                         if (k != j && fC != null && fC == futCard && r.RolesMaxChemistry[rId] >= role.RolesMaxChemistry[currentRoleIdOfYetAssignedFUTCard])
                         {
-                            condition = true;
+                            isToFill = true;
                             break;
                         }
                     }
                 }
-                // entering the while cycle if last operation set condition to true, else iterate loop
-                if (condition)
+                // entering the while cycle if last operation set isToFill to true, else iterate loop
+                if (isToFill)
                 {
                     FUTCard fill = playerCards.Find((pc) => { return (!Array.Exists(futCardsList, (fc) => { return (fc != null && fc.playerBioId == pc.playerBioId); }) && role.RolesMaxChemistry[pc.Role.Id] == 5); });
                     if (fill == null)
