@@ -89,7 +89,7 @@ public class SquadSlot
                 if (linksCounter == 0)
                     linksStrength = 0f;
                 else
-                    linksStrength = (float)getlinkValuesSum() / (float)linksCounter;
+                    linksStrength = (float)getlinkValuesSum() / linksCounter;
 
                 instanceChemistry = 0;
                 // A role override on the interactable takes precedence over the card's own role.
