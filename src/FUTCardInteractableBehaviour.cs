@@ -8,7 +8,7 @@ public class FUTCardInteractableBehaviour : MonoBehaviour
     /// Starts with an empty interactable holding no squad or card, so the existence check reports
     /// false until a card is set.
     /// </summary>
-    protected FUTCardInteractable futCardInteractable = new FUTCardInteractable((Squad)null, (FUTCard)null);
+    protected FUTCardInteractable futCardInteractable = new FUTCardInteractable(null, (FUTCard)null);
 
     public bool futCardInteractableExists()
     {
