@@ -245,7 +245,7 @@ public class Role
 
     public float calculateOverall(int[] stats, ChemistryStyle chemistryStyle, float chemistryValue)
     {        
-        int[] newStats = new int[34];
+        int[] newStats;
         if (chemistryStyle == null)
         {
             newStats = stats;
