@@ -38,8 +38,8 @@ public class CalculateChemistryCombinationButtonBehaviour : MonoBehaviour {
 
 		// Clears labels from the previous click; entries are null before the first click or when
 		// fewer than ten were built.
-		foreach (var obj in combinationLabels) {
-			Destroy(obj);
+		foreach (var label in combinationLabels) {
+			Destroy(label);
 		}
 
 		// At most ten labels; with fewer combinations the remaining slots stay empty.
