@@ -37,7 +37,7 @@ public class CardMenuBehaviour : MonoBehaviour
         chemistryStyleLayout.gameObject.SetActive(false);
 
         // Buttons della Card
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < layoutButtons.Length; i++)
         {
             // Relies on the child names "Button (0)" to "Button (4)" under Layout; a missing child
             // leaves a null entry and the listener setup below throws.
