@@ -161,16 +161,16 @@ public class TransferListItemBehaviour : MonoBehaviour
                 status = Statuses.Sold;
             }
 
-            if ((int)(transferItemTag.current_bid) == 0)
+            if (transferItemTag.current_bid == 0)
             {
                 TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().text =
-                    StringUtls.toCorrectedThousands((int)(transferItemTag.start_price));
+                    StringUtls.toCorrectedThousands(transferItemTag.start_price);
                 TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().color = new Color(1, 1, 1, .25f);
             }
             else
             {
                 TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().text =
-                    StringUtls.toCorrectedThousands((int)(transferItemTag.current_bid));
+                    StringUtls.toCorrectedThousands(transferItemTag.current_bid);
 
                 if (status == Statuses.Sold)
                 {
@@ -183,7 +183,7 @@ public class TransferListItemBehaviour : MonoBehaviour
             }
 
             TextsLayout.Find("BuyNowPrice").Find("Value").GetComponent<Text>().text =
-                StringUtls.toCorrectedThousands((int)(transferItemTag.buy_now_price));
+                StringUtls.toCorrectedThousands(transferItemTag.buy_now_price);
         }
 
         GetComponent<Button>().onClick.RemoveAllListeners();
@@ -303,21 +303,21 @@ public class TransferListItemBehaviour : MonoBehaviour
             status = Statuses.Expired;
         }
 
-        if ((int)(transferItemTag.current_bid) == 0)
+        if (transferItemTag.current_bid == 0)
         {
             TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().text =
-                StringUtls.toCorrectedThousands((int)(transferItemTag.start_price));
+                StringUtls.toCorrectedThousands(transferItemTag.start_price);
             TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().color = new Color(1, 1, 1, .25f);
         }
         else
         {
             TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().text =
-                StringUtls.toCorrectedThousands((int)(transferItemTag.current_bid));
+                StringUtls.toCorrectedThousands(transferItemTag.current_bid);
             TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().color = new Color(1, 1, 1, 1);
         }
 
         TextsLayout.Find("BuyNowPrice").Find("Value").GetComponent<Text>().text =
-            StringUtls.toCorrectedThousands((int)(transferItemTag.buy_now_price));
+            StringUtls.toCorrectedThousands(transferItemTag.buy_now_price);
 
         GetComponent<Button>().onClick.RemoveAllListeners();
         GetComponent<Button>().onClick.AddListener(

@@ -135,7 +135,7 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
 
                 OfferMessageBoxText.GetComponent<Text>().text =
                     "Do you want to offer " +
-                        StringUtls.toCorrectedThousands((int)(TransferListBehaviour.current.TransferListCardPreviewBehaviour.BidAmount)) +
+                        StringUtls.toCorrectedThousands(TransferListBehaviour.current.TransferListCardPreviewBehaviour.BidAmount) +
                         " credits for this item?";
 
                 OfferMessageBoxOkayButton.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -155,8 +155,8 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
 
                 OfferMessageBoxText.GetComponent<Text>().text =
                     "Do you want to buy now this item " +
-                        StringUtls.toCorrectedThousands((int)(TransferListBehaviour.current.TransferListCardPreviewBehaviour.TransferListItemBehaviour.
-                        TransferTargetTag.transferItemTag.buy_now_price)) +
+                        StringUtls.toCorrectedThousands(TransferListBehaviour.current.TransferListCardPreviewBehaviour.TransferListItemBehaviour.
+                        TransferTargetTag.transferItemTag.buy_now_price) +
                         " credits?";
 
                 OfferMessageBoxOkayButton.GetComponent<Button>().onClick.RemoveAllListeners();
@@ -219,7 +219,7 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
             wwwForm.AddField("owner_device_id", tit.owner_device_id);
             wwwForm.AddField("transfer_list_index", tit.transfer_list_index);
 
-            wwwForm.AddField("bid", (int)(tlcpb.BidAmount));
+            wwwForm.AddField("bid", tlcpb.BidAmount);
             wwwForm.AddField("bidder_device_id", Initializer.savedData.deviceId);
             wwwForm.AddField("expiration_time", tit.expiration_time);
             wwwForm.AddField("duration", tit.duration);
@@ -321,7 +321,7 @@ public class TransferListMessageBackgroundBehaviour : MonoBehaviour
             wwwForm.AddField("owner_device_id", tit.owner_device_id);
             wwwForm.AddField("transfer_list_index", tit.transfer_list_index);
 
-            wwwForm.AddField("bid", (int)(tit.buy_now_price));
+            wwwForm.AddField("bid", tit.buy_now_price);
             wwwForm.AddField("bidder_device_id", Initializer.savedData.deviceId);
             wwwForm.AddField("expiration_time", tit.expiration_time);
             wwwForm.AddField("duration", tit.duration);

@@ -56,11 +56,11 @@ public class TransferMarketItemBehaviour : MonoBehaviour
         int currentPrice = 0;
         if (transferItemTag.current_bid == 0)
         {
-            currentPrice = Convert.ToInt32(transferItemTag.start_price);
+            currentPrice = transferItemTag.start_price;
         }
         else
         {
-            currentPrice = Convert.ToInt32(transferItemTag.current_bid);
+            currentPrice = transferItemTag.current_bid;
         }
         TextsLayout.Find("CurrentBid").Find("Value").GetComponent<Text>().text = StringUtls.toCorrectedThousands(currentPrice);
         TextsLayout.Find("BuyNowPrice").Find("Value").GetComponent<Text>().text = StringUtls.toCorrectedThousands(transferItemTag.buy_now_price);
