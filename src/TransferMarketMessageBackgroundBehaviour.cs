@@ -87,21 +87,21 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
     public IEnumerator offer()
     {
         TransferMarketCardPreviewBehaviour tmcpb = TransferMarketBehaviour.current.TransferMarketCardPreviewBehaviour;
-        TransferItemTag x = tmcpb.TransferMarketItemBehaviour.TransferItemTag;
-        if (TransferMarketFilterSearcherBehaviour.CurrentTimer.compare(x.getExpirationTimer()) <= 0)
+        TransferItemTag tit = tmcpb.TransferMarketItemBehaviour.TransferItemTag;
+        if (TransferMarketFilterSearcherBehaviour.CurrentTimer.compare(tit.getExpirationTimer()) <= 0)
         {
             WWWForm form = new WWWForm();
-            form.AddField("owner_device_id", x.owner_device_id);
-            form.AddField("transfer_list_index", x.transfer_list_index);
+            form.AddField("owner_device_id", tit.owner_device_id);
+            form.AddField("transfer_list_index", tit.transfer_list_index);
             form.AddField("bid", tmcpb.BidAmount);
             form.AddField("bidder_device_id", Initializer.savedData.deviceId);
-            form.AddField("expiration_time", x.expiration_time);
-            form.AddField("duration", x.duration);
-            double remainingTime = x.getExpirationTimer().timeDifferenceInSeconds(TransferMarketFilterSearcherBehaviour.CurrentTimer);
+            form.AddField("expiration_time", tit.expiration_time);
+            form.AddField("duration", tit.duration);
+            double remainingTime = tit.getExpirationTimer().timeDifferenceInSeconds(TransferMarketFilterSearcherBehaviour.CurrentTimer);
             int newExtraTime = 0;
             if (remainingTime < 30d)
             {
-                newExtraTime = x.extra_time + 30 - (int)remainingTime;
+                newExtraTime = tit.extra_time + 30 - (int)remainingTime;
             }
 
             form.AddField("extra_time", newExtraTime);
@@ -121,10 +121,10 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
             else if (www.text.Contains("/") && www.text.Contains(";"))
             {
                 string buildString = www.text.Replace(";", String.Empty);
-                TransferItemTag itt = new TransferItemTag(buildString);
-                Initializer.savedData.transferTargetsList.refreshTag(itt, TransferMarketFilterSearcherBehaviour.CurrentTimer);
+                TransferItemTag transferItemTag = new TransferItemTag(buildString);
+                Initializer.savedData.transferTargetsList.refreshTag(transferItemTag, TransferMarketFilterSearcherBehaviour.CurrentTimer);
                 SaveManager.EncryptedSave<SavesData>(Initializer.savedData, SavesData.EncryptedDataPath);
-                if (itt.bidder_device_id == Initializer.savedData.deviceId)
+                if (transferItemTag.bidder_device_id == Initializer.savedData.deviceId)
                 {
                     TransferMarketBehaviour.current.TransferMarketCardPreviewBehaviour.close();
                     TransferMarketBehaviour.current.TransferMarketFilterSearcherBehaviour.ResultsPage = TransferMarketBehaviour.current.TransferMarketFilterSearcherBehaviour.ResultsPage;
@@ -153,21 +153,21 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
     public IEnumerator buyNow()
     {
         TransferMarketCardPreviewBehaviour tmcpb = TransferMarketBehaviour.current.TransferMarketCardPreviewBehaviour;
-        TransferItemTag x = tmcpb.TransferMarketItemBehaviour.TransferItemTag;
-        if (TransferMarketFilterSearcherBehaviour.CurrentTimer.compare(x.getExpirationTimer()) <= 0)
+        TransferItemTag tit = tmcpb.TransferMarketItemBehaviour.TransferItemTag;
+        if (TransferMarketFilterSearcherBehaviour.CurrentTimer.compare(tit.getExpirationTimer()) <= 0)
         {
             WWWForm form = new WWWForm();
-            form.AddField("owner_device_id", x.owner_device_id);
-            form.AddField("transfer_list_index", x.transfer_list_index);
-            form.AddField("bid", x.buy_now_price);
+            form.AddField("owner_device_id", tit.owner_device_id);
+            form.AddField("transfer_list_index", tit.transfer_list_index);
+            form.AddField("bid", tit.buy_now_price);
             form.AddField("bidder_device_id", Initializer.savedData.deviceId);
-            form.AddField("expiration_time", x.expiration_time);
-            form.AddField("duration", x.duration);
-            double remainingTime = x.getExpirationTimer().timeDifferenceInSeconds(TransferMarketFilterSearcherBehaviour.CurrentTimer);
+            form.AddField("expiration_time", tit.expiration_time);
+            form.AddField("duration", tit.duration);
+            double remainingTime = tit.getExpirationTimer().timeDifferenceInSeconds(TransferMarketFilterSearcherBehaviour.CurrentTimer);
             int newExtraTime = 0;
             if (remainingTime < 30d)
             {
-                newExtraTime = x.extra_time + 30 - (int)remainingTime;
+                newExtraTime = tit.extra_time + 30 - (int)remainingTime;
             }
 
             form.AddField("extra_time", newExtraTime);
@@ -187,10 +187,10 @@ public class TransferMarketMessageBackgroundBehaviour : MonoBehaviour
             else if (www.text.Contains("/") && www.text.Contains(";"))
             {
                 string buildString = www.text.Replace(";", String.Empty);
-                TransferItemTag itt = new TransferItemTag(buildString);
-                Initializer.savedData.transferTargetsList.refreshTag(itt, TransferMarketFilterSearcherBehaviour.CurrentTimer);
+                TransferItemTag transferItemTag = new TransferItemTag(buildString);
+                Initializer.savedData.transferTargetsList.refreshTag(transferItemTag, TransferMarketFilterSearcherBehaviour.CurrentTimer);
                 SaveManager.EncryptedSave<SavesData>(Initializer.savedData, SavesData.EncryptedDataPath);
-                if (itt.bidder_device_id == Initializer.savedData.deviceId)
+                if (transferItemTag.bidder_device_id == Initializer.savedData.deviceId)
                 {
                     TransferMarketBehaviour.current.TransferMarketCardPreviewBehaviour.close();
                     TransferMarketBehaviour.current.TransferMarketFilterSearcherBehaviour.ResultsPage = TransferMarketBehaviour.current.TransferMarketFilterSearcherBehaviour.ResultsPage;
