@@ -46,13 +46,13 @@ public class TransferMarketItemBehaviour : MonoBehaviour
 
     private void build()
     {
-        Transform Card_Transform = Instantiate(Resources.Load<GameObject>("Prefabs/CardMini")).transform;
-        FUTCardMiniBehaviour FUTCardMiniBehaviour = Card_Transform.GetComponent<FUTCardMiniBehaviour>();
-        Card_Transform.SetParent(CardMiniRect);
-        Card_Transform.localScale = new Vector3(1f, 1f, 1f);
-        Card_Transform.localPosition = new Vector3(0f, 0f, 0f);
-        FUTCardMiniBehaviour.FUTCardInteractable = new FUTCardInteractable(null, Initializer.futCardsCollection.getItemById(transferItemTag.fut_card_id));
-        TextsLayout.Find("PlayerName").GetComponent<Text>().text = FUTCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.CardName;
+        Transform cardMini = Instantiate(Resources.Load<GameObject>("Prefabs/CardMini")).transform;
+        FUTCardMiniBehaviour futCardMiniBehaviour = cardMini.GetComponent<FUTCardMiniBehaviour>();
+        cardMini.SetParent(CardMiniRect);
+        cardMini.localScale = new Vector3(1f, 1f, 1f);
+        cardMini.localPosition = new Vector3(0f, 0f, 0f);
+        futCardMiniBehaviour.FUTCardInteractable = new FUTCardInteractable(null, Initializer.futCardsCollection.getItemById(transferItemTag.fut_card_id));
+        TextsLayout.Find("PlayerName").GetComponent<Text>().text = futCardMiniBehaviour.FUTCardInteractable.FUTCard.PlayerBio.CardName;
         int currentPrice = 0;
         if (transferItemTag.current_bid == 0)
         {
