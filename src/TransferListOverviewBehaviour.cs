@@ -356,17 +356,17 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                 {
                     var listings = "";
                     var isMoreThanOne = false;
-                    foreach(var tttl in Initializer.savedData.transferTargetsList.list)
+                    foreach(var ttt in Initializer.savedData.transferTargetsList.list)
                     {
-                        if (!tttl.claimed)
+                        if (!ttt.claimed)
                         {
                             if (isMoreThanOne)
                             {
-                                listings += ";" + tttl.transferItemTag.getIdentityString();
+                                listings += ";" + ttt.transferItemTag.getIdentityString();
                             }
                             else
                             {
-                                listings += tttl.transferItemTag.getIdentityString();
+                                listings += ttt.transferItemTag.getIdentityString();
                             }
                             isMoreThanOne = true;
                         }
@@ -831,22 +831,22 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                 PurchasedItemsStoreAllButton.GetSiblingIndex() > child.GetSiblingIndex() &&
                 null != child.GetComponent<TransferListItemBehaviour>())
             {
-                var tttl = child.GetComponent<TransferListItemBehaviour>().TransferTargetTag;
-                tttsList.Add(tttl);
-                futCardsList.Add(Initializer.futCardsCollection.getItemById(tttl.transferItemTag.fut_card_id));
+                var ttt = child.GetComponent<TransferListItemBehaviour>().TransferTargetTag;
+                tttsList.Add(ttt);
+                futCardsList.Add(Initializer.futCardsCollection.getItemById(ttt.transferItemTag.fut_card_id));
             }
         }
 
         var listings = "";
 
         var isMoreThanOne = false;
-        foreach(var tttskList in tttsList)
+        foreach(var ttt in tttsList)
         {
             if (isMoreThanOne)
             {
                 listings += ";";
             }
-            listings += tttskList.transferItemTag.getIdentityString();
+            listings += ttt.transferItemTag.getIdentityString();
             isMoreThanOne = true;
         }
 
@@ -869,9 +869,9 @@ public class TransferListOverviewBehaviour : MonoBehaviour
                 {
                     Initializer.savedData.addFutCardToClub(futCard);
                 }
-                foreach(var tttl in tttsList)
+                foreach(var ttt in tttsList)
                 {
-                    Initializer.savedData.transferTargetsList.list.Remove(tttl);
+                    Initializer.savedData.transferTargetsList.list.Remove(ttt);
                 }
                 SaveManager.EncryptedSave<SavesData>(Initializer.savedData, SavesData.EncryptedDataPath);
             }
