@@ -957,17 +957,16 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
 
         int MINPRICE = (futCard.DiscardPrice * 100 / 95) ;
         PriceRange.increase(ref MINPRICE);
-        int MINPRICE2 = MINPRICE;
         if (startPrice >= buyNowPrice)
         {
             buyNowPrice = startPrice;
             PriceRange.increase(ref buyNowPrice);
         }
 
-        int MAXPRICE2 = buyNowPrice;
-        PriceRange.decrease(ref MAXPRICE2);
+        int MAXPRICE = buyNowPrice;
+        PriceRange.decrease(ref MAXPRICE);
 
-        startPrice = Mathf.Max(MINPRICE2, Mathf.Min(startPrice, MAXPRICE2));
+        startPrice = Mathf.Max(MINPRICE, Mathf.Min(startPrice, MAXPRICE));
 
         // MinusButton
         if (startPrice == MINPRICE)
@@ -980,7 +979,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         }
 
         // PlusButton
-        if (buyNowPrice == 15000000 && startPrice == MAXPRICE2)
+        if (buyNowPrice == 15000000 && startPrice == MAXPRICE)
         {
             StartPricePlusButton.GetComponent<Button>().interactable = false;
         }
@@ -1008,18 +1007,18 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         int MINPRICE = (futCard.DiscardPrice * 100 / 95) ;
         PriceRange.increase(ref MINPRICE);
 
-        int MINPRICE2 = MINPRICE;
-        startPrice = Mathf.Max(startPrice, MINPRICE2);
+        int MINBUYNOWPRICE = MINPRICE;
+        startPrice = Mathf.Max(startPrice, MINPRICE);
 
 
-        PriceRange.increase(ref MINPRICE2);
+        PriceRange.increase(ref MINBUYNOWPRICE);
 
         int MAXPRICE = 15000000;
 
-        buyNowPrice = Mathf.Max(MINPRICE2, Mathf.Min(buyNowPrice, MAXPRICE));
+        buyNowPrice = Mathf.Max(MINBUYNOWPRICE, Mathf.Min(buyNowPrice, MAXPRICE));
 
         // MinusButton
-        if (startPrice == MINPRICE && buyNowPrice == MINPRICE2)
+        if (startPrice == MINPRICE && buyNowPrice == MINBUYNOWPRICE)
         {
             BuyNowMinusButton.GetComponent<Button>().interactable = false;
         }
@@ -1029,7 +1028,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
         }
 
         // PlusButton
-        if (buyNowPrice == 15000000)
+        if (buyNowPrice == MAXPRICE)
         {
             BuyNowPlusButton.GetComponent<Button>().interactable = false;
         }
