@@ -365,17 +365,17 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
 
         if (TransferMarketFilterSearcher.CardsDictionaryKey != null)
         {
-            string cardDict = TransferMarketFilterSearcher.CardsDictionaryKey;
-            List<Card> cards = ParametricSearcher.cardsLists[cardDict];
+            string cardsKey = TransferMarketFilterSearcher.CardsDictionaryKey;
+            List<Card> cards = ParametricSearcher.cardsLists[cardsKey];
             if (cards.Count == 1)
             {
                 CardTypeButton.Find("Image").GetComponent<Image>().sprite = cards[0].SpriteMini;
             }
-            else if (cardDict == "BRONZE") CardTypeButton.Find("Image").GetComponent<Image>().sprite = Card.MiniBronzeSprite;
-            else if (cardDict == "SILVER") CardTypeButton.Find("Image").GetComponent<Image>().sprite = Card.MiniSilverSprite;
-            else if (cardDict == "GOLD") CardTypeButton.Find("Image").GetComponent<Image>().sprite = Card.MiniGoldSprite;
+            else if (cardsKey == "BRONZE") CardTypeButton.Find("Image").GetComponent<Image>().sprite = Card.MiniBronzeSprite;
+            else if (cardsKey == "SILVER") CardTypeButton.Find("Image").GetComponent<Image>().sprite = Card.MiniSilverSprite;
+            else if (cardsKey == "GOLD") CardTypeButton.Find("Image").GetComponent<Image>().sprite = Card.MiniGoldSprite;
             else CardTypeButton.Find("Image").GetComponent<Image>().sprite = Card.MiniSpecialSprite;
-            CardTypeButton.Find("Text").GetComponent<Text>().text = cardDict.ToUpper();
+            CardTypeButton.Find("Text").GetComponent<Text>().text = cardsKey.ToUpper();
         }
         else
         {
@@ -697,9 +697,9 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
             else
             {
                 ResultsStatusText.gameObject.SetActive(false);
-                List<string> list = www.text.Split(';').ToList();
-                list.RemoveAll(s => String.IsNullOrEmpty(s));
-                if (list.Count > 10)
+                List<string> items = www.text.Split(';').ToList();
+                items.RemoveAll(s => String.IsNullOrEmpty(s));
+                if (items.Count > 10)
                 {
                     maxResultsPage = resultsPage + 1;
                 }
@@ -712,9 +712,9 @@ public class TransferMarketFilterSearcherBehaviour : MonoBehaviour
                     NextPageButton.GetComponent<Button>().interactable = true;   
                 }
                 GameObject transferMarketItemPrefab = Resources.Load<GameObject>("Prefabs/TransferMarket/TransferMarketItem");
-                for (int i = 0; i < Mathf.Min(list.Count, 10); i++)
+                for (int i = 0; i < Mathf.Min(items.Count, 10); i++)
                 {
-                    string itemStringData = list[i];
+                    string itemStringData = items[i];
                     Transform item = Transform.Instantiate(transferMarketItemPrefab).transform;
                     item.SetParent(ItemsLayout);
                     item.localScale = new Vector3(1, 1, 1);
