@@ -552,7 +552,7 @@ public class TransferListCardPreviewBehaviour : MonoBehaviour
 
         if (futCardId != -1)
         {
-            FUTCardMiniBehaviour.FUTCardInteractable = new FUTCardInteractable((Squad)null, Initializer.futCardsCollection.getItemById(futCardId));
+            FUTCardMiniBehaviour.FUTCardInteractable = new FUTCardInteractable(null, Initializer.futCardsCollection.getItemById(futCardId));
         }
     }
 

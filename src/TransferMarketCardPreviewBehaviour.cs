@@ -88,7 +88,7 @@ public class TransferMarketCardPreviewBehaviour : MonoBehaviour
         transferMarketItemBehaviour = tmib;
         TransferItemTag tit = tmib.TransferItemTag;
 
-        CardMini.GetComponent<FUTCardMiniBehaviour>().FUTCardInteractable = new FUTCardInteractable((Squad)null, Initializer.futCardsCollection.getItemById(tit.fut_card_id));
+        CardMini.GetComponent<FUTCardMiniBehaviour>().FUTCardInteractable = new FUTCardInteractable(null, Initializer.futCardsCollection.getItemById(tit.fut_card_id));
 
         BuyNowButton.GetComponent<Button>().interactable = tit.buy_now_price < MenuBehaviour.Coins + Deposit;
         BuyNowButton.Find("Coins").Find("Text").GetComponent<Text>().text = StringUtls.toCorrectedThousands(tit.buy_now_price);
