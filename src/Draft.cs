@@ -38,8 +38,8 @@ public class Draft
 			{
 				while (enumerator.MoveNext())
 				{
-					Formation current = enumerator.Current;
-					this.formationToChooseIds.Add(current.Id);
+					Formation formation = enumerator.Current;
+					this.formationToChooseIds.Add(formation.Id);
 				}
 			}
 			if (draft.team != null)
@@ -48,31 +48,31 @@ public class Draft
 			}
 			// Unfilled match slots stay null until extractMatches runs and are skipped, so
 			// matchTags is either empty or full.
-			foreach (SimpleMatch current2 in draft.matches)
+			foreach (SimpleMatch match in draft.matches)
 			{
-				if (current2 != null)
+				if (match != null)
 				{
-					this.matchTags.Add(new SimpleMatch.Tag(current2));
+					this.matchTags.Add(new SimpleMatch.Tag(match));
 				}
 			}
 			if (draft.activeSelectionSlot != null)
 			{
 				this.activeSelectionSlotTag = new SelectionSlot.Tag(draft.activeSelectionSlot);
 			}
-			using (List<SelectionSlot>.Enumerator enumerator3 = draft.selectionSlots.GetEnumerator())
+			using (List<SelectionSlot>.Enumerator enumerator = draft.selectionSlots.GetEnumerator())
 			{
-				while (enumerator3.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					SelectionSlot current3 = enumerator3.Current;
-					this.selectionSlotTags.Add(new SelectionSlot.Tag(current3));
+					SelectionSlot selectionSlot = enumerator.Current;
+					this.selectionSlotTags.Add(new SelectionSlot.Tag(selectionSlot));
 				}
 			}
-			using (List<Manager>.Enumerator enumerator4 = draft.managerChoices.GetEnumerator())
+			using (List<Manager>.Enumerator enumerator = draft.managerChoices.GetEnumerator())
 			{
-				while (enumerator4.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					Manager current4 = enumerator4.Current;
-					this.managerChoiceTags.Add(new Manager.Tag(current4));
+					Manager manager = enumerator.Current;
+					this.managerChoiceTags.Add(new Manager.Tag(manager));
 				}
 			}
 			this.isWorldCupDraft = draft.isWorldCupDraft;
@@ -199,8 +199,8 @@ public class Draft
 		{
 			while (enumerator.MoveNext())
 			{
-				int current = enumerator.Current;
-				this.formationsToChoose.Add(Formation.getById(current));
+				int formationId = enumerator.Current;
+				this.formationsToChoose.Add(Formation.getById(formationId));
 			}
 		}
 		// The team must be restored before the selection slots, because SelectionSlot(Draft, Tag)
@@ -221,24 +221,24 @@ public class Draft
 		// The used-player list is not saved; it is rebuilt from the cards in the restored squad.
 		if (this.team != null && this.team.Squad != null)
 		{
-			using (List<SquadSlot>.Enumerator enumerator2 = new List<SquadSlot>(this.team.Squad.SquadSlots).GetEnumerator())
+			using (List<SquadSlot>.Enumerator enumerator = new List<SquadSlot>(this.team.Squad.SquadSlots).GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					SquadSlot current2 = enumerator2.Current;
-					if (current2.futCardExists())
+					SquadSlot squadSlot = enumerator.Current;
+					if (squadSlot.futCardExists())
 					{
-						this.playerBioIdsInTeamSquad.Add(current2.FUTCardInteractable.FUTCard.playerBioId);
+						this.playerBioIdsInTeamSquad.Add(squadSlot.FUTCardInteractable.FUTCard.playerBioId);
 					}
 				}
 			}
 		}
-		using (List<Draft.SelectionSlot.Tag>.Enumerator enumerator3 = tag.selectionSlotTags.GetEnumerator())
+		using (List<Draft.SelectionSlot.Tag>.Enumerator enumerator = tag.selectionSlotTags.GetEnumerator())
 		{
-			while (enumerator3.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				Draft.SelectionSlot.Tag current3 = enumerator3.Current;
-				this.selectionSlots.Add(new Draft.SelectionSlot(this, current3));
+				Draft.SelectionSlot.Tag selectionSlotTag = enumerator.Current;
+				this.selectionSlots.Add(new Draft.SelectionSlot(this, selectionSlotTag));
 			}
 		}
 		if (tag.activeSelectionSlotTag != null)
@@ -255,12 +255,12 @@ public class Draft
 				this.activeSelectionSlot = this.selectionSlots.Find((Draft.SelectionSlot ss) => ss.squadSlot.Index == tag.activeSelectionSlotTag.squadSlotIndex);
 			}
 		}
-		using (List<Manager.Tag>.Enumerator enumerator4 = tag.managerChoiceTags.GetEnumerator())
+		using (List<Manager.Tag>.Enumerator enumerator = tag.managerChoiceTags.GetEnumerator())
 		{
-			while (enumerator4.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				Manager.Tag current4 = enumerator4.Current;
-				this.managerChoices.Add(new Manager(null, current4));
+				Manager.Tag managerTag = enumerator.Current;
+				this.managerChoices.Add(new Manager(null, managerTag));
 			}
 		}
 		this.isWorldCupDraft = tag.isWorldCupDraft;
