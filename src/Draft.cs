@@ -272,17 +272,17 @@ public class Draft
 	}
 	public static List<Formation> extractFormations()
 	{
-		List<Formation> list = new List<Formation>();
-		List<Formation> list2 = new List<Formation>(Formation.list);
+		List<Formation> formations = new List<Formation>();
+		List<Formation> remainingFormations = new List<Formation>(Formation.list);
 		// Five distinct formations are drawn from a copy so Formation.list itself is untouched.
 		// Formation.list needs at least five entries.
 		for (int i = 0; i < 5; i++)
 		{
-			Formation formation = list2[UnityEngine.Random.Range(0, list2.Count)];
-			list.Add(formation);
-			list2.Remove(formation);
+			Formation formation = remainingFormations[UnityEngine.Random.Range(0, remainingFormations.Count)];
+			formations.Add(formation);
+			remainingFormations.Remove(formation);
 		}
-		return list;
+		return formations;
 	}
 	public static List<Role> getRolesGroupBySquadSlot(SquadSlot squadSlot)
 	{
@@ -290,29 +290,29 @@ public class Draft
 		{
 			return squadSlot.FormationSlot.Role.getBestRoleGroup();
 		}
-		List<List<Role>> list = new List<List<Role>>();
+		List<List<Role>> roleGroups = new List<List<Role>>();
 		List<Role> result = null;
-		foreach (KeyValuePair<string, List<Role>> current in ParametricSearcher.rolesLists)
+		foreach (KeyValuePair<string, List<Role>> rolesListsEntry in ParametricSearcher.rolesLists)
 		{
-			list.Add(current.Value);
+			roleGroups.Add(rolesListsEntry.Value);
 		}
 		// Bench slots 11 to 16 have no formation role, so a role group is taken by its position in
 		// the rolesLists enumeration. Slots 17 and above get null, which turns off role filtering.
 		switch (squadSlot.Index)
 		{
 		case 11:
-			result = list[16];
+			result = roleGroups[16];
 			break;
 		case 12:
 		case 13:
-			result = list[0];
+			result = roleGroups[0];
 			break;
 		case 14:
 		case 15:
-			result = list[1];
+			result = roleGroups[1];
 			break;
 		case 16:
-			result = list[2];
+			result = roleGroups[2];
 			break;
 		default:
 			result = null;
@@ -338,17 +338,17 @@ public class Draft
 		if (this.selectionSlots.Count == 0)
 		{
 			SquadSlot squadSlot = null;
-			int num = 0;
+			int bestChemistry = 0;
 			// The comparison is strict and starts from 0, so the first slot with the top score
 			// wins ties, and slots with no role are never picked.
-			foreach (SquadSlot current in this.team.Squad.SquadSlots)
+			foreach (SquadSlot candidate in this.team.Squad.SquadSlots)
 			{
-				if (current.FormationSlot.Role != null)
+				if (candidate.FormationSlot.Role != null)
 				{
-					if (current.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id] > num)
+					if (candidate.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id] > bestChemistry)
 					{
-						squadSlot = current;
-						num = current.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id];
+						squadSlot = candidate;
+						bestChemistry = candidate.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id];
 					}
 				}
 			}
@@ -381,13 +381,13 @@ public class Draft
 				list.Add(Draft.SelectionSlot.Levels.Silver);
 			}
 			selectionSlot.squadSlot = squadSlot;
-			for (int num2 = 0; num2 < 23; num2++)
+			for (int slotIndex = 0; slotIndex < 23; slotIndex++)
 			{
-				if (num2 != selectionSlot.squadSlot.Index)
+				if (slotIndex != selectionSlot.squadSlot.Index)
 				{
-					Draft.SelectionSlot.Levels item = list[UnityEngine.Random.Range(0, list.Count)];
-					this.selectionSlots.Add(new Draft.SelectionSlot(this, this.team.Squad.SquadSlots[num2], item));
-					list.Remove(item);
+					Draft.SelectionSlot.Levels level = list[UnityEngine.Random.Range(0, list.Count)];
+					this.selectionSlots.Add(new Draft.SelectionSlot(this, this.team.Squad.SquadSlots[slotIndex], level));
+					list.Remove(level);
 				}
 				else
 				{
