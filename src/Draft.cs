@@ -406,60 +406,60 @@ public class Draft
 	{
 		if (this.isWorldCupDraft)
 		{
-			List<int> list = new List<int>();
+			List<int> nationIndexes = new List<int>();
 			for (int i = 0; i < Initializer.savedLists.wcNationsCollection.list.Count; i++)
 			{
-				list.Add(i);
+				nationIndexes.Add(i);
 			}
 			// Five distinct nations, because each drawn index is removed from the pool. This needs
 			// at least five entries in wcNationsCollection.
 			for (int j = 0; j < 5; j++)
 			{
-				int num = list[UnityEngine.Random.Range(0, list.Count)];
-				list.Remove(num);
+				int nationIndex = nationIndexes[UnityEngine.Random.Range(0, nationIndexes.Count)];
+				nationIndexes.Remove(nationIndex);
 				// World Cup nation entries carry ids offset by 1000000 from the plain nation id
 				// used by player bios. The id-36 card of that nation supplies the manager's
 				// league.
-				int nationId = Initializer.savedLists.wcNationsCollection.list[num].id - 1000000;
-				FUTCard fUTCard = Initializer.futCardsCollection.list.Find((FUTCard fc) => fc.Card.Id == 36 && fc.PlayerBio.nationId == nationId);
-				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, fUTCard.leagueId, nationId));
+				int nationId = Initializer.savedLists.wcNationsCollection.list[nationIndex].id - 1000000;
+				FUTCard futCard = Initializer.futCardsCollection.list.Find((FUTCard fc) => fc.Card.Id == 36 && fc.PlayerBio.nationId == nationId);
+				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, futCard.leagueId, nationId));
 			}
 		}
 		else
 		{
-			int num2 = Initializer.leaguesCollection.list.FindIndex((League l) => l.id == 2118);
+			int excludedLeagueIndex = Initializer.leaguesCollection.list.FindIndex((League l) => l.id == 2118);
 			for (int k = 0; k < 5; k++)
 			{
-				int num3 = -1;
-				int nationId2 = Draft.mainNationIds[UnityEngine.Random.Range(0, Draft.mainNationIds.Count)];
+				int leagueId = -1;
+				int nationId = Draft.mainNationIds[UnityEngine.Random.Range(0, Draft.mainNationIds.Count)];
 				// The first two of the five managers come from mainLeaguesIds and the other three
 				// from any league. The shuffle below mixes them so the favoured ones do not always
 				// appear first.
 				if (k < 2)
 				{
-					num3 = Draft.mainLeaguesIds[UnityEngine.Random.Range(0, Draft.mainLeaguesIds.Count)];
+					leagueId = Draft.mainLeaguesIds[UnityEngine.Random.Range(0, Draft.mainLeaguesIds.Count)];
 				}
 				else
 				{
-					// Draws among Count - 1 indices and shifts those at or past num2 up by one, so
-					// the league with id 2118 is never drawn. Example: 10 leagues with 2118 at
-					// index 4: draws 0..8 map to 0,1,2,3,5,...,9.
-					int num4 = UnityEngine.Random.Range(0, Initializer.leaguesCollection.list.Count - 1);
-					if (num4 >= num2)
+					// Draws among Count - 1 indices and shifts those at or past excludedLeagueIndex up by
+					// one, so the league with id 2118 is never drawn. Example: 10 leagues with 2118
+					// at index 4: draws 0..8 map to 0,1,2,3,5,...,9.
+					int leagueIndex = UnityEngine.Random.Range(0, Initializer.leaguesCollection.list.Count - 1);
+					if (leagueIndex >= excludedLeagueIndex)
 					{
-						num4++;
+						leagueIndex++;
 					}
-					num3 = Initializer.leaguesCollection.list[num4].id;
+					leagueId = Initializer.leaguesCollection.list[leagueIndex].id;
 				}
-				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, num3, nationId2));
+				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, leagueId, nationId));
 			}
 			// Shuffles the manager choices in place by swapping each position with a random one.
 			for (int l = 0; l < this.managerChoices.Count; l++)
 			{
-				int num5 = UnityEngine.Random.Range(0, this.managerChoices.Count);
+				int swapIndex = UnityEngine.Random.Range(0, this.managerChoices.Count);
 				Manager value = this.managerChoices[l];
-				this.managerChoices[l] = this.managerChoices[num5];
-				this.managerChoices[num5] = value;
+				this.managerChoices[l] = this.managerChoices[swapIndex];
+				this.managerChoices[swapIndex] = value;
 			}
 		}
 		DraftSavesData.save();
