@@ -87,7 +87,6 @@ public class Draft
 		/// </summary>
 		public Reward(List<Pack> packs, int credits)
 		{
-			this.packs = new List<Pack>();
 			this.packs = packs;
 			this.credits = credits;
 		}
@@ -480,7 +479,7 @@ public class Draft
 		if (loadingTransform != null)
 		{
 			loadingTransform.Find("LoadingText").GetComponent<Text>().text = "CREATING DRAFT - " + 0 + "%";
-			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (float)0;
+			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = 0;
 		}
 		yield return null;
 		for (int i = 0; i < this.matches.Length; i++)
@@ -488,7 +487,7 @@ public class Draft
 			if (loadingTransform != null)
 			{
 				loadingTransform.Find("LoadingText").GetComponent<Text>().text = "CREATING DRAFT - " + (i + 1) * 25 + "%";
-				loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (float)((i + 1) * 25);
+				loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (i + 1) * 25;
 			}
 			if (this.isWorldCupDraft)
 			{
@@ -499,15 +498,15 @@ public class Draft
 			else
 			{
 				Club club = Initializer.draftListsCollection.clubListsClasses[i][UnityEngine.Random.Range(0, Initializer.draftListsCollection.clubListsClasses[i].Count)];
-				Squad squad2 = club.getSquad();
-                matches[i] = new SimpleMatch(team, new Team(club, squad2));
+				Squad squad = club.getSquad();
+                matches[i] = new SimpleMatch(team, new Team(club, squad));
             }
 			yield return null;
 		}
 		if (loadingTransform != null)
 		{
 			loadingTransform.Find("LoadingText").GetComponent<Text>().text = "CREATING DRAFT - 100%";
-			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (float)100;
+			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = 100;
 		}
 		// The flag is set only after saving, so callers waiting on IsMatchCreationEnded see a
 		// saved draft.
