@@ -870,9 +870,7 @@ public class Draft
 		/// </summary>
 		public void extractFutCards()
 		{
-			bool flag = true;
-			bool flag2 = this.draft.isWorldCupDraft;
-			if (!flag2)
+			if (!this.draft.isWorldCupDraft)
 			{
 				switch (this.level)
 				{
@@ -931,7 +929,7 @@ public class Draft
 					break;
 				}
 			}
-			else if (flag2 == flag)
+			else
 			{
 				switch (this.level)
 				{
