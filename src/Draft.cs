@@ -827,8 +827,8 @@ public class Draft
 				{
 					while (enumerator.MoveNext())
 					{
-						FUTCard current = enumerator.Current;
-						this.extractedFutCardIds.Add(current.id);
+						FUTCard futCard = enumerator.Current;
+						this.extractedFutCardIds.Add(futCard.id);
 					}
 				}
 			}
@@ -859,8 +859,8 @@ public class Draft
 			{
 				while (enumerator.MoveNext())
 				{
-					int current = enumerator.Current;
-					this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(current));
+					int futCardId = enumerator.Current;
+					this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(futCardId));
 				}
 			}
 		}
@@ -1019,77 +1019,77 @@ public class Draft
 		/// Appends up to maxCards - extractedFutCards.Count cards from one draft list, chosen at
 		/// random among entries that pass the duplicate and role filters.
 		/// </summary>
-		public void extractCardByDraftList(DraftListsCollector.DraftListTypes dlt, int chances, int maxCards)
+		public void extractCardByDraftList(DraftListsCollector.DraftListTypes draftListType, int chances, int maxCards)
 		{
-			IdTagsCollector draftListIdTagsCollector = Initializer.draftListsCollection.getIdTagsCollectorByPackListType(dlt);
-			int[] draftListPlayerBioIdsList = Initializer.draftListsCollection.getPlayerBioIdsListByPackListType(dlt);
-			List<Role> list = null;
+			IdTagsCollector draftListIdTagsCollector = Initializer.draftListsCollection.getIdTagsCollectorByDraftListType(draftListType);
+			int[] draftListPlayerBioIdsList = Initializer.draftListsCollection.getPlayerBioIdsListByDraftListType(draftListType);
+			List<Role> roleGroup = null;
 			if (this.squadSlot != null)
 			{
-				list = Draft.getRolesGroupBySquadSlot(this.squadSlot);
+				roleGroup = Draft.getRolesGroupBySquadSlot(this.squadSlot);
 			}
 			else
 			{
 				// With no squad slot (the first pick, before any slot is chosen), any role used
 				// anywhere in the formation is accepted. Each role group is merged in without
 				// duplicates.
-				list = new List<Role>();
-				foreach (SquadSlot current in this.draft.team.Squad.SquadSlots)
+				roleGroup = new List<Role>();
+				foreach (SquadSlot teamSquadSlot in this.draft.team.Squad.SquadSlots)
 				{
-					if (current.FormationSlot.Role != null)
+					if (teamSquadSlot.FormationSlot.Role != null)
 					{
-						list.AddRange(current.FormationSlot.Role.getBestRoleGroup().FindAll((Role r) => !list.Exists((Role e) => e == r)));
+						roleGroup.AddRange(teamSquadSlot.FormationSlot.Role.getBestRoleGroup().FindAll((Role r) => !roleGroup.Exists((Role e) => e == r)));
 					}
 				}
 			}
-			List<int> list2 = new List<int>();
+			List<int> excludedIndexes = new List<int>();
 			// maxCards caps the slot's running total, not the cards from this list. The loop
 			// starts from what earlier calls already added, so a call with maxCards 5 adds nothing
 			// once five cards are in. The order of calls in extractFutCards therefore sets the
 			// priority.
-			for (int num = this.extractedFutCards.Count; num < maxCards; num++)
+			for (int cardCount = this.extractedFutCards.Count; cardCount < maxCards; cardCount++)
 			{
 				// The exclusion set is rebuilt on every pass because the card added on the last
 				// pass changes it.
-				list2 = new List<int>();
+				excludedIndexes = new List<int>();
 				for (int i = 0; i < draftListIdTagsCollector.list.Count; i++)
 				{
 					// An entry is excluded if its player is already offered in this slot or
 					// already in the squad, so a player never shows up twice. It is also excluded
-					// if its role is outside the slot's role group. When list is null, as for
+					// if its role is outside the slot's role group. When roleGroup is null, as for
 					// bench slots with no mapped group, the role check is skipped.
-					if (this.extractedFutCards.Exists((FUTCard fc) => fc.playerBioId == draftListPlayerBioIdsList[i]) || this.draft.playerBioIdsInTeamSquad.Exists((int pbId) => pbId == draftListPlayerBioIdsList[i]) || (list != null && !list.Exists((Role r) => r.Id == draftListIdTagsCollector.list[i].type)))
+					if (this.extractedFutCards.Exists((FUTCard fc) => fc.playerBioId == draftListPlayerBioIdsList[i]) || this.draft.playerBioIdsInTeamSquad.Exists((int pbId) => pbId == draftListPlayerBioIdsList[i]) || (roleGroup != null && !roleGroup.Exists((Role r) => r.Id == draftListIdTagsCollector.list[i].type)))
 					{
-						list2.Add(i);
+						excludedIndexes.Add(i);
 					}
 				}
 				// Each further card from this list passes with a 1-in-chances roll, and the first
 				// failed roll ends this list. chances 1 always passes, and 5 passes 20% of the
 				// time. The loop also stops when every entry is excluded, so an exhausted list
 				// adds nothing and no error is raised.
-				if (UnityEngine.Random.Range(0, chances) != 0 || draftListIdTagsCollector.list.Count - list2.Count <= 0)
+				if (UnityEngine.Random.Range(0, chances) != 0 || draftListIdTagsCollector.list.Count - excludedIndexes.Count <= 0)
 				{
 					break;
 				}
 				// Draws a position among the cards still allowed, then maps it back to a real
 				// index. Each excluded index at or below the running value pushes it up by one.
-				// This works because list2 is filled in ascending order. Example: 6 entries,
+				// This works because excludedIndexes is filled in ascending order. Example: 6 entries,
 				// excluded {1, 3}, draw 2: 1 ≤ 2 gives 3, then 3 ≤ 3 gives 4, so index 4 is taken,
 				// the third allowed entry (0, 2, 4).
-				int num2 = UnityEngine.Random.Range(0, draftListIdTagsCollector.list.Count - list2.Count);
-				using (List<int>.Enumerator enumerator2 = list2.GetEnumerator())
+				int cardIndex = UnityEngine.Random.Range(0, draftListIdTagsCollector.list.Count - excludedIndexes.Count);
+				using (List<int>.Enumerator enumerator = excludedIndexes.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						int current2 = enumerator2.Current;
-						if (current2 > num2)
+						int excludedIndex = enumerator.Current;
+						if (excludedIndex > cardIndex)
 						{
 							break;
 						}
-						num2++;
+						cardIndex++;
 					}
 				}
-				this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(draftListIdTagsCollector.list[num2].id));
+				this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(draftListIdTagsCollector.list[cardIndex].id));
 			}
 		}
 	}

@@ -407,13 +407,13 @@ public class DraftListsCollector
         this.idTagsCollectorsCollection[(int)draftListType].list.Add(new IdTagsCollector.IdTag(futCard.id, futCard.overall, futCard.Role.Id));
     }
 
-    public IdTagsCollector getIdTagsCollectorByPackListType(DraftListTypes packListType)
+    public IdTagsCollector getIdTagsCollectorByDraftListType(DraftListTypes draftListType)
     {
-        return idTagsCollectorsCollection[(int)packListType];
+        return idTagsCollectorsCollection[(int)draftListType];
     }
 
-    public int[] getPlayerBioIdsListByPackListType(DraftListTypes packListType)
+    public int[] getPlayerBioIdsListByDraftListType(DraftListTypes draftListType)
     {
-        return playerBioIdsListsCollection[(int)packListType];
+        return playerBioIdsListsCollection[(int)draftListType];
     }
 }
