@@ -54,9 +54,6 @@ public class DraftFUTCardChoiceRectBehaviour : MonoBehaviour
         gameObject.SetActive(true);
         show(true);
 
-        // SLOT DA CUI LA RECT PRENDE LA POSIZIONE
-        Draft.SelectionSlot selectionSlot = DraftMenuBehaviour.draft.ActiveSelectionSlot;
-
         foreach (FUTCard futCard in DraftMenuBehaviour.draft.ActiveSelectionSlot.extractedFutCards)
         {
             Transform tempTr = GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Draft/DraftFUTCardChoiceItem")).transform;

@@ -54,8 +54,7 @@ public class DraftMenuBehaviour : MainCameraBehaviour
             // button replaces it and charges the 15000 coins.
             if(draft == null)
             {
-                Draft d = new Draft(creatingWorldCupDraft);
-                draft = d;
+                draft = new Draft(creatingWorldCupDraft);
 
                 openLayout(0);
 
@@ -74,8 +73,7 @@ public class DraftMenuBehaviour : MainCameraBehaviour
             creatingWorldCupDraft = false;
             if (draft == null)
             {
-                Draft d = new Draft(creatingWorldCupDraft);
-                draft = d;
+                draft = new Draft(creatingWorldCupDraft);
 
                 openLayout(0);
 

@@ -37,7 +37,7 @@ public class DraftOverviewMessageCanvasBehaviour : MonoBehaviour
         //Background and MessageBox
         startPosition = MessageBox.localPosition;
         // The slide starts one full canvas height below the resting position.
-        deposY = (int)Mathf.RoundToInt(DraftOverviewBehaviour.current.Canvas.GetComponent<RectTransform>().rect.size.y);
+        deposY = Mathf.RoundToInt(DraftOverviewBehaviour.current.Canvas.GetComponent<RectTransform>().rect.size.y);
         MessageBox.localPosition = new Vector3(startPosition.x, (startPosition.y - deposY), startPosition.z);
 
         //GameObject
@@ -50,7 +50,7 @@ public class DraftOverviewMessageCanvasBehaviour : MonoBehaviour
         // Each frame the offset drops by a fifth plus one, floored at 0; from 1000 it goes 799,
         // 639, 511 and so on. The box is drawn before the update, so the frame that reaches 0 is
         // drawn next frame and then the script stops.
-        deposY = (int)(Mathf.Max(0, Mathf.RoundToInt((deposY - ((deposY) / 5)) - 1)));
+        deposY = Mathf.Max(0, Mathf.RoundToInt((deposY - ((deposY) / 5)) - 1));
     }
 
     public void open(Draft.Reward draftReward)
@@ -60,7 +60,6 @@ public class DraftOverviewMessageCanvasBehaviour : MonoBehaviour
 
         //visual
         MessageBackground.gameObject.SetActive(true);
-        Draft draft = DraftMenuBehaviour.draft;
         Transform[] packs = Packs;
         // There are three pack slots; unused slots are hidden, and packs beyond the third are not
         // shown.
