@@ -198,9 +198,9 @@ public class DraftBuilderBehaviour : StandardSquadBuilderBehaviour
         squadLinkBehaviours = new SquadLinkBehaviour[squad.SquadLinks.Length];
         for (int i = 0; i < squad.SquadLinks.Length; i++)
         {
-            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
-            obj.transform.SetParent(FormationLayout);
-            this.squadLinkBehaviours[i] = obj.AddComponent<SquadLinkBehaviour>();
+            GameObject formationLink = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
+            formationLink.transform.SetParent(FormationLayout);
+            this.squadLinkBehaviours[i] = formationLink.AddComponent<SquadLinkBehaviour>();
             this.squadLinkBehaviours[i].SquadLink = squad.SquadLinks[i];
             // Links take the first sibling positions so they render behind the slots added to the
             // same layout afterwards.

@@ -39,9 +39,9 @@ public class DraftMatchHighlightBehaviour : MonoBehaviour
     /// Shows only the scorer side with the card, the player's card name and the minute with a
     /// trailing apostrophe, e.g. 67'.
     /// </summary>
-    public void build(SimpleMatch.MatchHighlight builder)
+    public void build(SimpleMatch.MatchHighlight highlight)
     {
-        matchHighlight = builder;
+        matchHighlight = highlight;
 
         NotHighlightedTeam.gameObject.SetActive(false);
 
