@@ -138,8 +138,8 @@ public class DraftListsCollector
                 // Card types 1 to 5 count toward club best elevens and use the Normal gold pools;
                 // other types use the Special pools ranked by the tag value instead of the card
                 // overall.
-                bool CDCondition = (card.Id <= 5);
-                if (CDCondition)
+                bool isNormalCardType = (card.Id <= 5);
+                if (isNormalCardType)
                 {
                     if (!clubCardsBestElevenDictionary.ContainsKey(futCard.clubId))
                     {
@@ -215,7 +215,7 @@ public class DraftListsCollector
                                             addIndexToLists(futCard, playerBiosIdTag, DraftListTypes.Icons);
                                             break;
                                         case false:
-                                            if (CDCondition)
+                                            if (isNormalCardType)
                                             {
                                                 if (futCard.overall <= 80)
                                                 {
@@ -328,28 +328,28 @@ public class DraftListsCollector
             {
                 if (kvp.Key != 112658)
                 {
-                    int AOB = 0;
+                    int averageOverall = 0;
                     for (int i = 0; i < 11; i++)
                     {
-                        AOB += kvp.Value[i].overall;
+                        averageOverall += kvp.Value[i].overall;
                     }
 
                     // Float division then rounding. Example: a sum of 935 gives 85.0, which is 85,
                     // tier 2; averages under 75 are not ranked.
-                    AOB = (Mathf.RoundToInt((float)AOB / 11));
-                    if (AOB >= 86)
+                    averageOverall = (Mathf.RoundToInt((float)averageOverall / 11));
+                    if (averageOverall >= 86)
                     {
                         clubListsClasses[3].Add(Initializer.clubsCollection.getItemById(kvp.Key));
                     }
-                    else if (AOB >= 82)
+                    else if (averageOverall >= 82)
                     {
                         clubListsClasses[2].Add(Initializer.clubsCollection.getItemById(kvp.Key));
                     }
-                    else if (AOB >= 78)
+                    else if (averageOverall >= 78)
                     {
                         clubListsClasses[1].Add(Initializer.clubsCollection.getItemById(kvp.Key));
                     }
-                    else if (AOB >= 75)
+                    else if (averageOverall >= 75)
                     {
                         clubListsClasses[0].Add(Initializer.clubsCollection.getItemById(kvp.Key));
                     }
@@ -363,27 +363,27 @@ public class DraftListsCollector
             {
                 if (kvp.Key != 112658)
                 {
-                    int AOB = 0;
+                    int averageOverall = 0;
                     for (int i = 0; i < 11; i++)
                     {
-                        AOB += kvp.Value[i].overall;
+                        averageOverall += kvp.Value[i].overall;
                     }
 
-                    AOB = (Mathf.RoundToInt((float)AOB / 11));
+                    averageOverall = (Mathf.RoundToInt((float)averageOverall / 11));
                     // World Cup nations are stored under 1000000 plus the nation id.
                     Nation nation = Initializer.savedLists.wcNationsCollection.getItemById(1000000 + kvp.Key);
 
                     // Strict comparisons here, unlike the club tiers: 86 lands in tier 2, and
                     // every average of 78 or less, however low, goes to tier 0.
-                    if (AOB > 86)
+                    if (averageOverall > 86)
                     {
                         worldCupNationListsClasses[3].Add(nation);
                     }
-                    else if (AOB > 82)
+                    else if (averageOverall > 82)
                     {
                         worldCupNationListsClasses[2].Add(nation);
                     }
-                    else if (AOB > 78)
+                    else if (averageOverall > 78)
                     {
                         worldCupNationListsClasses[1].Add(nation);
                     }
