@@ -162,14 +162,14 @@ public class DraftBuilderBehaviour : StandardSquadBuilderBehaviour
             squadSlotBehaviours[i].transform.SetParent(FormationLayout);
         }
 
-        foreach (Transform selectionSlotRect in this.SubstitutesRectLayout)
+        foreach (Transform substituteSlotRect in this.SubstitutesRectLayout)
         {
             // Only children whose name contains "FormationSlotRect" count, so the number of such
             // children plus 11 must not exceed the number of squad slots, or the array index
             // overflows.
-            if (selectionSlotRect.gameObject.name.Contains("FormationSlotRect"))
+            if (substituteSlotRect.gameObject.name.Contains("FormationSlotRect"))
             {
-                squadSlotBehaviours[index] = selectionSlotRect.Find("FormationSlot").gameObject.AddComponent<SquadSlotBehaviour>();
+                squadSlotBehaviours[index] = substituteSlotRect.Find("FormationSlot").gameObject.AddComponent<SquadSlotBehaviour>();
                 index++;
             }
         }
