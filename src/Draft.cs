@@ -38,8 +38,8 @@ public class Draft
 			{
 				while (enumerator.MoveNext())
 				{
-					Formation current = enumerator.Current;
-					this.formationToChooseIds.Add(current.Id);
+					Formation formation = enumerator.Current;
+					this.formationToChooseIds.Add(formation.Id);
 				}
 			}
 			if (draft.team != null)
@@ -48,31 +48,31 @@ public class Draft
 			}
 			// Unfilled match slots stay null until extractMatches runs and are skipped, so
 			// matchTags is either empty or full.
-			foreach (SimpleMatch current2 in draft.matches)
+			foreach (SimpleMatch match in draft.matches)
 			{
-				if (current2 != null)
+				if (match != null)
 				{
-					this.matchTags.Add(new SimpleMatch.Tag(current2));
+					this.matchTags.Add(new SimpleMatch.Tag(match));
 				}
 			}
 			if (draft.activeSelectionSlot != null)
 			{
 				this.activeSelectionSlotTag = new SelectionSlot.Tag(draft.activeSelectionSlot);
 			}
-			using (List<SelectionSlot>.Enumerator enumerator3 = draft.selectionSlots.GetEnumerator())
+			using (List<SelectionSlot>.Enumerator enumerator = draft.selectionSlots.GetEnumerator())
 			{
-				while (enumerator3.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					SelectionSlot current3 = enumerator3.Current;
-					this.selectionSlotTags.Add(new SelectionSlot.Tag(current3));
+					SelectionSlot selectionSlot = enumerator.Current;
+					this.selectionSlotTags.Add(new SelectionSlot.Tag(selectionSlot));
 				}
 			}
-			using (List<Manager>.Enumerator enumerator4 = draft.managerChoices.GetEnumerator())
+			using (List<Manager>.Enumerator enumerator = draft.managerChoices.GetEnumerator())
 			{
-				while (enumerator4.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					Manager current4 = enumerator4.Current;
-					this.managerChoiceTags.Add(new Manager.Tag(current4));
+					Manager manager = enumerator.Current;
+					this.managerChoiceTags.Add(new Manager.Tag(manager));
 				}
 			}
 			this.isWorldCupDraft = draft.isWorldCupDraft;
@@ -87,7 +87,6 @@ public class Draft
 		/// </summary>
 		public Reward(List<Pack> packs, int credits)
 		{
-			this.packs = new List<Pack>();
 			this.packs = packs;
 			this.credits = credits;
 		}
@@ -199,8 +198,8 @@ public class Draft
 		{
 			while (enumerator.MoveNext())
 			{
-				int current = enumerator.Current;
-				this.formationsToChoose.Add(Formation.getById(current));
+				int formationId = enumerator.Current;
+				this.formationsToChoose.Add(Formation.getById(formationId));
 			}
 		}
 		// The team must be restored before the selection slots, because SelectionSlot(Draft, Tag)
@@ -221,24 +220,24 @@ public class Draft
 		// The used-player list is not saved; it is rebuilt from the cards in the restored squad.
 		if (this.team != null && this.team.Squad != null)
 		{
-			using (List<SquadSlot>.Enumerator enumerator2 = new List<SquadSlot>(this.team.Squad.SquadSlots).GetEnumerator())
+			using (List<SquadSlot>.Enumerator enumerator = new List<SquadSlot>(this.team.Squad.SquadSlots).GetEnumerator())
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					SquadSlot current2 = enumerator2.Current;
-					if (current2.futCardExists())
+					SquadSlot squadSlot = enumerator.Current;
+					if (squadSlot.futCardExists())
 					{
-						this.playerBioIdsInTeamSquad.Add(current2.FUTCardInteractable.FUTCard.playerBioId);
+						this.playerBioIdsInTeamSquad.Add(squadSlot.FUTCardInteractable.FUTCard.playerBioId);
 					}
 				}
 			}
 		}
-		using (List<Draft.SelectionSlot.Tag>.Enumerator enumerator3 = tag.selectionSlotTags.GetEnumerator())
+		using (List<Draft.SelectionSlot.Tag>.Enumerator enumerator = tag.selectionSlotTags.GetEnumerator())
 		{
-			while (enumerator3.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				Draft.SelectionSlot.Tag current3 = enumerator3.Current;
-				this.selectionSlots.Add(new Draft.SelectionSlot(this, current3));
+				Draft.SelectionSlot.Tag selectionSlotTag = enumerator.Current;
+				this.selectionSlots.Add(new Draft.SelectionSlot(this, selectionSlotTag));
 			}
 		}
 		if (tag.activeSelectionSlotTag != null)
@@ -255,12 +254,12 @@ public class Draft
 				this.activeSelectionSlot = this.selectionSlots.Find((Draft.SelectionSlot ss) => ss.squadSlot.Index == tag.activeSelectionSlotTag.squadSlotIndex);
 			}
 		}
-		using (List<Manager.Tag>.Enumerator enumerator4 = tag.managerChoiceTags.GetEnumerator())
+		using (List<Manager.Tag>.Enumerator enumerator = tag.managerChoiceTags.GetEnumerator())
 		{
-			while (enumerator4.MoveNext())
+			while (enumerator.MoveNext())
 			{
-				Manager.Tag current4 = enumerator4.Current;
-				this.managerChoices.Add(new Manager(null, current4));
+				Manager.Tag managerTag = enumerator.Current;
+				this.managerChoices.Add(new Manager(null, managerTag));
 			}
 		}
 		this.isWorldCupDraft = tag.isWorldCupDraft;
@@ -272,17 +271,17 @@ public class Draft
 	}
 	public static List<Formation> extractFormations()
 	{
-		List<Formation> list = new List<Formation>();
-		List<Formation> list2 = new List<Formation>(Formation.list);
+		List<Formation> formations = new List<Formation>();
+		List<Formation> remainingFormations = new List<Formation>(Formation.list);
 		// Five distinct formations are drawn from a copy so Formation.list itself is untouched.
 		// Formation.list needs at least five entries.
 		for (int i = 0; i < 5; i++)
 		{
-			Formation formation = list2[UnityEngine.Random.Range(0, list2.Count)];
-			list.Add(formation);
-			list2.Remove(formation);
+			Formation formation = remainingFormations[UnityEngine.Random.Range(0, remainingFormations.Count)];
+			formations.Add(formation);
+			remainingFormations.Remove(formation);
 		}
-		return list;
+		return formations;
 	}
 	public static List<Role> getRolesGroupBySquadSlot(SquadSlot squadSlot)
 	{
@@ -290,29 +289,29 @@ public class Draft
 		{
 			return squadSlot.FormationSlot.Role.getBestRoleGroup();
 		}
-		List<List<Role>> list = new List<List<Role>>();
+		List<List<Role>> roleGroups = new List<List<Role>>();
 		List<Role> result = null;
-		foreach (KeyValuePair<string, List<Role>> current in ParametricSearcher.rolesLists)
+		foreach (KeyValuePair<string, List<Role>> rolesListsEntry in ParametricSearcher.rolesLists)
 		{
-			list.Add(current.Value);
+			roleGroups.Add(rolesListsEntry.Value);
 		}
 		// Bench slots 11 to 16 have no formation role, so a role group is taken by its position in
 		// the rolesLists enumeration. Slots 17 and above get null, which turns off role filtering.
 		switch (squadSlot.Index)
 		{
 		case 11:
-			result = list[16];
+			result = roleGroups[16];
 			break;
 		case 12:
 		case 13:
-			result = list[0];
+			result = roleGroups[0];
 			break;
 		case 14:
 		case 15:
-			result = list[1];
+			result = roleGroups[1];
 			break;
 		case 16:
-			result = list[2];
+			result = roleGroups[2];
 			break;
 		default:
 			result = null;
@@ -338,17 +337,17 @@ public class Draft
 		if (this.selectionSlots.Count == 0)
 		{
 			SquadSlot squadSlot = null;
-			int num = 0;
+			int bestChemistry = 0;
 			// The comparison is strict and starts from 0, so the first slot with the top score
 			// wins ties, and slots with no role are never picked.
-			foreach (SquadSlot current in this.team.Squad.SquadSlots)
+			foreach (SquadSlot candidate in this.team.Squad.SquadSlots)
 			{
-				if (current.FormationSlot.Role != null)
+				if (candidate.FormationSlot.Role != null)
 				{
-					if (current.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id] > num)
+					if (candidate.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id] > bestChemistry)
 					{
-						squadSlot = current;
-						num = current.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id];
+						squadSlot = candidate;
+						bestChemistry = candidate.FormationSlot.Role.RolesMaxChemistry[futCard.Role.Id];
 					}
 				}
 			}
@@ -381,13 +380,13 @@ public class Draft
 				list.Add(Draft.SelectionSlot.Levels.Silver);
 			}
 			selectionSlot.squadSlot = squadSlot;
-			for (int num2 = 0; num2 < 23; num2++)
+			for (int slotIndex = 0; slotIndex < 23; slotIndex++)
 			{
-				if (num2 != selectionSlot.squadSlot.Index)
+				if (slotIndex != selectionSlot.squadSlot.Index)
 				{
-					Draft.SelectionSlot.Levels item = list[UnityEngine.Random.Range(0, list.Count)];
-					this.selectionSlots.Add(new Draft.SelectionSlot(this, this.team.Squad.SquadSlots[num2], item));
-					list.Remove(item);
+					Draft.SelectionSlot.Levels level = list[UnityEngine.Random.Range(0, list.Count)];
+					this.selectionSlots.Add(new Draft.SelectionSlot(this, this.team.Squad.SquadSlots[slotIndex], level));
+					list.Remove(level);
 				}
 				else
 				{
@@ -406,60 +405,60 @@ public class Draft
 	{
 		if (this.isWorldCupDraft)
 		{
-			List<int> list = new List<int>();
+			List<int> nationIndexes = new List<int>();
 			for (int i = 0; i < Initializer.savedLists.wcNationsCollection.list.Count; i++)
 			{
-				list.Add(i);
+				nationIndexes.Add(i);
 			}
 			// Five distinct nations, because each drawn index is removed from the pool. This needs
 			// at least five entries in wcNationsCollection.
 			for (int j = 0; j < 5; j++)
 			{
-				int num = list[UnityEngine.Random.Range(0, list.Count)];
-				list.Remove(num);
+				int nationIndex = nationIndexes[UnityEngine.Random.Range(0, nationIndexes.Count)];
+				nationIndexes.Remove(nationIndex);
 				// World Cup nation entries carry ids offset by 1000000 from the plain nation id
 				// used by player bios. The id-36 card of that nation supplies the manager's
 				// league.
-				int nationId = Initializer.savedLists.wcNationsCollection.list[num].id - 1000000;
-				FUTCard fUTCard = Initializer.futCardsCollection.list.Find((FUTCard fc) => fc.Card.Id == 36 && fc.PlayerBio.nationId == nationId);
-				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, fUTCard.leagueId, nationId));
+				int nationId = Initializer.savedLists.wcNationsCollection.list[nationIndex].id - 1000000;
+				FUTCard futCard = Initializer.futCardsCollection.list.Find((FUTCard fc) => fc.Card.Id == 36 && fc.PlayerBio.nationId == nationId);
+				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, futCard.leagueId, nationId));
 			}
 		}
 		else
 		{
-			int num2 = Initializer.leaguesCollection.list.FindIndex((League l) => l.id == 2118);
+			int excludedLeagueIndex = Initializer.leaguesCollection.list.FindIndex((League l) => l.id == 2118);
 			for (int k = 0; k < 5; k++)
 			{
-				int num3 = -1;
-				int nationId2 = Draft.mainNationIds[UnityEngine.Random.Range(0, Draft.mainNationIds.Count)];
+				int leagueId = -1;
+				int nationId = Draft.mainNationIds[UnityEngine.Random.Range(0, Draft.mainNationIds.Count)];
 				// The first two of the five managers come from mainLeaguesIds and the other three
 				// from any league. The shuffle below mixes them so the favoured ones do not always
 				// appear first.
 				if (k < 2)
 				{
-					num3 = Draft.mainLeaguesIds[UnityEngine.Random.Range(0, Draft.mainLeaguesIds.Count)];
+					leagueId = Draft.mainLeaguesIds[UnityEngine.Random.Range(0, Draft.mainLeaguesIds.Count)];
 				}
 				else
 				{
-					// Draws among Count - 1 indices and shifts those at or past num2 up by one, so
-					// the league with id 2118 is never drawn. Example: 10 leagues with 2118 at
-					// index 4: draws 0..8 map to 0,1,2,3,5,...,9.
-					int num4 = UnityEngine.Random.Range(0, Initializer.leaguesCollection.list.Count - 1);
-					if (num4 >= num2)
+					// Draws among Count - 1 indices and shifts those at or past excludedLeagueIndex up by
+					// one, so the league with id 2118 is never drawn. Example: 10 leagues with 2118
+					// at index 4: draws 0..8 map to 0,1,2,3,5,...,9.
+					int leagueIndex = UnityEngine.Random.Range(0, Initializer.leaguesCollection.list.Count - 1);
+					if (leagueIndex >= excludedLeagueIndex)
 					{
-						num4++;
+						leagueIndex++;
 					}
-					num3 = Initializer.leaguesCollection.list[num4].id;
+					leagueId = Initializer.leaguesCollection.list[leagueIndex].id;
 				}
-				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, num3, nationId2));
+				this.managerChoices.Add(new Manager(this.team.Squad, string.Empty, leagueId, nationId));
 			}
 			// Shuffles the manager choices in place by swapping each position with a random one.
 			for (int l = 0; l < this.managerChoices.Count; l++)
 			{
-				int num5 = UnityEngine.Random.Range(0, this.managerChoices.Count);
+				int swapIndex = UnityEngine.Random.Range(0, this.managerChoices.Count);
 				Manager value = this.managerChoices[l];
-				this.managerChoices[l] = this.managerChoices[num5];
-				this.managerChoices[num5] = value;
+				this.managerChoices[l] = this.managerChoices[swapIndex];
+				this.managerChoices[swapIndex] = value;
 			}
 		}
 		DraftSavesData.save();
@@ -480,7 +479,7 @@ public class Draft
 		if (loadingTransform != null)
 		{
 			loadingTransform.Find("LoadingText").GetComponent<Text>().text = "CREATING DRAFT - " + 0 + "%";
-			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (float)0;
+			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = 0;
 		}
 		yield return null;
 		for (int i = 0; i < this.matches.Length; i++)
@@ -488,7 +487,7 @@ public class Draft
 			if (loadingTransform != null)
 			{
 				loadingTransform.Find("LoadingText").GetComponent<Text>().text = "CREATING DRAFT - " + (i + 1) * 25 + "%";
-				loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (float)((i + 1) * 25);
+				loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (i + 1) * 25;
 			}
 			if (this.isWorldCupDraft)
 			{
@@ -499,15 +498,15 @@ public class Draft
 			else
 			{
 				Club club = Initializer.draftListsCollection.clubListsClasses[i][UnityEngine.Random.Range(0, Initializer.draftListsCollection.clubListsClasses[i].Count)];
-				Squad squad2 = club.getSquad();
-                matches[i] = new SimpleMatch(team, new Team(club, squad2));
+				Squad squad = club.getSquad();
+                matches[i] = new SimpleMatch(team, new Team(club, squad));
             }
 			yield return null;
 		}
 		if (loadingTransform != null)
 		{
 			loadingTransform.Find("LoadingText").GetComponent<Text>().text = "CREATING DRAFT - 100%";
-			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = (float)100;
+			loadingTransform.Find("LoadingSlider").GetComponent<Slider>().value = 100;
 		}
 		// The flag is set only after saving, so callers waiting on IsMatchCreationEnded see a
 		// saved draft.
@@ -828,8 +827,8 @@ public class Draft
 				{
 					while (enumerator.MoveNext())
 					{
-						FUTCard current = enumerator.Current;
-						this.extractedFutCardIds.Add(current.id);
+						FUTCard futCard = enumerator.Current;
+						this.extractedFutCardIds.Add(futCard.id);
 					}
 				}
 			}
@@ -860,8 +859,8 @@ public class Draft
 			{
 				while (enumerator.MoveNext())
 				{
-					int current = enumerator.Current;
-					this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(current));
+					int futCardId = enumerator.Current;
+					this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(futCardId));
 				}
 			}
 		}
@@ -871,9 +870,7 @@ public class Draft
 		/// </summary>
 		public void extractFutCards()
 		{
-			bool flag = true;
-			bool flag2 = this.draft.isWorldCupDraft;
-			if (!flag2)
+			if (!this.draft.isWorldCupDraft)
 			{
 				switch (this.level)
 				{
@@ -932,7 +929,7 @@ public class Draft
 					break;
 				}
 			}
-			else if (flag2 == flag)
+			else
 			{
 				switch (this.level)
 				{
@@ -1022,77 +1019,77 @@ public class Draft
 		/// Appends up to maxCards - extractedFutCards.Count cards from one draft list, chosen at
 		/// random among entries that pass the duplicate and role filters.
 		/// </summary>
-		public void extractCardByDraftList(DraftListsCollector.DraftListTypes dlt, int chances, int maxCards)
+		public void extractCardByDraftList(DraftListsCollector.DraftListTypes draftListType, int chances, int maxCards)
 		{
-			IdTagsCollector draftListIdTagsCollector = Initializer.draftListsCollection.getIdTagsCollectorByPackListType(dlt);
-			int[] draftListPlayerBioIdsList = Initializer.draftListsCollection.getPlayerBioIdsListByPackListType(dlt);
-			List<Role> list = null;
+			IdTagsCollector draftListIdTagsCollector = Initializer.draftListsCollection.getIdTagsCollectorByDraftListType(draftListType);
+			int[] draftListPlayerBioIdsList = Initializer.draftListsCollection.getPlayerBioIdsListByDraftListType(draftListType);
+			List<Role> roleGroup = null;
 			if (this.squadSlot != null)
 			{
-				list = Draft.getRolesGroupBySquadSlot(this.squadSlot);
+				roleGroup = Draft.getRolesGroupBySquadSlot(this.squadSlot);
 			}
 			else
 			{
 				// With no squad slot (the first pick, before any slot is chosen), any role used
 				// anywhere in the formation is accepted. Each role group is merged in without
 				// duplicates.
-				list = new List<Role>();
-				foreach (SquadSlot current in this.draft.team.Squad.SquadSlots)
+				roleGroup = new List<Role>();
+				foreach (SquadSlot teamSquadSlot in this.draft.team.Squad.SquadSlots)
 				{
-					if (current.FormationSlot.Role != null)
+					if (teamSquadSlot.FormationSlot.Role != null)
 					{
-						list.AddRange(current.FormationSlot.Role.getBestRoleGroup().FindAll((Role r) => !list.Exists((Role e) => e == r)));
+						roleGroup.AddRange(teamSquadSlot.FormationSlot.Role.getBestRoleGroup().FindAll((Role r) => !roleGroup.Exists((Role e) => e == r)));
 					}
 				}
 			}
-			List<int> list2 = new List<int>();
+			List<int> excludedIndexes = new List<int>();
 			// maxCards caps the slot's running total, not the cards from this list. The loop
 			// starts from what earlier calls already added, so a call with maxCards 5 adds nothing
 			// once five cards are in. The order of calls in extractFutCards therefore sets the
 			// priority.
-			for (int num = this.extractedFutCards.Count; num < maxCards; num++)
+			for (int cardCount = this.extractedFutCards.Count; cardCount < maxCards; cardCount++)
 			{
 				// The exclusion set is rebuilt on every pass because the card added on the last
 				// pass changes it.
-				list2 = new List<int>();
+				excludedIndexes = new List<int>();
 				for (int i = 0; i < draftListIdTagsCollector.list.Count; i++)
 				{
 					// An entry is excluded if its player is already offered in this slot or
 					// already in the squad, so a player never shows up twice. It is also excluded
-					// if its role is outside the slot's role group. When list is null, as for
+					// if its role is outside the slot's role group. When roleGroup is null, as for
 					// bench slots with no mapped group, the role check is skipped.
-					if (this.extractedFutCards.Exists((FUTCard fc) => fc.playerBioId == draftListPlayerBioIdsList[i]) || this.draft.playerBioIdsInTeamSquad.Exists((int pbId) => pbId == draftListPlayerBioIdsList[i]) || (list != null && !list.Exists((Role r) => r.Id == draftListIdTagsCollector.list[i].type)))
+					if (this.extractedFutCards.Exists((FUTCard fc) => fc.playerBioId == draftListPlayerBioIdsList[i]) || this.draft.playerBioIdsInTeamSquad.Exists((int pbId) => pbId == draftListPlayerBioIdsList[i]) || (roleGroup != null && !roleGroup.Exists((Role r) => r.Id == draftListIdTagsCollector.list[i].type)))
 					{
-						list2.Add(i);
+						excludedIndexes.Add(i);
 					}
 				}
 				// Each further card from this list passes with a 1-in-chances roll, and the first
 				// failed roll ends this list. chances 1 always passes, and 5 passes 20% of the
 				// time. The loop also stops when every entry is excluded, so an exhausted list
 				// adds nothing and no error is raised.
-				if (UnityEngine.Random.Range(0, chances) != 0 || draftListIdTagsCollector.list.Count - list2.Count <= 0)
+				if (UnityEngine.Random.Range(0, chances) != 0 || draftListIdTagsCollector.list.Count - excludedIndexes.Count <= 0)
 				{
 					break;
 				}
 				// Draws a position among the cards still allowed, then maps it back to a real
 				// index. Each excluded index at or below the running value pushes it up by one.
-				// This works because list2 is filled in ascending order. Example: 6 entries,
+				// This works because excludedIndexes is filled in ascending order. Example: 6 entries,
 				// excluded {1, 3}, draw 2: 1 ≤ 2 gives 3, then 3 ≤ 3 gives 4, so index 4 is taken,
 				// the third allowed entry (0, 2, 4).
-				int num2 = UnityEngine.Random.Range(0, draftListIdTagsCollector.list.Count - list2.Count);
-				using (List<int>.Enumerator enumerator2 = list2.GetEnumerator())
+				int cardIndex = UnityEngine.Random.Range(0, draftListIdTagsCollector.list.Count - excludedIndexes.Count);
+				using (List<int>.Enumerator enumerator = excludedIndexes.GetEnumerator())
 				{
-					while (enumerator2.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						int current2 = enumerator2.Current;
-						if (current2 > num2)
+						int excludedIndex = enumerator.Current;
+						if (excludedIndex > cardIndex)
 						{
 							break;
 						}
-						num2++;
+						cardIndex++;
 					}
 				}
-				this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(draftListIdTagsCollector.list[num2].id));
+				this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(draftListIdTagsCollector.list[cardIndex].id));
 			}
 		}
 	}

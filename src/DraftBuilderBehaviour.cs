@@ -162,14 +162,14 @@ public class DraftBuilderBehaviour : StandardSquadBuilderBehaviour
             squadSlotBehaviours[i].transform.SetParent(FormationLayout);
         }
 
-        foreach (Transform selectionSlotRect in this.SubstitutesRectLayout)
+        foreach (Transform substituteSlotRect in this.SubstitutesRectLayout)
         {
             // Only children whose name contains "FormationSlotRect" count, so the number of such
             // children plus 11 must not exceed the number of squad slots, or the array index
             // overflows.
-            if (selectionSlotRect.gameObject.name.Contains("FormationSlotRect"))
+            if (substituteSlotRect.gameObject.name.Contains("FormationSlotRect"))
             {
-                squadSlotBehaviours[index] = selectionSlotRect.Find("FormationSlot").gameObject.AddComponent<SquadSlotBehaviour>();
+                squadSlotBehaviours[index] = substituteSlotRect.Find("FormationSlot").gameObject.AddComponent<SquadSlotBehaviour>();
                 index++;
             }
         }
@@ -198,9 +198,9 @@ public class DraftBuilderBehaviour : StandardSquadBuilderBehaviour
         squadLinkBehaviours = new SquadLinkBehaviour[squad.SquadLinks.Length];
         for (int i = 0; i < squad.SquadLinks.Length; i++)
         {
-            GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
-            obj.transform.SetParent(FormationLayout);
-            this.squadLinkBehaviours[i] = obj.AddComponent<SquadLinkBehaviour>();
+            GameObject formationLink = Instantiate(Resources.Load<GameObject>("Prefabs/FormationLink"));
+            formationLink.transform.SetParent(FormationLayout);
+            this.squadLinkBehaviours[i] = formationLink.AddComponent<SquadLinkBehaviour>();
             this.squadLinkBehaviours[i].SquadLink = squad.SquadLinks[i];
             // Links take the first sibling positions so they render behind the slots added to the
             // same layout afterwards.
