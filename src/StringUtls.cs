@@ -8,70 +8,70 @@ public class StringUtls {
 		string str = string.Empty;
 		string searchedString = "\"" + statName + "\" data-chembot-base=\"";
 		str = sourceString.Substring(sourceString.IndexOf(searchedString) + searchedString.Length, 2);
-		string str2 = string.Empty;
+		string digits = string.Empty;
 		char[] array = str.ToCharArray();
 		for (int i = 0; i < array.Length; i++) {
 			char c = array[i];
 			if (char.IsDigit(c)) {
-				str2 += c;
+				digits += c;
 			}
 		}
-		return str2;
+		return digits;
 	}
 
 	public static string searchValueAfterString(ref string sourceString, string substring) {
 		string str = sourceString.Substring(sourceString.IndexOf(substring) + substring.Length, 8);
-		string str2 = string.Empty;
+		string digits = string.Empty;
 		foreach (char c in str.ToCharArray()) {
 			if (char.IsDigit(c)) {
-				str2 += c;
+				digits += c;
 			}
 		}
-		return str2;
+		return digits;
 	}
 
 	public static string searchValueAfterString(ref string sourceString, string substring, int startingIndex) {
 		string str = sourceString.Substring(sourceString.IndexOf(substring, startingIndex) + substring.Length, 6);
-		string str2 = string.Empty;
+		string digits = string.Empty;
 		foreach (char c in str.ToCharArray()) {
 			if (char.IsDigit(c)) {
-				str2 += c;
+				digits += c;
 			}
 		}
-		return str2;
+		return digits;
 	}
 
 	public static string searchWordAfterString(ref string sourceString, string substring) {
 		string str = sourceString.Substring(sourceString.IndexOf(substring) + substring.Length, 50);
-		int num = 0;
-		for (char[] array = str.ToCharArray(); char.IsLetter(array[num]); num++) {
+		int length = 0;
+		for (char[] array = str.ToCharArray(); char.IsLetter(array[length]); length++) {
 		}
-		return str.Substring(0, num);
+		return str.Substring(0, length);
 	}
 
 	public static string searchUntilClosingChar(ref string sourceString, string substring) {
 		string str = sourceString.Substring(sourceString.IndexOf(substring) + substring.Length, 150);
-		int num = 0;
-		for (char[] array = str.ToCharArray(); array[num] != "<".ToCharArray()[0]; num++) {
+		int length = 0;
+		for (char[] array = str.ToCharArray(); array[length] != "<".ToCharArray()[0]; length++) {
 		}
-		return str.Substring(0, num);
+		return str.Substring(0, length);
 	}
 
 	public static string searchUntilClosingChar(ref string sourceString, string substring, char closingChar) {
 		string str = sourceString.Substring(sourceString.IndexOf(substring) + substring.Length, 1000);
-		int num = 0;
-		for (char[] array = str.ToCharArray(); num < array.Length && array[num] != closingChar; num++) {
+		int length = 0;
+		for (char[] array = str.ToCharArray(); length < array.Length && array[length] != closingChar; length++) {
 		}
-		return str.Substring(0, num);
+		return str.Substring(0, length);
 	}
 
 	public static string searchValueUntilClosingChar(ref string sourceString, string substring) {
 		string str = sourceString.Substring(sourceString.IndexOf(substring) + substring.Length, 20);
-		int num = 0;
+		int length = 0;
 		char[] array;
-		for (array = str.ToCharArray(); array[num] != "<".ToCharArray()[0]; num++) {
+		for (array = str.ToCharArray(); array[length] != "<".ToCharArray()[0]; length++) {
 		}
-		str = str.Substring(0, num);
+		str = str.Substring(0, length);
 		array = str.ToCharArray();
 		str = string.Empty;
 		foreach (char c in array) {
@@ -83,22 +83,21 @@ public class StringUtls {
 	}
 
 	public static string searchWordBeforeString(ref string sourceString, string substring, string beforeOf) {
-		int num = sourceString.IndexOf(substring) + substring.Length;
-		int num2 = sourceString.IndexOf(beforeOf, num);
-		string result = sourceString.Substring(num, num2 - num);
-		return result;
+		int start = sourceString.IndexOf(substring) + substring.Length;
+		int end = sourceString.IndexOf(beforeOf, start);
+		return sourceString.Substring(start, end - start);
 	}
 
 	public static string onlyDigits(string substring) {
-		string text = string.Empty;
+		string digits = string.Empty;
 		char[] array = substring.ToCharArray();
 		for (int i = 0; i < array.Length; i++) {
 			char c = array[i];
 			if (char.IsDigit(c)) {
-				text += c;
+				digits += c;
 			}
 		}
-		return text;
+		return digits;
 	}
 
 	public static string toCorrectedThousands(int intToConvert) {
@@ -126,9 +125,8 @@ public class StringUtls {
 		return text;
 	}
 
-	public static string c(string stringToConvert) {
-		string result = stringToConvert.Replace("<", "&lt;").Replace(">", "&gt;");
-		return result;
+	public static string escapeAngleBrackets(string stringToConvert) {
+		return stringToConvert.Replace("<", "&lt;").Replace(">", "&gt;");
 	}
 
 }
