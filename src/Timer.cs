@@ -80,14 +80,14 @@ public class Timer {
 
 	public string getTimerString(Precision precision, string separator) {
 		string builder = string.Empty;
-		List<string> vStrings = VStrings; string spaceFiller = separator;
+		List<string> vStrings = VStrings;
 		switch (precision) {
 			case Precision.Year: builder = vStrings[0];  break;
-			case Precision.Month: builder = vStrings[0] + spaceFiller + vStrings[1]; break;
-			case Precision.Day: builder = vStrings[0] + spaceFiller + vStrings[1] + spaceFiller + vStrings[2]; break;
-			case Precision.Hour: builder = vStrings[0] + spaceFiller + vStrings[1] + spaceFiller + vStrings[2] + spaceFiller + vStrings[3]; break;
-			case Precision.Minute: builder = vStrings[0] + spaceFiller + vStrings[1] + spaceFiller + vStrings[2] + spaceFiller + vStrings[3] + spaceFiller + vStrings[4]; break;
-			case Precision.Second: builder = vStrings[0] + spaceFiller + vStrings[1] + spaceFiller + vStrings[2] + spaceFiller + vStrings[3] + spaceFiller + vStrings[4] + spaceFiller + vStrings[5]; break;
+			case Precision.Month: builder = vStrings[0] + separator + vStrings[1]; break;
+			case Precision.Day: builder = vStrings[0] + separator + vStrings[1] + separator + vStrings[2]; break;
+			case Precision.Hour: builder = vStrings[0] + separator + vStrings[1] + separator + vStrings[2] + separator + vStrings[3]; break;
+			case Precision.Minute: builder = vStrings[0] + separator + vStrings[1] + separator + vStrings[2] + separator + vStrings[3] + separator + vStrings[4]; break;
+			case Precision.Second: builder = vStrings[0] + separator + vStrings[1] + separator + vStrings[2] + separator + vStrings[3] + separator + vStrings[4] + separator + vStrings[5]; break;
 		}
 		return builder;
 	}
@@ -142,12 +142,12 @@ public class Timer {
 		return getTimerString(Precision.Second, string.Empty).CompareTo(timer.getTimerString(Precision.Second, string.Empty));
 	}
 
-	public int compare(string builder, Precision precision) {
-		return this.compare(new Timer(builder), precision);
+	public int compare(string timeString, Precision precision) {
+		return this.compare(new Timer(timeString), precision);
 	}
 
-	public int compare(string builder) {
-		return this.compare(new Timer(builder), Precision.Second);
+	public int compare(string timeString) {
+		return this.compare(new Timer(timeString), Precision.Second);
 	}
 
 	public void addTime(Precision precision, int quantity) {
