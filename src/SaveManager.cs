@@ -10,9 +10,9 @@ using System.Collections.Generic;
 public class SaveManager {
     public static void Save<T>(T obj, string path)
     {
-        XmlSerializer _seializer = new XmlSerializer(obj.GetType());
+        XmlSerializer serializer = new XmlSerializer(obj.GetType());
         using FileStream stream = new FileStream(path, FileMode.Create);
-        _seializer.Serialize(stream, obj);
+        serializer.Serialize(stream, obj);
         stream.Close();
     }
 
@@ -21,8 +21,8 @@ public class SaveManager {
         MemoryStream ms= new MemoryStream(); 
         BinaryFormatter bf = new BinaryFormatter(); 
         bf.Serialize(ms, obj); 
-        string fmessage = Convert.ToBase64String(ms.GetBuffer()); 
-        File.WriteAllText(path, fmessage); 
+        string base64Text = Convert.ToBase64String(ms.GetBuffer()); 
+        File.WriteAllText(path, base64Text); 
     }
     public static void EncryptedSave<T>(T obj, string path)
     {
@@ -49,9 +49,9 @@ public class SaveManager {
 
     public static void Load<T>(ref T obj, string path)
     {
-        XmlSerializer deseializer = new XmlSerializer(obj.GetType());
+        XmlSerializer deserializer = new XmlSerializer(obj.GetType());
         using FileStream stream = new FileStream(path, FileMode.Open);
-        obj = (T)deseializer.Deserialize(stream);
+        obj = (T)deserializer.Deserialize(stream);
         stream.Close();
     }
 
@@ -99,8 +99,8 @@ public class SaveManager {
     { 
         if (File.Exists(path)) 
         { 
-            string fmessage = File.ReadAllText(path); 
-            MemoryStream ms = new MemoryStream(Convert.FromBase64String(fmessage)); 
+            string base64Text = File.ReadAllText(path); 
+            MemoryStream ms = new MemoryStream(Convert.FromBase64String(base64Text)); 
             BinaryFormatter bf = new BinaryFormatter(); 
             obj = (T)bf.Deserialize(ms); 
         } 
