@@ -246,10 +246,10 @@ public class Downloader : MonoBehaviour
 				saveAll();
 				print("Done");
 			}
-			bool flag = true;
+			bool startDownload = true;
 			if (!isDownloadActive)
 			{
-				flag = false;
+				startDownload = false;
 			}
 			if (canGo && isDownloadActive)
 			{
@@ -264,14 +264,14 @@ public class Downloader : MonoBehaviour
 				{
 					if (ex.Message.Contains("404"))
 					{
-						flag = false;
+						startDownload = false;
 						counter++;
 						PlayerPrefs.SetInt(savedCounterString, counter);
 					}
 					else if (ex != null)
 					{
 						print(ex.Message);
-						flag = false;
+						startDownload = false;
 					}
 				}
 			}
@@ -280,7 +280,7 @@ public class Downloader : MonoBehaviour
 			{
 				counter++;
 			}
-			if (flag)
+			if (startDownload)
 			{
 				StartCoroutine(downloadFutCard());
 			}
@@ -308,10 +308,10 @@ public class Downloader : MonoBehaviour
 				// LinkString and the parsed card id point at that card.
 				counter = cardToRefresh[indexer].id;
 			}
-			bool flag = true;
+			bool startDownload = true;
 			if (!isDownloadActive)
 			{
-				flag = false;
+				startDownload = false;
 			}
 			if (canGo && isDownloadActive)
 			{
@@ -323,17 +323,17 @@ public class Downloader : MonoBehaviour
 				{
 					if (ex.Message.Contains("404"))
 					{
-						flag = false;
+						startDownload = false;
 						counter++;
 						PlayerPrefs.SetInt(savedCounterString, counter);
 					}
 					else if (ex != null)
 					{
-						flag = false;
+						startDownload = false;
 					}
 				}
 			}
-			if (flag)
+			if (startDownload)
 			{
 				StartCoroutine(downloadFutCard());
 			}
