@@ -534,7 +534,7 @@ public class Downloader : MonoBehaviour
 			if (str.Contains("acceleration"))
 			{
 				string earlyToken = string.Empty;
-				int val = 0;
+				int composureValueIndex = 0;
 				string extraCompValue = string.Empty;
 				// Composure is read as the two characters after the first "pull-right" that
 				// follows its title, so values must be two digits. When it is missing, the value
@@ -542,8 +542,8 @@ public class Downloader : MonoBehaviour
 				if (str.IndexOf("<span class=\"player-stat-title\">Composure</span>") != -1)
 				{
 					earlyToken = "pull-right\">";
-					val = str.IndexOf(earlyToken, str.IndexOf("<span class=\"player-stat-title\">Composure</span>"));
-					extraCompValue = str.Substring(val + earlyToken.Length, 2);
+					composureValueIndex = str.IndexOf(earlyToken, str.IndexOf("<span class=\"player-stat-title\">Composure</span>"));
+					extraCompValue = str.Substring(composureValueIndex + earlyToken.Length, 2);
 				}
 				stats[0] = System.Convert.ToInt32(StringUtls.getStat(ref str, "acceleration"));
 				stats[1] = System.Convert.ToInt32(StringUtls.getStat(ref str, "sprintspeed"));
@@ -717,10 +717,10 @@ public class Downloader : MonoBehaviour
 				}
 				if (!Array.Exists(playerBiosCollection.getItemById(playerBio.id).versions, i => i == futCard.id))
 				{
-					int[] versions1 = playerBiosCollection.list.Find(pb => pb.id == playerBio.id).versions;
-					Array.Resize(ref versions1, versions1.Length + 1);
-					versions1[versions1.Length - 1] = futCard.id;
-					playerBiosCollection.getItemById(playerBio.id).versions = versions1;
+					int[] bioVersions = playerBiosCollection.list.Find(pb => pb.id == playerBio.id).versions;
+					Array.Resize(ref bioVersions, bioVersions.Length + 1);
+					bioVersions[bioVersions.Length - 1] = futCard.id;
+					playerBiosCollection.getItemById(playerBio.id).versions = bioVersions;
 				}
 			}
 			else if (isWorldCupFUTCard)
@@ -754,20 +754,20 @@ public class Downloader : MonoBehaviour
 			}
 			else
 			{
-				int pbpwpIndex = -1;
+				int bioPackIndex = -1;
 				if (playerBiosPacksCollection.list.Exists(e => e.playerBiosCollection.itemExistsInList(playerBio)))
 				{
-					pbpwpIndex = playerBiosPacksCollection.list.FindIndex(e => e.playerBiosCollection.itemExistsInList(playerBio));
+					bioPackIndex = playerBiosPacksCollection.list.FindIndex(e => e.playerBiosCollection.itemExistsInList(playerBio));
 				}
-				PlayerBiosPacksCollector.PlayerBiosPack pbpwp = null;
-				if (pbpwpIndex != -1)
+				PlayerBiosPacksCollector.PlayerBiosPack bioPack = null;
+				if (bioPackIndex != -1)
 				{
-					pbpwp = playerBiosPacksCollection.list[pbpwpIndex];
+					bioPack = playerBiosPacksCollection.list[bioPackIndex];
 				}
-				if (pbpwp != null)
+				if (bioPack != null)
 				{
-					int pbIndex = pbpwp.playerBiosCollection.list.FindIndex(pb => pb.id == playerBio.id);
-					PlayerBio existentPlayerBio = pbpwp.playerBiosCollection.list[pbIndex];
+					int pbIndex = bioPack.playerBiosCollection.list.FindIndex(pb => pb.id == playerBio.id);
+					PlayerBio existentPlayerBio = bioPack.playerBiosCollection.list[pbIndex];
 					if (!existentPlayerBio.equalParameters(playerBio))
 					{
 						// Packs follow a dirty-marker rule. A pack whose versionsCollection entry
@@ -775,12 +775,12 @@ public class Downloader : MonoBehaviour
 						// change in a session (stored + 1), and later changes see -1 and leave it
 						// alone. For example, stored 4 becomes version 5 and marker -1, and a
 						// second edit keeps 5.
-						if (playerBiosPacksCollection.versionsCollection.list[pbpwpIndex] != -1)
+						if (playerBiosPacksCollection.versionsCollection.list[bioPackIndex] != -1)
 						{
-							pbpwp.version = playerBiosPacksCollection.versionsCollection.list[pbpwpIndex] + 1;
-							playerBiosPacksCollection.versionsCollection.list[pbpwpIndex] = -1;
+							bioPack.version = playerBiosPacksCollection.versionsCollection.list[bioPackIndex] + 1;
+							playerBiosPacksCollection.versionsCollection.list[bioPackIndex] = -1;
 						}
-						pbpwp.playerBiosCollection.list[pbIndex] = playerBio;
+						bioPack.playerBiosCollection.list[pbIndex] = playerBio;
 					}
 				}
 				else
@@ -795,15 +795,15 @@ public class Downloader : MonoBehaviour
 						playerBiosPacksCollection.list.Add(new PlayerBiosPacksCollector.PlayerBiosPack(new PlayerBiosCollector()));
 						hasNewPlayerBiosPackBeenCreated = true;
 					}
-					int pbpwpIndex2 = playerBiosPacksCollection.list.Count - 1;
-					if (playerBiosPacksCollection.versionsCollection.list[pbpwpIndex2] != -1)
+					int lastBioPackIndex = playerBiosPacksCollection.list.Count - 1;
+					if (playerBiosPacksCollection.versionsCollection.list[lastBioPackIndex] != -1)
 					{
-						playerBiosPacksCollection.list[pbpwpIndex2].version = playerBiosPacksCollection.versionsCollection.list[pbpwpIndex2] + 1;
+						playerBiosPacksCollection.list[lastBioPackIndex].version = playerBiosPacksCollection.versionsCollection.list[lastBioPackIndex] + 1;
 
 						
-						playerBiosPacksCollection.versionsCollection.list[pbpwpIndex2] = -1;
+						playerBiosPacksCollection.versionsCollection.list[lastBioPackIndex] = -1;
 					}
-					PlayerBiosPacksCollector.PlayerBiosPack playerBiosPack = playerBiosPacksCollection.list[pbpwpIndex2];
+					PlayerBiosPacksCollector.PlayerBiosPack playerBiosPack = playerBiosPacksCollection.list[lastBioPackIndex];
 					playerBiosPack.playerBiosCollection.list.Add(playerBio);
 				}
 			}
@@ -892,9 +892,9 @@ public class Downloader : MonoBehaviour
 					{
 						playerImageExists = false;
 					}
-					int index2 = fcp.futCardsCollection.list.FindIndex(fc => fc.id == futCard.id);
-					FUTCard existentFUTCard = fcp.futCardsCollection.list[index2];
-					if (!existentFUTCard.equalParameters(futCard))
+					int packCardIndex = fcp.futCardsCollection.list.FindIndex(fc => fc.id == futCard.id);
+					FUTCard packedFUTCard = fcp.futCardsCollection.list[packCardIndex];
+					if (!packedFUTCard.equalParameters(futCard))
 					{
 						if (futCardsPacksCollection.versionsCollection.list[fcpIndex] != -1)
 						{
@@ -903,7 +903,7 @@ public class Downloader : MonoBehaviour
 
 							futCardsPacksCollection.versionsCollection.list[fcpIndex] = -1;
 						}
-						fcp.futCardsCollection.list[index2] = futCard;
+						fcp.futCardsCollection.list[packCardIndex] = futCard;
 					}
 					// Each pack keeps, per player bio, the card ids it holds. Adding a new id
 					// there also counts as a change and marks the pack dirty.
@@ -949,8 +949,8 @@ public class Downloader : MonoBehaviour
 					{
 						playerImageExists = false;
 					}
-					FUTCardsPacksCollector.FUTCardsPack newlyCreeatedFCP = futCardsPacksCollection.list[lastFCPIndex];
-					newlyCreeatedFCP.futCardsCollection.list.Add(futCard);
+					FUTCardsPacksCollector.FUTCardsPack lastFCP = futCardsPacksCollection.list[lastFCPIndex];
+					lastFCP.futCardsCollection.list.Add(futCard);
 
 					if (futCardsPacksCollection.list[lastFCPIndex].playerBioIdVersionsCollectionsList == null)
 					{
