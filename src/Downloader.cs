@@ -1207,25 +1207,25 @@ public class Downloader : MonoBehaviour
 	private void fixPlayerBioNames(PlayerBio playerBio)
 	{
 		char[] charList = playerBio.cardName.ToCharArray();
-		int oldIndex = 0;
-		int newIndex = 0;
+		int nameStart = 0;
+		int nameLength = 0;
 		for (int i = 0; i < charList.Length; i++)
 		{
-			int a = charList[i];
-			if (newIndex == 0)
+			int code = charList[i];
+			if (nameLength == 0)
 			{
-				if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || a >= 0x0100 && a < 0x0180)
+				if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || code >= 0x0100 && code < 0x0180)
 				{
-					oldIndex = i;
-					newIndex = 1;
+					nameStart = i;
+					nameLength = 1;
 				}
 			}
-			else if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || a >= 0x0100 && a < 0x0180)
+			else if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || code >= 0x0100 && code < 0x0180)
 			{
-				newIndex = (i - oldIndex + 1);
+				nameLength = (i - nameStart + 1);
 			}
 		}
-		playerBio.cardName = playerBio.cardName.Substring(oldIndex, newIndex);
+		playerBio.cardName = playerBio.cardName.Substring(nameStart, nameLength);
 		playerBio.fullName = playerBio.fullName.Replace("&#39;", "'");
 		playerBio.cardName = playerBio.cardName.Replace("&#39;", "'");
 		string str = playerBio.fullName.ToUpper();
