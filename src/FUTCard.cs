@@ -287,8 +287,7 @@ public class FUTCard
             // placeholder sprite instead of a blank image.
             if (imageComponent.enabled)
             {
-                Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-                imageComponent.sprite = sprite;
+                imageComponent.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             }
             else
             {

@@ -56,8 +56,7 @@ public class Nation
         // An id of 0 or less clears the image.
         if (id > 0)
         {
-            Sprite sprite = Sprite;
-            imageComponent.sprite = sprite;
+            imageComponent.sprite = Sprite;
         }
         else
         {
@@ -73,8 +72,7 @@ public class Nation
 
         if (id > 0)
         {
-            Sprite sprite = Sprite;
-            imageComponent.sprite = sprite;
+            imageComponent.sprite = Sprite;
             // This overload also activates the image object, but only when a sprite is loaded.
             imageComponent.gameObject.SetActive(true);
         }

@@ -227,8 +227,7 @@ public class SavesData
     /// </summary>
     public static void createDraftSavedData()
     {
-        string id = System.Guid.NewGuid().ToString();
-        Initializer.savedData.draftSaveId = id;
+        Initializer.savedData.draftSaveId = System.Guid.NewGuid().ToString();
         SaveManager.EncryptedSave(Initializer.savedData, EncryptedDataPath);
         DraftSavesData.save();
     }
