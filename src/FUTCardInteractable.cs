@@ -204,27 +204,27 @@ public class FUTCardInteractable
 
                 if (calculateChemistry)
                 {
-                    int[] statss = Stats;
+                    int[] stats = Stats;
                     int[] attributes = new int[FUTCard.Attributes.Length];
                     if (Role == Role.list[0])
                     {
-                        attributes[0] = statss[29];
-                        attributes[1] = statss[30];
-                        attributes[2] = statss[31];
-                        attributes[3] = statss[33];
-                        attributes[4] = Mathf.RoundToInt(statss[0] * 0.5f + statss[1] * 0.5f);
-                        attributes[5] = statss[32];
+                        attributes[0] = stats[29];
+                        attributes[1] = stats[30];
+                        attributes[2] = stats[31];
+                        attributes[3] = stats[33];
+                        attributes[4] = Mathf.RoundToInt(stats[0] * 0.5f + stats[1] * 0.5f);
+                        attributes[5] = stats[32];
                     }
                     else
                     {
                         // For example, stats of 80 and 90 give 36 + 49.5 = 85.5, which rounds to
                         // 86.
-                        attributes[0] = Mathf.RoundToInt(statss[0] * 0.45f + statss[1] * 0.55f); // Pace (Tempo) = Schneller Start 0.45, Schnelligkeit 0.55
-                        attributes[1] = Mathf.RoundToInt(statss[2] * 0.05f + statss[3] * 0.45f + statss[4] * 0.2f + statss[5] * 0.2f + statss[6] * 0.05f + statss[7] * 0.05f); // Shooting (Abschluss) = Volleyabnahme 0.05, Schlenzer 0.45, Schuss aus der Distanz 0.2, Positionierung 0.2, Spielübersicht 0.05, Komposure 0.05
-                        attributes[2] = Mathf.RoundToInt(statss[8] * 0.2f + statss[9] * 0.2f + statss[10] * 0.05f + statss[11] * 0.35f + statss[12] * 0.15f + statss[13] * 0.05f); // Passing (Passen)
-                        attributes[3] = Mathf.RoundToInt(statss[14] * 0.1f + statss[15] * 0.05f + statss[16] * 0.05f + statss[17] * 0.3f + statss[18] * 0.5f); // Dribbling (Dribbling) = Ballkontrolle 0.1, Dribbling 0.05, Kurzes Dribbling 0.05, Balltechnik 0.3, Ballbeherrschung 0.5
-                        attributes[4] = Mathf.RoundToInt(statss[20] * 0.2f + statss[21] * 0.1f + statss[22] * 0.3f + statss[23] * 0.3f + statss[24] * 0.1f); // Defending (Verteidigung) = Stellungsspiel 0.2, Grätsche 0.1, Aggressivität 0.3, Abfangen 0.3, Vorausschau 0.1
-                        attributes[5] = Mathf.RoundToInt(statss[25] * 0.05f + statss[26] * 0.25f + statss[27] * 0.5f + statss[28] * 0.2f); // Physicality (Physis) = Sprunghöhe 0.05, Ausdauer 0.25, Stärke 0.5, Reaktionen 0.2
+                        attributes[0] = Mathf.RoundToInt(stats[0] * 0.45f + stats[1] * 0.55f); // Pace (Tempo) = Schneller Start 0.45, Schnelligkeit 0.55
+                        attributes[1] = Mathf.RoundToInt(stats[2] * 0.05f + stats[3] * 0.45f + stats[4] * 0.2f + stats[5] * 0.2f + stats[6] * 0.05f + stats[7] * 0.05f); // Shooting (Abschluss) = Volleyabnahme 0.05, Schlenzer 0.45, Schuss aus der Distanz 0.2, Positionierung 0.2, Spielübersicht 0.05, Komposure 0.05
+                        attributes[2] = Mathf.RoundToInt(stats[8] * 0.2f + stats[9] * 0.2f + stats[10] * 0.05f + stats[11] * 0.35f + stats[12] * 0.15f + stats[13] * 0.05f); // Passing (Passen)
+                        attributes[3] = Mathf.RoundToInt(stats[14] * 0.1f + stats[15] * 0.05f + stats[16] * 0.05f + stats[17] * 0.3f + stats[18] * 0.5f); // Dribbling (Dribbling) = Ballkontrolle 0.1, Dribbling 0.05, Kurzes Dribbling 0.05, Balltechnik 0.3, Ballbeherrschung 0.5
+                        attributes[4] = Mathf.RoundToInt(stats[20] * 0.2f + stats[21] * 0.1f + stats[22] * 0.3f + stats[23] * 0.3f + stats[24] * 0.1f); // Defending (Verteidigung) = Stellungsspiel 0.2, Grätsche 0.1, Aggressivität 0.3, Abfangen 0.3, Vorausschau 0.1
+                        attributes[5] = Mathf.RoundToInt(stats[25] * 0.05f + stats[26] * 0.25f + stats[27] * 0.5f + stats[28] * 0.2f); // Physicality (Physis) = Sprunghöhe 0.05, Ausdauer 0.25, Stärke 0.5, Reaktionen 0.2
                     }
                     return attributes;
                 }
