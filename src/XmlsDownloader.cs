@@ -46,45 +46,45 @@ public class XmlsDownloader : MonoBehaviour
         print("binary data added ");
 
 
-        WWW w = new WWW(ServerData.address + "XmlsUpload.php", form);
+        WWW upload = new WWW(ServerData.address + "XmlsUpload.php", form);
 
         print("www created");
 
-        yield return w;
+        yield return upload;
 
         print("after yield w");
 
-        if (w.error != null)
+        if (upload.error != null)
         {
             print("error");
-            print(w.error);
+            print(upload.error);
         }
         else
         {
             // When the upload does not report progress 1 and done, nothing further is printed.
-            if (w.uploadProgress == 1 && w.isDone)
+            if (upload.uploadProgress == 1 && upload.isDone)
             {
 
                 // The fetch back waits a fixed 5 seconds after the upload.
                 yield return new WaitForSeconds(5.0f);
 
-                WWW w2_level_file = new WWW(ServerData.address + "Xmls/" + fileName);
-                yield return w2_level_file;
+                WWW levelFile = new WWW(ServerData.address + "Xmls/" + fileName);
+                yield return levelFile;
 
-                if (w2_level_file.error != null)
+                if (levelFile.error != null)
                 {
                     print("error 2");
-                    print(w2_level_file.error);
+                    print(levelFile.error);
                 }
                 else
                 {
-                    if (w2_level_file.text != null && w2_level_file.text != string.Empty)
+                    if (levelFile.text != null && levelFile.text != string.Empty)
                     {
                         // A response only counts as valid if it contains both an opening and a
                         // closing level tag.
-                        if (w2_level_file.text.Contains("<level>") && w2_level_file.text.Contains("</level>"))
+                        if (levelFile.text.Contains("<level>") && levelFile.text.Contains("</level>"))
                         {
-                            print("Level File " + fileName + " Contents are: " + "\n\n" + w2_level_file.text);
+                            print("Level File " + fileName + " Contents are: " + "\n\n" + levelFile.text);
                             print("Finished Uploading Level " + fileName);
                         }
                         else
