@@ -88,9 +88,9 @@ public class StringUtls {
 		return sourceString.Substring(start, end - start);
 	}
 
-	public static string onlyDigits(string substring) {
+	public static string onlyDigits(string text) {
 		string digits = string.Empty;
-		char[] array = substring.ToCharArray();
+		char[] array = text.ToCharArray();
 		for (int i = 0; i < array.Length; i++) {
 			char c = array[i];
 			if (char.IsDigit(c)) {
