@@ -133,9 +133,9 @@ public class Downloader : MonoBehaviour
 			}
 			else
 			{
-				if (ratRefCards != null)
+				if (ratingsRefreshCards != null)
 				{
-					return pagesHost + "18/players/" + ratRefCards[indexer].id.ToString() + "/";
+					return pagesHost + "18/players/" + ratingsRefreshCards[indexer].id.ToString() + "/";
 				}
 				else
 				{
@@ -170,7 +170,7 @@ public class Downloader : MonoBehaviour
 	private static bool checkOldCards;
 	private static List<FUTCard> dynamicCards;
 	private static List<FUTCard> cardToRefresh;
-	private static List<FUTCard> ratRefCards;
+	private static List<FUTCard> ratingsRefreshCards;
 	private static int indexer;
 	private static bool refreshPlayerImage;
 	private static bool hasNewFUTCardsPackBeenCreated;
@@ -207,7 +207,7 @@ public class Downloader : MonoBehaviour
 			}
 			// The crawl ends only when the id range is past finalCounter and no ratings-refresh
 			// list is pending. Otherwise the last card's related versions would be cut off.
-			if (counter > finalCounter && isDownloadActive && ratRefCards == null)
+			if (counter > finalCounter && isDownloadActive && ratingsRefreshCards == null)
 			{
 				isDownloadActive = false;
 				// Before the final save, each pack card takes its league from its club, so a club
@@ -348,9 +348,9 @@ public class Downloader : MonoBehaviour
 		}
 		else
 		{
-			if (ratRefCards != null && indexer < ratRefCards.Count)
+			if (ratingsRefreshCards != null && indexer < ratingsRefreshCards.Count)
 			{
-				GUILayout.Label(ratRefCards[indexer].id.ToString());
+				GUILayout.Label(ratingsRefreshCards[indexer].id.ToString());
 			}
 			else
 			{
@@ -667,9 +667,9 @@ public class Downloader : MonoBehaviour
 			PlayerBio playerBio = new PlayerBio(System.Convert.ToInt32(playerId), fullName, cardName, nationId, skillMoves, weakFoot, strongFoot, age, height, workrates, traits, specialities, versions);
 			fixPlayerBioNames(playerBio);
 			int futCardId = counter;
-			if(isRatingsRefresh && ratRefCards != null)
+			if(isRatingsRefresh && ratingsRefreshCards != null)
 			{
-				futCardId = ratRefCards[indexer].id;
+				futCardId = ratingsRefreshCards[indexer].id;
 			}
 			Card card = Card.getFromString(cardType);
 			// Card types with id 5 or lower use the player id as the picture id, whatever the
@@ -1038,17 +1038,17 @@ public class Downloader : MonoBehaviour
 				// and the counter advances only when the list is used up or empty.
 				if(isRatingsRefresh)
 				{
-					if(ratRefCards == null)
+					if(ratingsRefreshCards == null)
 					{
-						ratRefCards = new List<FUTCard>();
-						ratRefCards.AddRange(futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
+						ratingsRefreshCards = new List<FUTCard>();
+						ratingsRefreshCards.AddRange(futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
 						foreach (FUTCardsPacksCollector.FUTCardsPack fcp in futCardsPacksCollection.list)
 						{
-							ratRefCards.AddRange(fcp.futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
+							ratingsRefreshCards.AddRange(fcp.futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
 						}
-						if(ratRefCards.Count == 0)
+						if(ratingsRefreshCards.Count == 0)
 						{
-							ratRefCards = null;
+							ratingsRefreshCards = null;
 							indexer = 0;
 							counter++;
 						}
@@ -1056,9 +1056,9 @@ public class Downloader : MonoBehaviour
 					else
 					{
 						indexer++;
-						if(indexer >= ratRefCards.Count)
+						if(indexer >= ratingsRefreshCards.Count)
 						{
-							ratRefCards = null;
+							ratingsRefreshCards = null;
 							indexer = 0;
 							counter++;
 						}
