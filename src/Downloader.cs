@@ -133,9 +133,9 @@ public class Downloader : MonoBehaviour
 			}
 			else
 			{
-				if (ratRefCards != null)
+				if (ratingsRefreshCards != null)
 				{
-					return pagesHost + "18/players/" + ratRefCards[indexer].id.ToString() + "/";
+					return pagesHost + "18/players/" + ratingsRefreshCards[indexer].id.ToString() + "/";
 				}
 				else
 				{
@@ -170,7 +170,7 @@ public class Downloader : MonoBehaviour
 	private static bool checkOldCards;
 	private static List<FUTCard> dynamicCards;
 	private static List<FUTCard> cardToRefresh;
-	private static List<FUTCard> ratRefCards;
+	private static List<FUTCard> ratingsRefreshCards;
 	private static int indexer;
 	private static bool refreshPlayerImage;
 	private static bool hasNewFUTCardsPackBeenCreated;
@@ -207,7 +207,7 @@ public class Downloader : MonoBehaviour
 			}
 			// The crawl ends only when the id range is past finalCounter and no ratings-refresh
 			// list is pending. Otherwise the last card's related versions would be cut off.
-			if (counter > finalCounter && isDownloadActive && ratRefCards == null)
+			if (counter > finalCounter && isDownloadActive && ratingsRefreshCards == null)
 			{
 				isDownloadActive = false;
 				// Before the final save, each pack card takes its league from its club, so a club
@@ -246,10 +246,10 @@ public class Downloader : MonoBehaviour
 				saveAll();
 				print("Done");
 			}
-			bool flag = true;
+			bool startDownload = true;
 			if (!isDownloadActive)
 			{
-				flag = false;
+				startDownload = false;
 			}
 			if (canGo && isDownloadActive)
 			{
@@ -264,14 +264,14 @@ public class Downloader : MonoBehaviour
 				{
 					if (ex.Message.Contains("404"))
 					{
-						flag = false;
+						startDownload = false;
 						counter++;
 						PlayerPrefs.SetInt(savedCounterString, counter);
 					}
 					else if (ex != null)
 					{
 						print(ex.Message);
-						flag = false;
+						startDownload = false;
 					}
 				}
 			}
@@ -280,7 +280,7 @@ public class Downloader : MonoBehaviour
 			{
 				counter++;
 			}
-			if (flag)
+			if (startDownload)
 			{
 				StartCoroutine(downloadFutCard());
 			}
@@ -308,10 +308,10 @@ public class Downloader : MonoBehaviour
 				// LinkString and the parsed card id point at that card.
 				counter = cardToRefresh[indexer].id;
 			}
-			bool flag = true;
+			bool startDownload = true;
 			if (!isDownloadActive)
 			{
-				flag = false;
+				startDownload = false;
 			}
 			if (canGo && isDownloadActive)
 			{
@@ -323,17 +323,17 @@ public class Downloader : MonoBehaviour
 				{
 					if (ex.Message.Contains("404"))
 					{
-						flag = false;
+						startDownload = false;
 						counter++;
 						PlayerPrefs.SetInt(savedCounterString, counter);
 					}
 					else if (ex != null)
 					{
-						flag = false;
+						startDownload = false;
 					}
 				}
 			}
-			if (flag)
+			if (startDownload)
 			{
 				StartCoroutine(downloadFutCard());
 			}
@@ -348,9 +348,9 @@ public class Downloader : MonoBehaviour
 		}
 		else
 		{
-			if (ratRefCards != null && indexer < ratRefCards.Count)
+			if (ratingsRefreshCards != null && indexer < ratingsRefreshCards.Count)
 			{
-				GUILayout.Label(ratRefCards[indexer].id.ToString());
+				GUILayout.Label(ratingsRefreshCards[indexer].id.ToString());
 			}
 			else
 			{
@@ -534,7 +534,7 @@ public class Downloader : MonoBehaviour
 			if (str.Contains("acceleration"))
 			{
 				string earlyToken = string.Empty;
-				int val = 0;
+				int composureValueIndex = 0;
 				string extraCompValue = string.Empty;
 				// Composure is read as the two characters after the first "pull-right" that
 				// follows its title, so values must be two digits. When it is missing, the value
@@ -542,8 +542,8 @@ public class Downloader : MonoBehaviour
 				if (str.IndexOf("<span class=\"player-stat-title\">Composure</span>") != -1)
 				{
 					earlyToken = "pull-right\">";
-					val = str.IndexOf(earlyToken, str.IndexOf("<span class=\"player-stat-title\">Composure</span>"));
-					extraCompValue = str.Substring(val + earlyToken.Length, 2);
+					composureValueIndex = str.IndexOf(earlyToken, str.IndexOf("<span class=\"player-stat-title\">Composure</span>"));
+					extraCompValue = str.Substring(composureValueIndex + earlyToken.Length, 2);
 				}
 				stats[0] = System.Convert.ToInt32(StringUtls.getStat(ref str, "acceleration"));
 				stats[1] = System.Convert.ToInt32(StringUtls.getStat(ref str, "sprintspeed"));
@@ -667,9 +667,9 @@ public class Downloader : MonoBehaviour
 			PlayerBio playerBio = new PlayerBio(System.Convert.ToInt32(playerId), fullName, cardName, nationId, skillMoves, weakFoot, strongFoot, age, height, workrates, traits, specialities, versions);
 			fixPlayerBioNames(playerBio);
 			int futCardId = counter;
-			if(isRatingsRefresh && ratRefCards != null)
+			if(isRatingsRefresh && ratingsRefreshCards != null)
 			{
-				futCardId = ratRefCards[indexer].id;
+				futCardId = ratingsRefreshCards[indexer].id;
 			}
 			Card card = Card.getFromString(cardType);
 			// Card types with id 5 or lower use the player id as the picture id, whatever the
@@ -717,10 +717,10 @@ public class Downloader : MonoBehaviour
 				}
 				if (!Array.Exists(playerBiosCollection.getItemById(playerBio.id).versions, i => i == futCard.id))
 				{
-					int[] versions1 = playerBiosCollection.list.Find(pb => pb.id == playerBio.id).versions;
-					Array.Resize(ref versions1, versions1.Length + 1);
-					versions1[versions1.Length - 1] = futCard.id;
-					playerBiosCollection.getItemById(playerBio.id).versions = versions1;
+					int[] bioVersions = playerBiosCollection.list.Find(pb => pb.id == playerBio.id).versions;
+					Array.Resize(ref bioVersions, bioVersions.Length + 1);
+					bioVersions[bioVersions.Length - 1] = futCard.id;
+					playerBiosCollection.getItemById(playerBio.id).versions = bioVersions;
 				}
 			}
 			else if (isWorldCupFUTCard)
@@ -754,20 +754,20 @@ public class Downloader : MonoBehaviour
 			}
 			else
 			{
-				int pbpwpIndex = -1;
+				int bioPackIndex = -1;
 				if (playerBiosPacksCollection.list.Exists(e => e.playerBiosCollection.itemExistsInList(playerBio)))
 				{
-					pbpwpIndex = playerBiosPacksCollection.list.FindIndex(e => e.playerBiosCollection.itemExistsInList(playerBio));
+					bioPackIndex = playerBiosPacksCollection.list.FindIndex(e => e.playerBiosCollection.itemExistsInList(playerBio));
 				}
-				PlayerBiosPacksCollector.PlayerBiosPack pbpwp = null;
-				if (pbpwpIndex != -1)
+				PlayerBiosPacksCollector.PlayerBiosPack bioPack = null;
+				if (bioPackIndex != -1)
 				{
-					pbpwp = playerBiosPacksCollection.list[pbpwpIndex];
+					bioPack = playerBiosPacksCollection.list[bioPackIndex];
 				}
-				if (pbpwp != null)
+				if (bioPack != null)
 				{
-					int pbIndex = pbpwp.playerBiosCollection.list.FindIndex(pb => pb.id == playerBio.id);
-					PlayerBio existentPlayerBio = pbpwp.playerBiosCollection.list[pbIndex];
+					int pbIndex = bioPack.playerBiosCollection.list.FindIndex(pb => pb.id == playerBio.id);
+					PlayerBio existentPlayerBio = bioPack.playerBiosCollection.list[pbIndex];
 					if (!existentPlayerBio.equalParameters(playerBio))
 					{
 						// Packs follow a dirty-marker rule. A pack whose versionsCollection entry
@@ -775,12 +775,12 @@ public class Downloader : MonoBehaviour
 						// change in a session (stored + 1), and later changes see -1 and leave it
 						// alone. For example, stored 4 becomes version 5 and marker -1, and a
 						// second edit keeps 5.
-						if (playerBiosPacksCollection.versionsCollection.list[pbpwpIndex] != -1)
+						if (playerBiosPacksCollection.versionsCollection.list[bioPackIndex] != -1)
 						{
-							pbpwp.version = playerBiosPacksCollection.versionsCollection.list[pbpwpIndex] + 1;
-							playerBiosPacksCollection.versionsCollection.list[pbpwpIndex] = -1;
+							bioPack.version = playerBiosPacksCollection.versionsCollection.list[bioPackIndex] + 1;
+							playerBiosPacksCollection.versionsCollection.list[bioPackIndex] = -1;
 						}
-						pbpwp.playerBiosCollection.list[pbIndex] = playerBio;
+						bioPack.playerBiosCollection.list[pbIndex] = playerBio;
 					}
 				}
 				else
@@ -795,15 +795,15 @@ public class Downloader : MonoBehaviour
 						playerBiosPacksCollection.list.Add(new PlayerBiosPacksCollector.PlayerBiosPack(new PlayerBiosCollector()));
 						hasNewPlayerBiosPackBeenCreated = true;
 					}
-					int pbpwpIndex2 = playerBiosPacksCollection.list.Count - 1;
-					if (playerBiosPacksCollection.versionsCollection.list[pbpwpIndex2] != -1)
+					int lastBioPackIndex = playerBiosPacksCollection.list.Count - 1;
+					if (playerBiosPacksCollection.versionsCollection.list[lastBioPackIndex] != -1)
 					{
-						playerBiosPacksCollection.list[pbpwpIndex2].version = playerBiosPacksCollection.versionsCollection.list[pbpwpIndex2] + 1;
+						playerBiosPacksCollection.list[lastBioPackIndex].version = playerBiosPacksCollection.versionsCollection.list[lastBioPackIndex] + 1;
 
 						
-						playerBiosPacksCollection.versionsCollection.list[pbpwpIndex2] = -1;
+						playerBiosPacksCollection.versionsCollection.list[lastBioPackIndex] = -1;
 					}
-					PlayerBiosPacksCollector.PlayerBiosPack playerBiosPack = playerBiosPacksCollection.list[pbpwpIndex2];
+					PlayerBiosPacksCollector.PlayerBiosPack playerBiosPack = playerBiosPacksCollection.list[lastBioPackIndex];
 					playerBiosPack.playerBiosCollection.list.Add(playerBio);
 				}
 			}
@@ -892,9 +892,9 @@ public class Downloader : MonoBehaviour
 					{
 						playerImageExists = false;
 					}
-					int index2 = fcp.futCardsCollection.list.FindIndex(fc => fc.id == futCard.id);
-					FUTCard existentFUTCard = fcp.futCardsCollection.list[index2];
-					if (!existentFUTCard.equalParameters(futCard))
+					int packCardIndex = fcp.futCardsCollection.list.FindIndex(fc => fc.id == futCard.id);
+					FUTCard packedFUTCard = fcp.futCardsCollection.list[packCardIndex];
+					if (!packedFUTCard.equalParameters(futCard))
 					{
 						if (futCardsPacksCollection.versionsCollection.list[fcpIndex] != -1)
 						{
@@ -903,7 +903,7 @@ public class Downloader : MonoBehaviour
 
 							futCardsPacksCollection.versionsCollection.list[fcpIndex] = -1;
 						}
-						fcp.futCardsCollection.list[index2] = futCard;
+						fcp.futCardsCollection.list[packCardIndex] = futCard;
 					}
 					// Each pack keeps, per player bio, the card ids it holds. Adding a new id
 					// there also counts as a change and marks the pack dirty.
@@ -949,8 +949,8 @@ public class Downloader : MonoBehaviour
 					{
 						playerImageExists = false;
 					}
-					FUTCardsPacksCollector.FUTCardsPack newlyCreeatedFCP = futCardsPacksCollection.list[lastFCPIndex];
-					newlyCreeatedFCP.futCardsCollection.list.Add(futCard);
+					FUTCardsPacksCollector.FUTCardsPack lastFCP = futCardsPacksCollection.list[lastFCPIndex];
+					lastFCP.futCardsCollection.list.Add(futCard);
 
 					if (futCardsPacksCollection.list[lastFCPIndex].playerBioIdVersionsCollectionsList == null)
 					{
@@ -1038,17 +1038,17 @@ public class Downloader : MonoBehaviour
 				// and the counter advances only when the list is used up or empty.
 				if(isRatingsRefresh)
 				{
-					if(ratRefCards == null)
+					if(ratingsRefreshCards == null)
 					{
-						ratRefCards = new List<FUTCard>();
-						ratRefCards.AddRange(futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
+						ratingsRefreshCards = new List<FUTCard>();
+						ratingsRefreshCards.AddRange(futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
 						foreach (FUTCardsPacksCollector.FUTCardsPack fcp in futCardsPacksCollection.list)
 						{
-							ratRefCards.AddRange(fcp.futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
+							ratingsRefreshCards.AddRange(fcp.futCardsCollection.list.FindAll(fc => fc.playerBioId == futCard.playerBioId && fc.id != futCard.id && fc.Card.Id > 5));
 						}
-						if(ratRefCards.Count == 0)
+						if(ratingsRefreshCards.Count == 0)
 						{
-							ratRefCards = null;
+							ratingsRefreshCards = null;
 							indexer = 0;
 							counter++;
 						}
@@ -1056,9 +1056,9 @@ public class Downloader : MonoBehaviour
 					else
 					{
 						indexer++;
-						if(indexer >= ratRefCards.Count)
+						if(indexer >= ratingsRefreshCards.Count)
 						{
-							ratRefCards = null;
+							ratingsRefreshCards = null;
 							indexer = 0;
 							counter++;
 						}
@@ -1207,25 +1207,25 @@ public class Downloader : MonoBehaviour
 	private void fixPlayerBioNames(PlayerBio playerBio)
 	{
 		char[] charList = playerBio.cardName.ToCharArray();
-		int oldIndex = 0;
-		int newIndex = 0;
+		int nameStart = 0;
+		int nameLength = 0;
 		for (int i = 0; i < charList.Length; i++)
 		{
-			int a = charList[i];
-			if (newIndex == 0)
+			int code = charList[i];
+			if (nameLength == 0)
 			{
-				if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || a >= 0x0100 && a < 0x0180)
+				if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || code >= 0x0100 && code < 0x0180)
 				{
-					oldIndex = i;
-					newIndex = 1;
+					nameStart = i;
+					nameLength = 1;
 				}
 			}
-			else if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || a >= 0x0100 && a < 0x0180)
+			else if (System.Text.RegularExpressions.Regex.IsMatch(charList[i].ToString(), @"^[\p{L}]+$") || charList[i] == '/' || code >= 0x0100 && code < 0x0180)
 			{
-				newIndex = (i - oldIndex + 1);
+				nameLength = (i - nameStart + 1);
 			}
 		}
-		playerBio.cardName = playerBio.cardName.Substring(oldIndex, newIndex);
+		playerBio.cardName = playerBio.cardName.Substring(nameStart, nameLength);
 		playerBio.fullName = playerBio.fullName.Replace("&#39;", "'");
 		playerBio.cardName = playerBio.cardName.Replace("&#39;", "'");
 		string str = playerBio.fullName.ToUpper();
