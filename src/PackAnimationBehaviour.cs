@@ -319,12 +319,12 @@ public class PackAnimationBehaviour : MonoBehaviour
         // whose Id is already in the player's saved list get no tag.
         if (!Initializer.savedData.myFutCardsIds.itemExistsInList(FUTCardInteractable.FUTCard.Id))
         {
-            Transform transform2 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/PackOpener/NewCardTag")).transform;
-            transform2.SetParent(this.FUTCardNormal);
+            Transform newCardTag = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/PackOpener/NewCardTag")).transform;
+            newCardTag.SetParent(this.FUTCardNormal);
             // Scale is reset because SetParent without worldPositionStays=false keeps the world
             // scale, which would distort the tag under a scaled card face.
-            transform2.localScale = new Vector3(1f, 1f, 1f);
-            transform2.localPosition = new Vector3(300f, 400f, 0f);
+            newCardTag.localScale = new Vector3(1f, 1f, 1f);
+            newCardTag.localPosition = new Vector3(300f, 400f, 0f);
         }
     }
 
@@ -413,9 +413,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                             // full opacity for one frame before the next phase's fade-in.
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(true);
+                                nationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -426,14 +426,14 @@ public class PackAnimationBehaviour : MonoBehaviour
                         // the matching element on the card.
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                             // counter*0.5 reaches full alpha exactly at counter 2.
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                             }
                             else if (counter >= 4f)
                             {
@@ -441,16 +441,16 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 // which carries the hint off the panel. The y of 16 is fixed for
                                 // every hint.
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                nationFlagA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                nationFlagB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(false);
+                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(false);
                             }
                             Nationality.gameObject.SetActive(true);
                             Nationality.color = new Color(0f, 0f, 0f, 0f);
@@ -469,12 +469,12 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(true);
+                                roleText.gameObject.SetActive(true);
+                                roleTextBack.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                roleText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -482,10 +482,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 5:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                             if (counter <= 2f)
                             {
                                 // The "Back" copy peaks at 0.2 alpha (2 * 0.1), so it reads as a
@@ -494,28 +494,28 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 float alpha2 = counter * 0.5f;
                                 // Each LateralStripTextColor access re-runs the best-card search,
                                 // three times per line.
-                                transform3.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform5.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
-                                transform6.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextBackA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextBackB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(false);
+                                roleText.gameObject.SetActive(false);
                             }
                             // The card's role text is activated transparent, then faded in by the
                             // next phase.
@@ -534,12 +534,12 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(true);
+                                clubBadge.gameObject.SetActive(true);
+                                clubBadgeBack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                clubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -547,36 +547,36 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 7:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.1f;
                                 float alpha2 = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform5.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
-                                transform6.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeBackA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeBackB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(false);
+                                clubBadge.gameObject.SetActive(false);
                             }
                             Badge.gameObject.SetActive(true);
                             Badge.color = new Color(0f, 0f, 0f, 0f);
@@ -632,15 +632,15 @@ public class PackAnimationBehaviour : MonoBehaviour
                             {
                                 // The final summary hints (flag, badge, overall) appear together
                                 // on both sides and stay visible until the sides are hidden.
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
-                                transform2.gameObject.SetActive(true);
-                                transform3.gameObject.SetActive(true);
-                                transform4.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform3.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform4.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                finalNationFlag.gameObject.SetActive(true);
+                                finalClubBadge.gameObject.SetActive(true);
+                                finalOverallText.gameObject.SetActive(true);
+                                finalNationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalClubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalOverallText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -650,15 +650,15 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 float alpha = counter * 0.5f;
-                                transform2.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalNationFlag.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalClubBadge.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                                 // The overall text keeps the lateral strip text colour that
                                 // setWalkoutChilds gave it, and only its alpha is animated.
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                finalOverallText.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
                             }
                         }
                         else if (counter >= 6f)
@@ -834,9 +834,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(true);
+                                nationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -844,27 +844,27 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 2:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                nationFlagA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                nationFlagB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(false);
+                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(false);
                             }
                             Nationality.gameObject.SetActive(true);
                             Nationality.color = new Color(0f, 0f, 0f, 0f);
@@ -881,12 +881,12 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(true);
+                                roleText.gameObject.SetActive(true);
+                                roleTextBack.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                roleText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -894,36 +894,36 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 4:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.1f;
                                 float alpha2 = counter * 0.5f;
-                                transform3.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform5.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
-                                transform6.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextBackA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextBackB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(false);
+                                roleText.gameObject.SetActive(false);
                             }
                             Role.gameObject.SetActive(true);
                             Role.color = new Color(0f, 0f, 0f, 0f);
@@ -940,12 +940,12 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(true);
+                                clubBadge.gameObject.SetActive(true);
+                                clubBadgeBack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                clubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -953,36 +953,36 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 6:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.1f;
                                 float alpha2 = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform5.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
-                                transform6.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeBackA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeBackB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(false);
+                                clubBadge.gameObject.SetActive(false);
                             }
                             Badge.gameObject.SetActive(true);
                             Badge.color = new Color(0f, 0f, 0f, 0f);
@@ -1011,15 +1011,15 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
-                                transform2.gameObject.SetActive(true);
-                                transform3.gameObject.SetActive(true);
-                                transform4.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform3.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform4.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                finalNationFlag.gameObject.SetActive(true);
+                                finalClubBadge.gameObject.SetActive(true);
+                                finalOverallText.gameObject.SetActive(true);
+                                finalNationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalClubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalOverallText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -1029,13 +1029,13 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             foreach (Transform transform in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 float alpha = counter * 0.5f;
-                                transform2.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                finalNationFlag.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalClubBadge.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalOverallText.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
                             }
                         }
                         else if (counter >= 2f)
