@@ -137,8 +137,7 @@ public class PackAnimationBehaviour : MonoBehaviour
     {
         get
         {
-            // Find already returns a Transform, so GetComponent<Transform> yields the same object.
-            return transform.Find("SavePackButton").GetComponent<Transform>();
+            return transform.Find("SavePackButton");
         }
     }
 
@@ -343,7 +342,6 @@ public class PackAnimationBehaviour : MonoBehaviour
                 switch (packAnimationPhase)
                 {
                     case 0:
-                        Color color = lightningColor;
                         // The alpha rises as counter*0.67 to about 1.0 at 1.5, then falls
                         // symmetrically to 0 at 3.0. Between 3 and 6 nothing is drawn, which gives
                         // a 30-frame pause.
@@ -404,8 +402,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             // Dims the shared background from 1.0 at counter 0 to 0.4 at counter
                             // 4: (4 - 2.4) * 0.25 = 0.4. Phase 12 brings it back up from 0.4.
-                            float number = (4f - counter * 0.6f) * 0.25f;
-                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(number, number, number, 1f);
+                            float brightness = (4f - counter * 0.6f) * 0.25f;
+                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(brightness, brightness, brightness, 1f);
                         }
                         else if (counter >= 7f)
                         {
@@ -704,8 +702,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                             float packCounter = counter - 8;
                             // The mirror of the earlier dim: at packCounter 0 the result is 1 - 1
                             // + 0.4 = 0.4, and at packCounter 4 it is 1 - 0.4 + 0.4 = 1.0.
-                            float number = 1f - (4f - packCounter * 0.6f) * 0.25f + 0.4f;
-                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(number, number, number, 1f);
+                            float brightness = 1f - (4f - packCounter * 0.6f) * 0.25f + 0.4f;
+                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(brightness, brightness, brightness, 1f);
                         }
                         else if (counter >= 12f)
                         {
@@ -758,8 +756,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                         if (counter <= 4f)
                         {
                             // The card grows from 0.4 at counter 0 to 0.6 at counter 4.
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             // Continues from the 230 units where the split phase ended, reaching
                             // 1030 at counter 4, well off screen, before the sides are disabled.
@@ -791,7 +789,6 @@ public class PackAnimationBehaviour : MonoBehaviour
                 switch (packAnimationPhase)
                 {
                     case 0:
-                        Color color = lightningColor;
                         if (counter <= 3f)
                         {
                             if (counter <= 1.5f)
@@ -1112,8 +1109,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 12:
                         if (counter <= 4f)
                         {
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             float summationPosition = 230f + (200f * counter);
                             PackSides[0].localPosition = new Vector3(-summationPosition, 0f, 275f);
@@ -1273,8 +1270,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 5:
                         if (counter <= 4f)
                         {
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             float alpha = counter * 0.25f;
                             TouchText.color = new Color(1f, 1f, 1f, alpha);
@@ -1394,8 +1391,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 2:
                         if (counter <= 4f)
                         {
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             float alpha = counter * 0.25f;
                             TouchText.color = new Color(1f, 1f, 1f, alpha);
