@@ -498,7 +498,7 @@ public class PackBehaviour : MonoBehaviour
     /// </summary>
     public void extractListFUTCards (PackListsCollector.PackListTypes packListTypes, int chances, int maxCards, List<FUTCardInteractable> toReturn)
     {
-        int[] idTags = Initializer.packListsCollection.getIndexesListByPackListType(packListTypes);
+        int[] cardIndexes = Initializer.packListsCollection.getIndexesListByPackListType(packListTypes);
         int[] weightListIndexes = Initializer.packListsCollection.getChancesListByPackListType(packListTypes);
         int weightsSum = 0;
         for (int t = 0; t < weightListIndexes.Length; t++)
@@ -511,12 +511,12 @@ public class PackBehaviour : MonoBehaviour
         for (; Random.Range(0, chances) == 0 && totalFUTCards + toReturn.Count < maxCards; totalFUTCards++) { }
         List<long[]> toExclude = new List<long[]>(new long[][] { new long[2] });
         long previousValuesSum = 0;
-        long weightsSum2 = 0;
+        long runningWeightsSum = 0;
         for (int i = 0; i < totalFUTCards; i++)
         {
             // The exclusion list is rebuilt from toReturn on every draw, so players already drawn
             // by earlier calls for other pools are also kept out of this pool.
-            removeExistentsFromToReturn(ref toExclude, ref previousValuesSum, ref weightsSum2, weightListIndexes, chances, maxCards, toReturn);
+            removeExistentsFromToReturn(ref toExclude, ref previousValuesSum, ref runningWeightsSum, weightListIndexes, chances, maxCards, toReturn);
             long totalToExclude = 0;
             foreach (long[] tti in toExclude)
                 totalToExclude += tti[1];
@@ -533,40 +533,40 @@ public class PackBehaviour : MonoBehaviour
                     break;
             IdTagsCollector.IdTag chosenTag = null;
             previousValuesSum = 0;
-            weightsSum2 = 0;
+            runningWeightsSum = 0;
             // The weights are read through playerBiosIdTagsCollection, so a tag's weight is the
             // chance of picking that player. The chance of picking a single card is not weighted.
             foreach (int j in weightListIndexes)
             {
-                previousValuesSum = weightsSum2;
+                previousValuesSum = runningWeightsSum;
                 IdTagsCollector.IdTag tag = Initializer.playerBiosIdTagsCollection.list[j];
-                weightsSum2 += tag.Weight;
+                runningWeightsSum += tag.Weight;
                 // If every player in the pool is already in the pack, the drawn value can reach
                 // weightsSum. No tag matches, chosenTag stays null, and the chosenTag.id lookup
                 // below throws.
-                if (random < weightsSum2)
+                if (random < runningWeightsSum)
                 {
                     // This keeps toExclude sorted by span start so the shift loop above stays
                     // valid. The next pass rebuilds the list anyway, so this insert only affects
                     // the rest of the current draw.
                     toExclude.Insert(toExclude.FindLastIndex(ii => ii[0] < previousValuesSum) + 1,
-                        new long[] { previousValuesSum, weightsSum2 - previousValuesSum });
+                        new long[] { previousValuesSum, runningWeightsSum - previousValuesSum });
                     chosenTag = tag;
                     break;
                 }
             }
             FUTCard exportedPlayer = null;
             previousValuesSum = 0;
-            weightsSum2 = 0;
+            runningWeightsSum = 0;
             List<int> availableFUTCards = new List<int>();
             // Only cards in this pool whose playerBioId matches the chosen player are candidates.
             // Null slots in the card list are skipped.
-            for (int f = 0; f < idTags.Length; f++)
+            for (int f = 0; f < cardIndexes.Length; f++)
             {
-                FUTCard futc = Initializer.futCardsCollection.list[idTags[f]];
+                FUTCard futc = Initializer.futCardsCollection.list[cardIndexes[f]];
                 if (futc != null)
                     if (futc.playerBioId == chosenTag.id)
-                        availableFUTCards.Add(idTags[f]);
+                        availableFUTCards.Add(cardIndexes[f]);
             }
             // For players whose tag type is 2, the versions are sorted by ascending overall and
             // the lowest is favoured. Of the 15 values of Random.Range(0, 15), 9 pick the lowest,
@@ -577,11 +577,11 @@ public class PackBehaviour : MonoBehaviour
                 // The ascending sort means index 0 is always the lowest-rated version of the
                 // player.
                 availableFUTCards.Sort((int x, int y) => Initializer.futCardsCollection.list[x].overall.CompareTo(Initializer.futCardsCollection.list[y].overall));
-                int chooseRandom2 = Random.Range(0, 15);
+                int versionRoll = Random.Range(0, 15);
 
-                if (chooseRandom2 < 9 || availableFUTCards.Count == 1)
+                if (versionRoll < 9 || availableFUTCards.Count == 1)
                     exportedPlayer = Initializer.futCardsCollection.list[availableFUTCards[0]];
-                else if (chooseRandom2 < 14 || availableFUTCards.Count == 2)
+                else if (versionRoll < 14 || availableFUTCards.Count == 2)
                     exportedPlayer = Initializer.futCardsCollection.list[availableFUTCards[1]];
                 else
                     exportedPlayer = Initializer.futCardsCollection.list[availableFUTCards[2]];
