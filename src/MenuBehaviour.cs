@@ -572,9 +572,6 @@ public class MenuBehaviour : MonoBehaviour
         }
     }
 
-    private static Dictionary<string, int> pl;
-    private static UnityEngine.Events.UnityAction pm;
-
     /// <summary>
     /// Opening is suppressed in the PackOpener, SquadBuilder and DraftBuilder scenes, while closing
     /// always happens. Both branches need a live current instance.
