@@ -175,15 +175,15 @@ public class ParametricSearcher {
     }
 
     public IdTagsCollector search() {
-        IdTagsCollector IdTagsCollector = new IdTagsCollector();
+        IdTagsCollector results = new IdTagsCollector();
         if (rolesDictionaryKey == null && nation == null && league == null && club == null && cardsDictionaryKey == null && playerBioName == null) {
             if (_referenceIdTagCollection != null) {
                 return _referenceIdTagCollection;
             } else {
                 foreach (FUTCard futCard in _referenceFutCardCollection.list) {
-                    IdTagsCollector.list.Add(new IdTagsCollector.IdTag(futCard.Id, 0, 0));
+                    results.list.Add(new IdTagsCollector.IdTag(futCard.Id, 0, 0));
                 }
-                return IdTagsCollector;
+                return results;
             }
         }
         List<int> playerBiosIds = null;
@@ -221,7 +221,7 @@ public class ParametricSearcher {
                     matchesParameters = false;
                 }
                 if (matchesParameters) {
-                    IdTagsCollector.list.Add(idTag);
+                    results.list.Add(idTag);
                 }
             }
         } else if (_referenceFutCardCollection != null) {
@@ -248,11 +248,11 @@ public class ParametricSearcher {
                         matchesParameters = false;
                     }
                     if (matchesParameters) {
-                        IdTagsCollector.list.Add(new IdTagsCollector.IdTag(futCard.Id, 0, 0));
+                        results.list.Add(new IdTagsCollector.IdTag(futCard.Id, 0, 0));
                     }
                 }
             }
         }
-        return IdTagsCollector;
+        return results;
     }
 }
