@@ -68,7 +68,7 @@ public class StatsScrollRectBehaviour : MonoBehaviour {
 			}
 		}
 
-		bool areStatsShown = (CardViewerMenu.FUTCardInteractable.FUTCard.AreStatsAvailable && CardViewerMenu.FUTCardInteractable.FUTCard.IsGoalkeeper == false) ? true : false;
+		bool areStatsShown = CardViewerMenu.FUTCardInteractable.FUTCard.AreStatsAvailable && CardViewerMenu.FUTCardInteractable.FUTCard.IsGoalkeeper == false;
 
 		for (int i = 0; i < 29; i++) {
 			if (areStatsShown) {
