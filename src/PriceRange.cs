@@ -51,14 +51,14 @@ public class PriceRange
         if(i < 150)
             i = 150;
         else if(i < 1000)
-            i = (int)(Mathf.RoundToInt((float)i/50)*50);
+            i = Mathf.RoundToInt((float)i/50)*50;
         else if(i < 10000)
-            i = (int)(Mathf.RoundToInt((float)i/100)*100);        
+            i = Mathf.RoundToInt((float)i/100)*100;        
         else if(i < 50000)
-            i = (int)(Mathf.RoundToInt((float)i/250)*250);
+            i = Mathf.RoundToInt((float)i/250)*250;
         else if(i < 100000)
-            i = (int)(Mathf.RoundToInt((float)i/500)*500);
+            i = Mathf.RoundToInt((float)i/500)*500;
         else
-            i = (int)(Mathf.RoundToInt((float)i/1000)*1000);
+            i = Mathf.RoundToInt((float)i/1000)*1000;
     }
 }
