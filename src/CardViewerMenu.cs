@@ -123,10 +123,10 @@ public class CardViewerMenu : MonoBehaviour
         chemistryRect = GameObject.Find("ChemistryRect");
         statsScrollRect = GameObject.Find("StatsScrollRect");
         menusLayout = GameObject.Find("MenusLayout").GetComponent<RectTransform>();
-        Vector2 value = GameObject.Find("Main Camera").transform.Find("Canvas").GetComponent<RectTransform>().rect.size;
+        Vector2 canvasSize = GameObject.Find("Main Camera").transform.Find("Canvas").GetComponent<RectTransform>().rect.size;
         // The slider holds four pages side by side, each one canvas width wide.
-        menusLayout.sizeDelta = new Vector2(value.x * 4, menusLayout.sizeDelta.y);
-        xHalfPosition = value.x * 0.5f;
+        menusLayout.sizeDelta = new Vector2(canvasSize.x * maxPages, menusLayout.sizeDelta.y);
+        xHalfPosition = canvasSize.x * 0.5f;
 
         page = 0;
         // The page width assumes one child per page under MenusLayout.
@@ -140,7 +140,7 @@ public class CardViewerMenu : MonoBehaviour
 
         isChemistryQuadActive = false;
 
-        refershCard();
+        refreshCard();
 
         playerBioRectBehaviour.refresh();
 
@@ -215,7 +215,7 @@ public class CardViewerMenu : MonoBehaviour
         }
     }
 
-    private static void refershCard() {
+    private static void refreshCard() {
         FUTCardNormalBehaviour.FUTCardInteractable = futCardInteractable;
         futCardInteractable.Role = futCardInteractable.FUTCard.Role;
         rolesDropdownBehaviour.refresh();
