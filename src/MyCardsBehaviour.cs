@@ -241,20 +241,20 @@ public class MyCardsBehaviour : MainCameraBehaviour {
     List<FUTCardInteractable> newFCIs = new List<FUTCardInteractable>();
     // An empty list gives page 0 the range 0..0, so GetRange returns an empty list and throws
     // nothing.
-    List<IdTagsCollector.IdTag> intsRange = new List<IdTagsCollector.IdTag>(idTagsCollectionToShow.list.GetRange(firstIndex, lastIndex - firstIndex));
-    foreach (FUTCard FUTCardToShow in Initializer.futCardsCollection.getItemsListByIdsList(intsRange)) {
+    List<IdTagsCollector.IdTag> pageIdTags = new List<IdTagsCollector.IdTag>(idTagsCollectionToShow.list.GetRange(firstIndex, lastIndex - firstIndex));
+    foreach (FUTCard FUTCardToShow in Initializer.futCardsCollection.getItemsListByIdsList(pageIdTags)) {
       // Cards with this id are never shown, so a page can hold fewer tiles than its range.
       if (FUTCardToShow.id != 58630) {
         newFCIs.Add(new FUTCardInteractable(null, FUTCardToShow));
       }
     }
-    // Ids with no card shown (the skipped id, or one the lookup does not return) leave intsRange
+    // Ids with no card shown (the skipped id, or one the lookup does not return) leave pageIdTags
     // too, so the count badges below keep the index of newFCIs.
-    intsRange.RemoveAll(it => !newFCIs.Exists(fci => fci.FUTCard.Id == it.id));
-    // setCards rebuilds the cards in the order of intsRange, since getItemsListByIdsList may
+    pageIdTags.RemoveAll(it => !newFCIs.Exists(fci => fci.FUTCard.Id == it.id));
+    // setCards rebuilds the cards in the order of pageIdTags, since getItemsListByIdsList may
     // return them in another order. Each comparison is a linear search, so a page of 30 costs
     // about 30 lookups per comparison.
-    newFCIs.Sort((x, y) => intsRange.FindIndex(it => it.id == x.FUTCard.Id).CompareTo(intsRange.FindIndex(it => it.id == y.FUTCard.Id)));
+    newFCIs.Sort((x, y) => pageIdTags.FindIndex(it => it.id == x.FUTCard.Id).CompareTo(pageIdTags.FindIndex(it => it.id == y.FUTCard.Id)));
     for (int i = 0; i < newFCIs.Count; i++) {
       // Tiles stop being built once the list rect is hidden, so a half-built page is not finished
       // in the background.
@@ -269,13 +269,13 @@ public class MyCardsBehaviour : MainCameraBehaviour {
         listItem.Find("CardMini").GetComponent<Button>().onClick.AddListener(() => {
           CardPreview.GetComponent<CardPreviewBehaviour>().build(newFCIs[index], idTagsCollectionToShow);
         });
-        if (intsRange[index].value > 1) {
+        if (pageIdTags[index].value > 1) {
           Transform newCardTag = Instantiate(Resources.Load<GameObject>("Prefabs/PackOpener/NewCardTag")).transform;
           newCardTag.name = "NewCardTag";
           newCardTag.SetParent(listItem.Find("CardMini"));
           newCardTag.localScale = new Vector3(1, 1, 1);
           newCardTag.localPosition = new Vector3(300, 300, 0);
-          newCardTag.transform.Find("Text").GetComponent<Text>().text = intsRange[index].value.ToString();
+          newCardTag.transform.Find("Text").GetComponent<Text>().text = pageIdTags[index].value.ToString();
         }
         // One tile per frame keeps a large page from stalling a single frame.
         yield return null;
@@ -299,7 +299,7 @@ public class MyCardsBehaviour : MainCameraBehaviour {
       foreach (SquadTagsCollector.SquadTag squadTag in squadsList) {
         // Null squad slots are skipped, so the list can be shorter than the count on the button.
         if (squadTag != null) {
-          Transform listItem = Instantiate(Resources.Load<GameObject>("Prefabs/MyCards/SquadsOverview/SquadTagElement") as GameObject).transform;
+          Transform listItem = Instantiate(Resources.Load<GameObject>("Prefabs/MyCards/SquadsOverview/SquadTagElement")).transform;
           listItem.SetParent(SquadsListRectVLG);
           listItem.localScale = new Vector3(1, 1, 1);
           listItem.localPosition = new Vector3(0, 0, 0);
