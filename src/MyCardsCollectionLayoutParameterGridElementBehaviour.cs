@@ -5,8 +5,8 @@ using System;
 using UnityEngine.Events;
 
 /// <summary>
-/// Grid tile for one collection filter; value picks the kind (0 card, 1 league, 2 club, 3 nation)
-/// and valueId the item within it.
+/// Grid tile for one collection filter; parameterType picks the kind (0 card, 1 league, 2 club,
+/// 3 nation) and valueId the item within it.
 /// </summary>
 public class MyCardsCollectionLayoutParameterGridElementBehaviour : MonoBehaviour
 {
@@ -19,7 +19,7 @@ public class MyCardsCollectionLayoutParameterGridElementBehaviour : MonoBehaviou
 
     public Transform FilledBarFiller { get { return FilledBar.Find("Image"); } }
 
-    int value, valueId;
+    int parameterType, valueId;
 
     // Use this for initialization
     void Start()
@@ -27,7 +27,7 @@ public class MyCardsCollectionLayoutParameterGridElementBehaviour : MonoBehaviou
         // A click sets the matching filter on the current layout; any other value does nothing.
         GetComponent<Button>().onClick.AddListener(delegate () {
 
-            switch (value)
+            switch (parameterType)
             {
                 case 0: //card
                     MyCardsCollectionLayoutBehaviour.current.Card = System.Array.Find(Card.list, c => c.Id == valueId);
@@ -54,16 +54,16 @@ public class MyCardsCollectionLayoutParameterGridElementBehaviour : MonoBehaviou
 
     }
 
-    public void build(int value, int valueId)
+    public void build(int parameterType, int valueId)
     {
-        this.value = value;
+        this.parameterType = parameterType;
         this.valueId = valueId;
 
         // The size is read before the card and nation cases resize it, so each call scales
         // whatever size the image has at that moment.
         Vector2 originalImageSize = Image.GetComponent<Image>().GetComponent<RectTransform>().sizeDelta;
 
-        switch (value)
+        switch (parameterType)
         {
             case 0: //card
                 Card card = Card.list[valueId];
