@@ -65,13 +65,13 @@ public class PackOpenerBehaviour : MonoBehaviour
 
     void Start()
         {
-        List<FUTCardInteractable> packOpenedFUTCardInteractables = Initializer.savedData.getFCIListFromPOFCIds();
+        List<FUTCardInteractable> savedFUTCardInteractables = Initializer.savedData.getFCIListFromPOFCIds();
 
         // Stored card ids are replayed only if every one still resolves to a card. Otherwise the
         // stale record is dropped and saved at once.
         if (Initializer.savedData.packOpenedFUTCardIds.Count != 0)
             {
-            if (!packOpenedFUTCardInteractables.Exists(fci => fci.FUTCard == null))
+            if (!savedFUTCardInteractables.Exists(fci => fci.FUTCard == null))
                 {
                 PackOpenerBehaviour.packOpenedFUTCardInteractables = Initializer.savedData.getFCIListFromPOFCIds();
                 PackTransform.Find("PackTrigger").gameObject.SetActive(false);
@@ -258,9 +258,9 @@ public class PackOpenerBehaviour : MonoBehaviour
             && !hasToReturnToMyPacks
             && !isUserPack)
             {
-            Transform Pack = Instantiate(Resources.Load<GameObject>("Prefabs/PackOpener/Pack")).transform;
-            Pack.SetParent(PackLayout.parent);
-            Pack.gameObject.name = "Pack";
+            Transform newPack = Instantiate(Resources.Load<GameObject>("Prefabs/PackOpener/Pack")).transform;
+            newPack.SetParent(PackLayout.parent);
+            newPack.gameObject.name = "Pack";
             PackTransform.localScale = new Vector3(1, 1, 1);
             PackTransform.localPosition = new Vector3(0, 0, 0);
             PackTransform.SetSiblingIndex(Background.GetSiblingIndex());
