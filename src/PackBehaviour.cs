@@ -459,7 +459,7 @@ public class PackBehaviour : MonoBehaviour
                     // unmatched id produces an empty pack.
                     if(pack.Id >= 11 && pack.Id <= 65)
                     {
-                        extractListFUTCards((PackListsCollector.PackListTypes)(13 + pack.Id - 11), 1, 1, toReturn);
+                        extractListFUTCards((PackListsCollector.PackListTypes)((int)PackListsCollector.PackListTypes.TOTW1 + pack.Id - 11), 1, 1, toReturn);
                         extractListFUTCards(PackListsCollector.PackListTypes.Icons, iconsChances, 2, toReturn);
                         extractListFUTCards(PackListsCollector.PackListTypes.SpecialGolds, specialsOptimizedChances, 3, toReturn);
                         extractListFUTCards(PackListsCollector.PackListTypes.RareGolds, 1, pack.Size, toReturn);
