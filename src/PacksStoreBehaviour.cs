@@ -73,8 +73,8 @@ public class PacksStoreBehaviour : MonoBehaviour
         this.StorePacksButton.GetComponent<Button>().onClick.RemoveAllListeners();
         this.LightningRoundsButton.GetComponent<Button>().onClick.RemoveAllListeners();
 
-        foreach (Transform children in this.PacksLayout)
-            Destroy(children.gameObject);
+        foreach (Transform child in this.PacksLayout)
+            Destroy(child.gameObject);
         yield return null;
         List<Pack> packList = new List<Pack>();
         if (packsStoreMode == PacksStoreModes.MyPacks)
