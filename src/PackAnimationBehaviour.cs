@@ -303,15 +303,13 @@ public class PackAnimationBehaviour : MonoBehaviour
         }
         // The card face is bound to the same best card that the animation shows.
         FUTCardNormal.GetComponent<FUTCardNormalBehaviour>().FUTCardInteractable = FUTCardInteractable;
-        // The loop variable shadows this component's transform property, so the explicit
-        // this.FUTCardNormal is the card face, not the component's object.
-        foreach (Transform transform in this.FUTCardNormal)
+        foreach (Transform child in this.FUTCardNormal)
         {
             // Matches by substring, so an instantiated tag named with a "(Clone)" suffix is also
             // left visible.
-            if (!transform.gameObject.name.Contains("NewCardTag"))
+            if (!child.gameObject.name.Contains("NewCardTag"))
             {
-                transform.gameObject.SetActive(false);
+                child.gameObject.SetActive(false);
             }
         }
         // The tag is added after the hiding loop, so the new tag is never hidden by it. Cards
@@ -374,9 +372,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 if (PackSides[0].localEulerAngles.y >= 80f)
                                 {
                                     hasWalkoutChildActivate = true;
-                                    foreach (Transform transform in PackSides)
+                                    foreach (Transform packSide in PackSides)
                                     {
-                                        transform.Find("WalkoutChilds").gameObject.SetActive(true);
+                                        packSide.Find("WalkoutChilds").gameObject.SetActive(true);
                                     }
                                 }
                             }
@@ -409,9 +407,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             // The flag is activated fully transparent, so it does not flash at
                             // full opacity for one frame before the next phase's fade-in.
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                                 nationFlag.gameObject.SetActive(true);
                                 nationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
@@ -445,9 +443,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                                 nationFlag.gameObject.SetActive(false);
                             }
                             Nationality.gameObject.SetActive(true);
@@ -465,10 +463,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                                 roleTextBack.gameObject.SetActive(true);
                                 roleText.gameObject.SetActive(true);
                                 roleTextBack.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
@@ -508,10 +506,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                                 roleTextBack.gameObject.SetActive(false);
                                 roleText.gameObject.SetActive(false);
                             }
@@ -530,10 +528,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                                 clubBadgeBack.gameObject.SetActive(true);
                                 clubBadge.gameObject.SetActive(true);
                                 clubBadgeBack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
@@ -569,10 +567,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                                 clubBadgeBack.gameObject.SetActive(false);
                                 clubBadge.gameObject.SetActive(false);
                             }
@@ -609,13 +607,13 @@ public class PackAnimationBehaviour : MonoBehaviour
                             // This local int shadows the counter field inside this block. It only
                             // tells the first confetti system apart from the second.
                             int counter = 0;
-                            foreach (Transform transform in Confetti)
+                            foreach (Transform confetti in Confetti)
                             {
-                                transform.gameObject.SetActive(true);
+                                confetti.gameObject.SetActive(true);
                                 // Play is called before startColor is changed, so particles
                                 // emitted in this first frame may still use the previous colour.
-                                transform.GetComponent<ParticleSystem>().Play();
-                                ParticleSystem.MainModule confettiMMod = transform.GetComponent<ParticleSystem>().main;
+                                confetti.GetComponent<ParticleSystem>().Play();
+                                ParticleSystem.MainModule confettiMMod = confetti.GetComponent<ParticleSystem>().main;
                                 if (counter == 0)
                                 {
                                     confettiMMod.startColor = FUTCardInteractable.FUTCard.Card.BackgroundColor;
@@ -626,13 +624,13 @@ public class PackAnimationBehaviour : MonoBehaviour
                                     confettiMMod.startColor = FUTCardInteractable.FUTCard.Card.LateralStripColor;
                                 }
                             }
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
                                 // The final summary hints (flag, badge, overall) appear together
                                 // on both sides and stay visible until the sides are hidden.
-                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 finalNationFlag.gameObject.SetActive(true);
                                 finalClubBadge.gameObject.SetActive(true);
                                 finalOverallText.gameObject.SetActive(true);
@@ -646,11 +644,11 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 10:
                         if (counter <= 2f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 float alpha = counter * 0.5f;
                                 finalNationFlag.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                                 finalClubBadge.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
@@ -811,9 +809,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 if (PackSides[0].localEulerAngles.y >= 80f)
                                 {
                                     hasWalkoutChildActivate = true;
-                                    foreach (Transform transform in PackSides)
+                                    foreach (Transform packSide in PackSides)
                                     {
-                                        transform.Find("WalkoutChilds").gameObject.SetActive(true);
+                                        packSide.Find("WalkoutChilds").gameObject.SetActive(true);
                                     }
                                 }
                             }
@@ -829,9 +827,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                                 nationFlag.gameObject.SetActive(true);
                                 nationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
@@ -858,9 +856,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform nationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                                 nationFlag.gameObject.SetActive(false);
                             }
                             Nationality.gameObject.SetActive(true);
@@ -876,10 +874,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 3f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                                 roleTextBack.gameObject.SetActive(true);
                                 roleText.gameObject.SetActive(true);
                                 roleTextBack.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
@@ -915,10 +913,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform roleTextBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform roleText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                                 roleTextBack.gameObject.SetActive(false);
                                 roleText.gameObject.SetActive(false);
                             }
@@ -935,10 +933,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 3f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                                 clubBadgeBack.gameObject.SetActive(true);
                                 clubBadge.gameObject.SetActive(true);
                                 clubBadgeBack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
@@ -974,10 +972,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform clubBadgeBack = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform clubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                                 clubBadgeBack.gameObject.SetActive(false);
                                 clubBadge.gameObject.SetActive(false);
                             }
@@ -1006,11 +1004,11 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 4f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 finalNationFlag.gameObject.SetActive(true);
                                 finalClubBadge.gameObject.SetActive(true);
                                 finalOverallText.gameObject.SetActive(true);
@@ -1024,11 +1022,11 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 9:
                         if (counter <= 2f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform finalNationFlag = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform finalClubBadge = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform finalOverallText = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 float alpha = counter * 0.5f;
                                 finalNationFlag.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                                 finalClubBadge.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
@@ -1416,24 +1414,24 @@ public class PackAnimationBehaviour : MonoBehaviour
     /// </summary>
     private void setWalkoutChilds()
     {
-        foreach (Transform transform in PackSides)
+        foreach (Transform packSide in PackSides)
         {
-            transform.Find("WalkoutChilds").Find("Background").GetComponent<Image>().color = FUTCardInteractable.FUTCard.Card.LateralStripColor;
+            packSide.Find("WalkoutChilds").Find("Background").GetComponent<Image>().color = FUTCardInteractable.FUTCard.Card.LateralStripColor;
             // Image loading runs as coroutines on this component, so it may finish after the
             // panels become visible. Destroying this component stops any that are still running.
-            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge").GetComponent<Image>()));
             // The back and front role texts both get the full strip text colour here. The hint
             // phases later overwrite their alpha.
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Overall.ToString();
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Overall.ToString();
         }
     }
 
