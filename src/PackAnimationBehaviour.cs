@@ -137,8 +137,7 @@ public class PackAnimationBehaviour : MonoBehaviour
     {
         get
         {
-            // Find already returns a Transform, so GetComponent<Transform> yields the same object.
-            return transform.Find("SavePackButton").GetComponent<Transform>();
+            return transform.Find("SavePackButton");
         }
     }
 
@@ -304,27 +303,25 @@ public class PackAnimationBehaviour : MonoBehaviour
         }
         // The card face is bound to the same best card that the animation shows.
         FUTCardNormal.GetComponent<FUTCardNormalBehaviour>().FUTCardInteractable = FUTCardInteractable;
-        // The loop variable shadows this component's transform property, so the explicit
-        // this.FUTCardNormal is the card face, not the component's object.
-        foreach (Transform transform in this.FUTCardNormal)
+        foreach (Transform child in this.FUTCardNormal)
         {
             // Matches by substring, so an instantiated tag named with a "(Clone)" suffix is also
             // left visible.
-            if (!transform.gameObject.name.Contains("NewCardTag"))
+            if (!child.gameObject.name.Contains("NewCardTag"))
             {
-                transform.gameObject.SetActive(false);
+                child.gameObject.SetActive(false);
             }
         }
         // The tag is added after the hiding loop, so the new tag is never hidden by it. Cards
         // whose Id is already in the player's saved list get no tag.
         if (!Initializer.savedData.myFutCardsIds.itemExistsInList(FUTCardInteractable.FUTCard.Id))
         {
-            Transform transform2 = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/PackOpener/NewCardTag")).transform;
-            transform2.SetParent(this.FUTCardNormal);
+            Transform newCardTag = UnityEngine.Object.Instantiate<GameObject>(Resources.Load<GameObject>("Prefabs/PackOpener/NewCardTag")).transform;
+            newCardTag.SetParent(this.FUTCardNormal);
             // Scale is reset because SetParent without worldPositionStays=false keeps the world
             // scale, which would distort the tag under a scaled card face.
-            transform2.localScale = new Vector3(1f, 1f, 1f);
-            transform2.localPosition = new Vector3(300f, 400f, 0f);
+            newCardTag.localScale = new Vector3(1f, 1f, 1f);
+            newCardTag.localPosition = new Vector3(300f, 400f, 0f);
         }
     }
 
@@ -343,7 +340,6 @@ public class PackAnimationBehaviour : MonoBehaviour
                 switch (packAnimationPhase)
                 {
                     case 0:
-                        Color color = lightningColor;
                         // The alpha rises as counter*0.67 to about 1.0 at 1.5, then falls
                         // symmetrically to 0 at 3.0. Between 3 and 6 nothing is drawn, which gives
                         // a 30-frame pause.
@@ -376,9 +372,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 if (PackSides[0].localEulerAngles.y >= 80f)
                                 {
                                     hasWalkoutChildActivate = true;
-                                    foreach (Transform transform in PackSides)
+                                    foreach (Transform packSide in PackSides)
                                     {
-                                        transform.Find("WalkoutChilds").gameObject.SetActive(true);
+                                        packSide.Find("WalkoutChilds").gameObject.SetActive(true);
                                     }
                                 }
                             }
@@ -404,18 +400,18 @@ public class PackAnimationBehaviour : MonoBehaviour
                         {
                             // Dims the shared background from 1.0 at counter 0 to 0.4 at counter
                             // 4: (4 - 2.4) * 0.25 = 0.4. Phase 12 brings it back up from 0.4.
-                            float number = (4f - counter * 0.6f) * 0.25f;
-                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(number, number, number, 1f);
+                            float brightness = (4f - counter * 0.6f) * 0.25f;
+                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(brightness, brightness, brightness, 1f);
                         }
                         else if (counter >= 7f)
                         {
                             // The flag is activated fully transparent, so it does not flash at
                             // full opacity for one frame before the next phase's fade-in.
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(true);
+                                nationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -426,14 +422,14 @@ public class PackAnimationBehaviour : MonoBehaviour
                         // the matching element on the card.
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                             // counter*0.5 reaches full alpha exactly at counter 2.
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                             }
                             else if (counter >= 4f)
                             {
@@ -441,16 +437,16 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 // which carries the hint off the panel. The y of 16 is fixed for
                                 // every hint.
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                nationFlagA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                nationFlagB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(false);
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(false);
                             }
                             Nationality.gameObject.SetActive(true);
                             Nationality.color = new Color(0f, 0f, 0f, 0f);
@@ -467,14 +463,14 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(true);
+                                roleText.gameObject.SetActive(true);
+                                roleTextBack.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                roleText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -482,10 +478,10 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 5:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                             if (counter <= 2f)
                             {
                                 // The "Back" copy peaks at 0.2 alpha (2 * 0.1), so it reads as a
@@ -494,28 +490,28 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 float alpha2 = counter * 0.5f;
                                 // Each LateralStripTextColor access re-runs the best-card search,
                                 // three times per line.
-                                transform3.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform5.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
-                                transform6.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextBackA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextBackB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(false);
+                                roleText.gameObject.SetActive(false);
                             }
                             // The card's role text is activated transparent, then faded in by the
                             // next phase.
@@ -532,14 +528,14 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(true);
+                                clubBadge.gameObject.SetActive(true);
+                                clubBadgeBack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                clubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -547,36 +543,36 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 7:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.1f;
                                 float alpha2 = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform5.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
-                                transform6.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeBackA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeBackB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(false);
+                                clubBadge.gameObject.SetActive(false);
                             }
                             Badge.gameObject.SetActive(true);
                             Badge.color = new Color(0f, 0f, 0f, 0f);
@@ -611,13 +607,13 @@ public class PackAnimationBehaviour : MonoBehaviour
                             // This local int shadows the counter field inside this block. It only
                             // tells the first confetti system apart from the second.
                             int counter = 0;
-                            foreach (Transform transform in Confetti)
+                            foreach (Transform confetti in Confetti)
                             {
-                                transform.gameObject.SetActive(true);
+                                confetti.gameObject.SetActive(true);
                                 // Play is called before startColor is changed, so particles
                                 // emitted in this first frame may still use the previous colour.
-                                transform.GetComponent<ParticleSystem>().Play();
-                                ParticleSystem.MainModule confettiMMod = transform.GetComponent<ParticleSystem>().main;
+                                confetti.GetComponent<ParticleSystem>().Play();
+                                ParticleSystem.MainModule confettiMMod = confetti.GetComponent<ParticleSystem>().main;
                                 if (counter == 0)
                                 {
                                     confettiMMod.startColor = FUTCardInteractable.FUTCard.Card.BackgroundColor;
@@ -628,19 +624,19 @@ public class PackAnimationBehaviour : MonoBehaviour
                                     confettiMMod.startColor = FUTCardInteractable.FUTCard.Card.LateralStripColor;
                                 }
                             }
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
                                 // The final summary hints (flag, badge, overall) appear together
                                 // on both sides and stay visible until the sides are hidden.
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
-                                transform2.gameObject.SetActive(true);
-                                transform3.gameObject.SetActive(true);
-                                transform4.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform3.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform4.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                finalNationFlag.gameObject.SetActive(true);
+                                finalClubBadge.gameObject.SetActive(true);
+                                finalOverallText.gameObject.SetActive(true);
+                                finalNationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalClubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalOverallText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -648,17 +644,17 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 10:
                         if (counter <= 2f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 float alpha = counter * 0.5f;
-                                transform2.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalNationFlag.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalClubBadge.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                                 // The overall text keeps the lateral strip text colour that
                                 // setWalkoutChilds gave it, and only its alpha is animated.
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                finalOverallText.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
                             }
                         }
                         else if (counter >= 6f)
@@ -704,8 +700,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                             float packCounter = counter - 8;
                             // The mirror of the earlier dim: at packCounter 0 the result is 1 - 1
                             // + 0.4 = 0.4, and at packCounter 4 it is 1 - 0.4 + 0.4 = 1.0.
-                            float number = 1f - (4f - packCounter * 0.6f) * 0.25f + 0.4f;
-                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(number, number, number, 1f);
+                            float brightness = 1f - (4f - packCounter * 0.6f) * 0.25f + 0.4f;
+                            PackOpenerBehaviour.current.Background.GetComponent<Image>().color = new Color(brightness, brightness, brightness, 1f);
                         }
                         else if (counter >= 12f)
                         {
@@ -758,8 +754,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                         if (counter <= 4f)
                         {
                             // The card grows from 0.4 at counter 0 to 0.6 at counter 4.
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             // Continues from the 230 units where the split phase ended, reaching
                             // 1030 at counter 4, well off screen, before the sides are disabled.
@@ -791,7 +787,6 @@ public class PackAnimationBehaviour : MonoBehaviour
                 switch (packAnimationPhase)
                 {
                     case 0:
-                        Color color = lightningColor;
                         if (counter <= 3f)
                         {
                             if (counter <= 1.5f)
@@ -814,9 +809,9 @@ public class PackAnimationBehaviour : MonoBehaviour
                                 if (PackSides[0].localEulerAngles.y >= 80f)
                                 {
                                     hasWalkoutChildActivate = true;
-                                    foreach (Transform transform in PackSides)
+                                    foreach (Transform packSide in PackSides)
                                     {
-                                        transform.Find("WalkoutChilds").gameObject.SetActive(true);
+                                        packSide.Find("WalkoutChilds").gameObject.SetActive(true);
                                     }
                                 }
                             }
@@ -832,11 +827,11 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(true);
+                                nationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -844,27 +839,27 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 2:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                            Transform nationFlagB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                nationFlagB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                nationFlagA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                nationFlagB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
-                                transform2.gameObject.SetActive(false);
+                                Transform nationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag");
+                                nationFlag.gameObject.SetActive(false);
                             }
                             Nationality.gameObject.SetActive(true);
                             Nationality.color = new Color(0f, 0f, 0f, 0f);
@@ -879,14 +874,14 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 3f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(true);
+                                roleText.gameObject.SetActive(true);
+                                roleTextBack.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                roleText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -894,36 +889,36 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 4:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                            Transform roleTextA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                            Transform roleTextB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.1f;
                                 float alpha2 = counter * 0.5f;
-                                transform3.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
-                                transform5.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
-                                transform6.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextBackA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextBackB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                roleTextA.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
+                                roleTextB.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                roleTextA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                roleTextB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform roleTextBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack");
+                                Transform roleText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText");
+                                roleTextBack.gameObject.SetActive(false);
+                                roleText.gameObject.SetActive(false);
                             }
                             Role.gameObject.SetActive(true);
                             Role.color = new Color(0f, 0f, 0f, 0f);
@@ -938,14 +933,14 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 3f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform6 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform7 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform6.gameObject.SetActive(true);
-                                transform7.gameObject.SetActive(true);
-                                transform6.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform7.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(true);
+                                clubBadge.gameObject.SetActive(true);
+                                clubBadgeBack.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                clubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -953,36 +948,36 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 6:
                         if (counter <= 7f)
                         {
-                            Transform transform3 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform4 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                            Transform transform5 = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                            Transform transform6 = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeBackA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeBackB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                            Transform clubBadgeA = PackSides[0].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                            Transform clubBadgeB = PackSides[1].Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
                             if (counter <= 2f)
                             {
                                 float alpha = counter * 0.1f;
                                 float alpha2 = counter * 0.5f;
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform5.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
-                                transform6.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeBackA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeBackB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                clubBadgeA.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
+                                clubBadgeB.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha2);
                             }
                             else if (counter >= 4f)
                             {
                                 float summationPosition = (counter - 4f) * (counter - 4f) * 80f;
-                                transform3.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform4.localPosition = new Vector3(-summationPosition, 16f, 0f);
-                                transform5.localPosition = new Vector3(summationPosition, 16f, 0f);
-                                transform6.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeBackA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeBackB.localPosition = new Vector3(-summationPosition, 16f, 0f);
+                                clubBadgeA.localPosition = new Vector3(summationPosition, 16f, 0f);
+                                clubBadgeB.localPosition = new Vector3(-summationPosition, 16f, 0f);
                             }
                         }
                         else if (counter >= 7f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
-                                transform3.gameObject.SetActive(false);
-                                transform4.gameObject.SetActive(false);
+                                Transform clubBadgeBack = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack");
+                                Transform clubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge");
+                                clubBadgeBack.gameObject.SetActive(false);
+                                clubBadge.gameObject.SetActive(false);
                             }
                             Badge.gameObject.SetActive(true);
                             Badge.color = new Color(0f, 0f, 0f, 0f);
@@ -1009,17 +1004,17 @@ public class PackAnimationBehaviour : MonoBehaviour
                         }
                         else if (counter >= 4f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
-                                transform2.gameObject.SetActive(true);
-                                transform3.gameObject.SetActive(true);
-                                transform4.gameObject.SetActive(true);
-                                transform2.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform3.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-                                transform4.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                finalNationFlag.gameObject.SetActive(true);
+                                finalClubBadge.gameObject.SetActive(true);
+                                finalOverallText.gameObject.SetActive(true);
+                                finalNationFlag.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalClubBadge.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+                                finalOverallText.GetComponent<Text>().color = new Color(0f, 0f, 0f, 0f);
                             }
                             jumpToNextPackAnimationPhase();
                         }
@@ -1027,15 +1022,15 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 9:
                         if (counter <= 2f)
                         {
-                            foreach (Transform transform in PackSides)
+                            foreach (Transform packSide in PackSides)
                             {
-                                Transform transform2 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
-                                Transform transform3 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
-                                Transform transform4 = transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
+                                Transform finalNationFlag = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag");
+                                Transform finalClubBadge = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge");
+                                Transform finalOverallText = packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText");
                                 float alpha = counter * 0.5f;
-                                transform2.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform3.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
-                                transform4.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
+                                finalNationFlag.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalClubBadge.GetComponent<Image>().color = new Color(1f, 1f, 1f, alpha);
+                                finalOverallText.GetComponent<Text>().color = new Color(LateralStripTextColor.r, LateralStripTextColor.g, LateralStripTextColor.b, alpha);
                             }
                         }
                         else if (counter >= 2f)
@@ -1112,8 +1107,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 12:
                         if (counter <= 4f)
                         {
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             float summationPosition = 230f + (200f * counter);
                             PackSides[0].localPosition = new Vector3(-summationPosition, 0f, 275f);
@@ -1273,8 +1268,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 5:
                         if (counter <= 4f)
                         {
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             float alpha = counter * 0.25f;
                             TouchText.color = new Color(1f, 1f, 1f, alpha);
@@ -1394,8 +1389,8 @@ public class PackAnimationBehaviour : MonoBehaviour
                     case 2:
                         if (counter <= 4f)
                         {
-                            float number = 0.4f + counter * 0.05f;
-                            FUTCardNormal.localScale = new Vector3(number, number, number);
+                            float scale = 0.4f + counter * 0.05f;
+                            FUTCardNormal.localScale = new Vector3(scale, scale, scale);
 
                             float alpha = counter * 0.25f;
                             TouchText.color = new Color(1f, 1f, 1f, alpha);
@@ -1419,24 +1414,24 @@ public class PackAnimationBehaviour : MonoBehaviour
     /// </summary>
     private void setWalkoutChilds()
     {
-        foreach (Transform transform in PackSides)
+        foreach (Transform packSide in PackSides)
         {
-            transform.Find("WalkoutChilds").Find("Background").GetComponent<Image>().color = FUTCardInteractable.FUTCard.Card.LateralStripColor;
+            packSide.Find("WalkoutChilds").Find("Background").GetComponent<Image>().color = FUTCardInteractable.FUTCard.Card.LateralStripColor;
             // Image loading runs as coroutines on this component, so it may finish after the
             // panels become visible. Destroying this component stops any that are still running.
-            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge").GetComponent<Image>()));
-            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("NationFlag").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.PlayerBio.Nation.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalNationFlag").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadgeBack").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("ClubBadge").GetComponent<Image>()));
+            StartCoroutine(FUTCardInteractable.FUTCard.Club.setImageToImageComponent(packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalClubBadge").GetComponent<Image>()));
             // The back and front role texts both get the full strip text colour here. The hint
             // phases later overwrite their alpha.
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
-            transform.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Overall.ToString();
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleTextBack").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("RoleText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Role.Name;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().color = FUTCardInteractable.FUTCard.Card.LateralStripTextColor;
+            packSide.Find("WalkoutChilds").Find("Background").Find("PlayerHints").Find("FinalOverallText").GetComponent<Text>().text = FUTCardInteractable.FUTCard.Overall.ToString();
         }
     }
 
