@@ -34,13 +34,9 @@ public class Draft
 		/// </summary>
 		public Tag(Draft draft)
 		{
-			using (List<Formation>.Enumerator enumerator = draft.formationsToChoose.GetEnumerator())
+			foreach (Formation formation in draft.formationsToChoose)
 			{
-				while (enumerator.MoveNext())
-				{
-					Formation formation = enumerator.Current;
-					this.formationToChooseIds.Add(formation.Id);
-				}
+				this.formationToChooseIds.Add(formation.Id);
 			}
 			if (draft.team != null)
 			{
@@ -59,21 +55,13 @@ public class Draft
 			{
 				this.activeSelectionSlotTag = new SelectionSlot.Tag(draft.activeSelectionSlot);
 			}
-			using (List<SelectionSlot>.Enumerator enumerator = draft.selectionSlots.GetEnumerator())
+			foreach (SelectionSlot selectionSlot in draft.selectionSlots)
 			{
-				while (enumerator.MoveNext())
-				{
-					SelectionSlot selectionSlot = enumerator.Current;
-					this.selectionSlotTags.Add(new SelectionSlot.Tag(selectionSlot));
-				}
+				this.selectionSlotTags.Add(new SelectionSlot.Tag(selectionSlot));
 			}
-			using (List<Manager>.Enumerator enumerator = draft.managerChoices.GetEnumerator())
+			foreach (Manager manager in draft.managerChoices)
 			{
-				while (enumerator.MoveNext())
-				{
-					Manager manager = enumerator.Current;
-					this.managerChoiceTags.Add(new Manager.Tag(manager));
-				}
+				this.managerChoiceTags.Add(new Manager.Tag(manager));
 			}
 			this.isWorldCupDraft = draft.isWorldCupDraft;
 		}
@@ -194,13 +182,9 @@ public class Draft
 	}
 	public Draft(Draft.Tag tag)
 	{
-		using (List<int>.Enumerator enumerator = tag.formationToChooseIds.GetEnumerator())
+		foreach (int formationId in tag.formationToChooseIds)
 		{
-			while (enumerator.MoveNext())
-			{
-				int formationId = enumerator.Current;
-				this.formationsToChoose.Add(Formation.getById(formationId));
-			}
+			this.formationsToChoose.Add(Formation.getById(formationId));
 		}
 		// The team must be restored before the selection slots, because SelectionSlot(Draft, Tag)
 		// reads draft.team.Squad.SquadSlots by index.
@@ -220,25 +204,17 @@ public class Draft
 		// The used-player list is not saved; it is rebuilt from the cards in the restored squad.
 		if (this.team != null && this.team.Squad != null)
 		{
-			using (List<SquadSlot>.Enumerator enumerator = new List<SquadSlot>(this.team.Squad.SquadSlots).GetEnumerator())
+			foreach (SquadSlot squadSlot in new List<SquadSlot>(this.team.Squad.SquadSlots))
 			{
-				while (enumerator.MoveNext())
+				if (squadSlot.futCardExists())
 				{
-					SquadSlot squadSlot = enumerator.Current;
-					if (squadSlot.futCardExists())
-					{
-						this.playerBioIdsInTeamSquad.Add(squadSlot.FUTCardInteractable.FUTCard.playerBioId);
-					}
+					this.playerBioIdsInTeamSquad.Add(squadSlot.FUTCardInteractable.FUTCard.playerBioId);
 				}
 			}
 		}
-		using (List<Draft.SelectionSlot.Tag>.Enumerator enumerator = tag.selectionSlotTags.GetEnumerator())
+		foreach (Draft.SelectionSlot.Tag selectionSlotTag in tag.selectionSlotTags)
 		{
-			while (enumerator.MoveNext())
-			{
-				Draft.SelectionSlot.Tag selectionSlotTag = enumerator.Current;
-				this.selectionSlots.Add(new Draft.SelectionSlot(this, selectionSlotTag));
-			}
+			this.selectionSlots.Add(new Draft.SelectionSlot(this, selectionSlotTag));
 		}
 		if (tag.activeSelectionSlotTag != null)
 		{
@@ -254,13 +230,9 @@ public class Draft
 				this.activeSelectionSlot = this.selectionSlots.Find((Draft.SelectionSlot ss) => ss.squadSlot.Index == tag.activeSelectionSlotTag.squadSlotIndex);
 			}
 		}
-		using (List<Manager.Tag>.Enumerator enumerator = tag.managerChoiceTags.GetEnumerator())
+		foreach (Manager.Tag managerTag in tag.managerChoiceTags)
 		{
-			while (enumerator.MoveNext())
-			{
-				Manager.Tag managerTag = enumerator.Current;
-				this.managerChoices.Add(new Manager(null, managerTag));
-			}
+			this.managerChoices.Add(new Manager(null, managerTag));
 		}
 		this.isWorldCupDraft = tag.isWorldCupDraft;
 	}
@@ -823,13 +795,9 @@ public class Draft
 				// The level is stored as its enum position, so reordering Levels would change the
 				// meaning of saved drafts.
 				this.levelIndex = (int)selectionSlot.level;
-				using (List<FUTCard>.Enumerator enumerator = selectionSlot.extractedFutCards.GetEnumerator())
+				foreach (FUTCard futCard in selectionSlot.extractedFutCards)
 				{
-					while (enumerator.MoveNext())
-					{
-						FUTCard futCard = enumerator.Current;
-						this.extractedFutCardIds.Add(futCard.id);
-					}
+					this.extractedFutCardIds.Add(futCard.id);
 				}
 			}
 		}
@@ -855,13 +823,9 @@ public class Draft
 				this.squadSlot = null;
 			}
 			this.level = (Draft.SelectionSlot.Levels)tag.levelIndex;
-			using (List<int>.Enumerator enumerator = tag.extractedFutCardIds.GetEnumerator())
+			foreach (int futCardId in tag.extractedFutCardIds)
 			{
-				while (enumerator.MoveNext())
-				{
-					int futCardId = enumerator.Current;
-					this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(futCardId));
-				}
+				this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(futCardId));
 			}
 		}
 		/// <summary>
@@ -1077,17 +1041,13 @@ public class Draft
 				// excluded {1, 3}, draw 2: 1 ≤ 2 gives 3, then 3 ≤ 3 gives 4, so index 4 is taken,
 				// the third allowed entry (0, 2, 4).
 				int cardIndex = UnityEngine.Random.Range(0, draftListIdTagsCollector.list.Count - excludedIndexes.Count);
-				using (List<int>.Enumerator enumerator = excludedIndexes.GetEnumerator())
+				foreach (int excludedIndex in excludedIndexes)
 				{
-					while (enumerator.MoveNext())
+					if (excludedIndex > cardIndex)
 					{
-						int excludedIndex = enumerator.Current;
-						if (excludedIndex > cardIndex)
-						{
-							break;
-						}
-						cardIndex++;
+						break;
 					}
+					cardIndex++;
 				}
 				this.extractedFutCards.Add(Initializer.futCardsCollection.getItemById(draftListIdTagsCollector.list[cardIndex].id));
 			}

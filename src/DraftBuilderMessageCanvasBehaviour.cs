@@ -134,7 +134,7 @@ public class DraftBuilderMessageCanvasBehaviour : MonoBehaviour
             i++;
             // Stops early if fewer than three cards were collected, leaving the remaining mini
             // cards unset.
-            if (i == bestCards.Count) break; ;
+            if (i == bestCards.Count) break;
         }
         LeaguesLayoutQuantity.GetComponent<Text>().text = leaguesList.Count.ToString();
         NationsLayoutQuantity.GetComponent<Text>().text = nationsList.Count.ToString();
