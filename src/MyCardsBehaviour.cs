@@ -90,24 +90,24 @@ public class MyCardsBehaviour : MainCameraBehaviour {
     refreshDuplicateQuanity();
     refreshSquadsQuanity();
 
-    CollectionButton.GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() => {
+    CollectionButton.GetComponent<Button>().onClick.AddListener(() => {
       openLayout(2);
     });
-    MyFUTCardsButton.GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() => {
+    MyFUTCardsButton.GetComponent<Button>().onClick.AddListener(() => {
       referenceIdTagsCollection = Initializer.savedData.myFutCardsIds;
       ParametricSearcher parametricSearcher = ParametricSearcherAsBar.GetComponent<ParametricSearcherAsBarBehaviour>().parametricSearcher;
       parametricSearcher.ReferenceIdTagCollection = referenceIdTagsCollection;
       idTagsCollectionToShow = parametricSearcher.search();
       openLayout(0);
     });
-    DuplicateFUTCardsButton.GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() => {
+    DuplicateFUTCardsButton.GetComponent<Button>().onClick.AddListener(() => {
       referenceIdTagsCollection = Initializer.savedData.duplicateFutCardsIds;
       ParametricSearcher parametricSearcher = ParametricSearcherAsBar.GetComponent<ParametricSearcherAsBarBehaviour>().parametricSearcher;
       parametricSearcher.ReferenceIdTagCollection = referenceIdTagsCollection;
       idTagsCollectionToShow = parametricSearcher.search();
       openLayout(0);
     });
-    MySquadsButton.GetComponent<Button>().GetComponent<Button>().onClick.AddListener(() => {
+    MySquadsButton.GetComponent<Button>().onClick.AddListener(() => {
       openLayout(1);
     });
 

@@ -535,7 +535,7 @@ public class MyCardsCollectionLayoutBehaviour : MonoBehaviour
         }
         else
         {
-            button.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f); ;
+            button.GetComponent<Image>().color = new Color(0.25f, 0.25f, 0.25f);
             button.Find("Image").GetComponent<Image>().color = Color.white;
         }
     }

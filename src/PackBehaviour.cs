@@ -124,7 +124,7 @@ public class PackBehaviour : MonoBehaviour
 
         EventTrigger.Entry thirdEntry = new EventTrigger.Entry();
         thirdEntry.eventID = EventTriggerType.PointerExit;
-        thirdEntry.callback.AddListener((eventData) => { isClicking = false; PackTrigger.GetComponent<Image>().color = new Color(0.0f, 0.0f, 0.0f, 0.0f); });;
+        thirdEntry.callback.AddListener((eventData) => { isClicking = false; PackTrigger.GetComponent<Image>().color = new Color(0.0f, 0.0f, 0.0f, 0.0f); });
         PackEventTrigger.triggers.Add(thirdEntry);
 
         EventTrigger.Entry fourthEntry = new EventTrigger.Entry();

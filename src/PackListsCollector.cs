@@ -201,7 +201,7 @@ public class PackListsCollector
                                     new List<int> { 48910, 57675, 57677 }.Exists(id => id == tempFUTCard.id)
                                 ) &&
                                 !new List<int> { 57797, 57798, 57976, 58038, 58339, 58615, 58639 }.Exists(id => id == tempFUTCard.id)
-                            ) && true)
+                            ))
                         {
                             // A special card is added to at most one category here. It is then
                             // also added to SpecialGolds, whether or not any case matched.
